@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Flyoff for tapping building.
+/// </summary>
+public class FlyoffBuildingTextAdvisor : FlyoffBuildingText
+{
+}

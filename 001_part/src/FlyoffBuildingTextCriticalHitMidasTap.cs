@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Flyoff for Midas Tap-tapping building bonus.
+/// </summary>
+public class FlyoffBuildingTextCriticalHitMidasTap : FlyoffBuildingTextCriticalHit
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Flyoff for Lucky Event.
+/// </summary>
+public class FlyoffBuildingTextLuckyEvent : FlyoffBuildingText
+{
+}

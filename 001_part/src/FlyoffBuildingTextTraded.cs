@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Flyoff for tapping building, post-trade.
+/// </summary>
+public class FlyoffBuildingTextTraded : FlyoffBuildingText
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Flyoff for changes to premium currency.
+/// </summary>
+public class FlyoffCurrencyPremium00 : FlyoffPlayerResource
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Flyoff for changes to prestige currency.
+/// </summary>
+public class FlyoffCurrencyPrestigeA00 : FlyoffPlayerResource
+{
+    
+}

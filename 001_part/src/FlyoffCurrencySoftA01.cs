@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty subclass; the type alone gives it separate pooling and registration in FlyoffManager.
+/// </summary>
+public class FlyoffCurrencySoftA01 : FlyoffPlayerResource
+{
+}

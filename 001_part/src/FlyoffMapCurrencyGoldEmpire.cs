@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty subclass; its type keys its own pool and resource mapping in FlyoffManager.
+/// </summary>
+public class FlyoffMapCurrencyGoldEmpire : FlyoffPlayerResource
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty subclass; as a FlyoffTextUp it counts against GLOBAL_MAX_TEXT.
+/// </summary>
+public class FlyoffMapTextUp : FlyoffTextUp
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty subtype; its behaviour comes entirely from FlyoffPlayerResource.
+/// </summary>
+public class FlyoffPopupTokenFortuneWheel : FlyoffPlayerResource
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty subclass; flies to the quests screen widget when that screen is open.
+/// </summary>
+public class FlyoffQuestPoint : FlyoffPlayerResource
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty subclass; adds no behaviour to FlyoffTextUp.
+/// </summary>
+public class FlyoffTextUpPlayerResource : FlyoffTextUp
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty subclass; adds no behaviour to its base.
+/// </summary>
+public class FlyoffTokenFortuneWheel : FlyoffPlayerResource
+{
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+/// <summary>
+/// Reward video option; it keeps the base CanShow and has no extra product check.
+/// </summary>
+public class InternalInterstitialSettingVideo : InternalInterstitialSetting
+{
+    [SerializeField] private ProductVideo.eType[] m_product_variants;
+
+    #region Methods
+
+    public override void cache_values()
+    {
+        // Picks one video variant uniformly rather than by weight; the test expects null when the
+        // list is unset.
+        InternalInterstitialVideo.ProductVariant = ProductManager.get_product(m_product_variants.get_random_entry());
+    }
+
+    #endregion
+
+
+    #region Unit Tests
+
+    private static bool unit_test_cache_values()
+    {
+        InternalInterstitialSettingVideo settings = new InternalInterstitialSettingVideo();
+
+        Unit.test(InternalInterstitialVideo.ProductVariant == null);
+
+        settings.cache_values();
+        Unit.test(InternalInterstitialVideo.ProductVariant == null);
+
+        settings.m_product_variants = new ProductVideo.eType[1]
+        {
+            ProductVideo.eType.InternalInterstitialGachaOne
+        };
+
+        settings.cache_values();
+        Unit.test(InternalInterstitialVideo.ProductVariant.ProductVariant == ProductVideo.eType.InternalInterstitialGachaOne);
+
+        InternalInterstitialVideo.ProductVariant = null;
+
+        return true;
+    }
+
+    #endregion
+}

@@ -1,0 +1,8 @@
+public enum NumberFormat
+{
+	/// <summary>
+	/// Selects how numbers are shown as text.
+	/// </summary>
+	Default				= 0,
+	Scientific			= 1,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Kingdom advisor pack; all behaviour comes from PopupProductPack.
+/// </summary>
+public class PopupAdvisorProductKingdom : PopupProductPack
+{
+}

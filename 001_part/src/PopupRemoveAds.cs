@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Records the product variant of the shown offer, or Invalid when the args carry no product.
+/// </summary>
+public class PopupRemoveAds : PopupProductPack
+{
+	public static ProductIAPCurrencyPremium.fg ProductVariant { get; private set; }
+
+	public override void show(params object[] args)
+	{
+		var product_iap = GameHelperTycoon.get<ProductIAPCurrencyPremium>(args);
+
+		ProductVariant = product_iap != null ? product_iap.ProductVariant : ProductIAPCurrencyPremium.fg.Invalid;
+
+		base.show(args);
+	}
+}

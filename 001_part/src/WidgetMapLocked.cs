@@ -1,0 +1,7 @@
+/// <summary>
+/// Adds no behaviour to WidgetMapSocketInfo.
+/// </summary>
+public class WidgetMapLocked : WidgetMapSocketInfo
+{
+
+}

@@ -1,0 +1,4 @@
+using UnityEngine;
+
+/// <summary> Festival quest prefab specific logic. </summary> 
+public class WidgetScrollableQuestFestival : WidgetScrollableQuest {}

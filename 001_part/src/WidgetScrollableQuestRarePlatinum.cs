@@ -1,0 +1,4 @@
+using UnityEngine;
+
+/// <summary> Rare Platinum quest prefab specific logic. </summary> 
+public class WidgetScrollableQuestRarePlatinum : WidgetScrollableQuest {}

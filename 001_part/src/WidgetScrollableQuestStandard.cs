@@ -1,0 +1,4 @@
+using UnityEngine;
+
+/// <summary> Standard quest prefab specific logic. </summary> 
+public class WidgetScrollableQuestStandard : WidgetScrollableQuest {}

@@ -1,0 +1,4 @@
+using UnityEngine;
+
+/// <summary> Story quest prefab specific logic. </summary> 
+public class WidgetScrollableQuestStory : WidgetScrollableQuest {}
