@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UI;
 
 public class AchievementManager : MonoBehaviourSingletonTycoon<AchievementManager>
 {

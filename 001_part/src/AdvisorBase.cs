@@ -898,8 +898,8 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
 		}
 		int level = this.Level;
 		this.CurrentCount += delta;
-		// Relies on the gacha sources being contiguous in AdvisorSource between Invite and Post.
-		if (source >= AdvisorSource.Invite && source <= AdvisorSource.Post)
+		// Relies on the gacha sources being contiguous in AdvisorSource between GachaBronze and GachaGold.
+		if (source >= AdvisorSource.GachaBronze && source <= AdvisorSource.GachaGold)
 		{
 			this.CurrentCountGacha += delta;
 		}
@@ -920,7 +920,7 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
 		{
 			this.m_perk_description = null;
 			this.m_perk_description_lower = null;
-			if (source >= AdvisorSource.Invite && source <= AdvisorSource.Post)
+			if (source >= AdvisorSource.GachaBronze && source <= AdvisorSource.GachaGold)
 			{
 				this.LevelGacha += num;
 			}

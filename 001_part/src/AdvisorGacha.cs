@@ -707,7 +707,7 @@ public static class AdvisorGacha
         {
             return false;
         }
-        if (advisor.UnlockType != AdvisorUnlockType.Default)
+        if (advisor.UnlockType != AdvisorUnlockType.Gacha)
         {
             return false;
         }

@@ -215,7 +215,7 @@ public static class AdvisorGachaSale
 	/// </summary>
 	public static double get_percent_off(TierType tier_type)
 	{
-		if (!IsAvailable || tier_type == TierType.NONE)
+		if (!IsAvailable || tier_type == TierType.None)
 			return 0.0d;
 
 		double base_price = 0.0d;

@@ -231,72 +231,72 @@ public class AdvisorManager : MonoBehaviourSingletonTycoon<AdvisorManager>
 		{
 			case FestivalType.CapitalistHill:
 			{
-				return (is_gacha ? AdvisorUnlockType.CapitalistHillGacha : AdvisorUnlockType.CapitalistHill);
+				return (is_gacha ? AdvisorUnlockType.FestivalCapitalistHillGacha : AdvisorUnlockType.FestivalCapitalistHill);
 			}
 
 			case FestivalType.Christmas:
 			{
-				return (is_gacha ? AdvisorUnlockType.ChristmasGacha : AdvisorUnlockType.Christmas);
+				return (is_gacha ? AdvisorUnlockType.FestivalChristmasGacha : AdvisorUnlockType.FestivalChristmas);
 			}
 
 			case FestivalType.Easter:
 			{
-				return (is_gacha ? AdvisorUnlockType.EasterGacha : AdvisorUnlockType.Easter);
+				return (is_gacha ? AdvisorUnlockType.FestivalEasterGacha : AdvisorUnlockType.FestivalEaster);
 			}
 
 			case FestivalType.FathersDay:
 			{
-				return (is_gacha ? AdvisorUnlockType.FathersDayGacha : AdvisorUnlockType.FathersDay);
+				return (is_gacha ? AdvisorUnlockType.FestivalFathersDayGacha : AdvisorUnlockType.FestivalFathersDay);
 			}
 
 			case FestivalType.Halloween:
 			{
-				return (is_gacha ? AdvisorUnlockType.HalloweenGacha : AdvisorUnlockType.Halloween);
+				return (is_gacha ? AdvisorUnlockType.FestivalHalloweenGacha : AdvisorUnlockType.FestivalHalloween);
 			}
 
 			case FestivalType.IndependenceDay:
 			{
-				return (is_gacha ? AdvisorUnlockType.IndependenceDayGacha : AdvisorUnlockType.IndependenceDay);
+				return (is_gacha ? AdvisorUnlockType.FestivalIndependenceDayGacha : AdvisorUnlockType.FestivalIndependenceDay);
 			}
 
 			case FestivalType.LaborDay:
 			{
-				return (is_gacha ? AdvisorUnlockType.LaborDayGacha : AdvisorUnlockType.LaborDay);
+				return (is_gacha ? AdvisorUnlockType.FestivalLaborDayGacha : AdvisorUnlockType.FestivalLaborDay);
 			}
 
 			case FestivalType.MotoCity:
 			{
-				return (is_gacha ? AdvisorUnlockType.MotoCityGacha : AdvisorUnlockType.MotoCity);
+				return (is_gacha ? AdvisorUnlockType.FestivalMotoCityGacha : AdvisorUnlockType.FestivalMotoCity);
 			}
 
 			case FestivalType.Spring:
 			{
-				return (is_gacha ? AdvisorUnlockType.SpringGacha : AdvisorUnlockType.Spring);
+				return (is_gacha ? AdvisorUnlockType.FestivalSpringGacha : AdvisorUnlockType.FestivalSpring);
 			}
 
 			case FestivalType.StPatricks:
 			{
-				return (is_gacha ? AdvisorUnlockType.StPatricksGacha : AdvisorUnlockType.StPatricks);
+				return (is_gacha ? AdvisorUnlockType.FestivalStPatricksGacha : AdvisorUnlockType.FestivalStPatricks);
 			}
 
 			case FestivalType.Summer:
 			{
-				return (is_gacha ? AdvisorUnlockType.SummerGacha : AdvisorUnlockType.Summer);
+				return (is_gacha ? AdvisorUnlockType.FestivalSummerGacha : AdvisorUnlockType.FestivalSummer);
 			}
 
 			case FestivalType.SuperBowl:
 			{
-				return (is_gacha ? AdvisorUnlockType.SuperBowlGacha : AdvisorUnlockType.SuperBowl);
+				return (is_gacha ? AdvisorUnlockType.FestivalSuperBowlGacha : AdvisorUnlockType.FestivalSuperBowl);
 			}
 
 			case FestivalType.Thanksgiving:
 			{
-				return (is_gacha ? AdvisorUnlockType.ThanksgivingGacha : AdvisorUnlockType.Thanksgiving);
+				return (is_gacha ? AdvisorUnlockType.FestivalThanksgivingGacha : AdvisorUnlockType.FestivalThanksgiving);
 			}
 
 			case FestivalType.Valentines:
 			{
-				return (is_gacha ? AdvisorUnlockType.ValentinesGacha : AdvisorUnlockType.Valentines);
+				return (is_gacha ? AdvisorUnlockType.FestivalValentinesGacha : AdvisorUnlockType.FestivalValentines);
 			}
 
 			default:

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TycoonBalance;
 
 public class AdvisorPortrait : ResourceBase
 {

@@ -451,11 +451,11 @@ public class AutomationDumpManager
 
 			PlayerResourceDelta price = product_standard_player_resource.Price;
 			string price_resource = EnumCache.PLAYER_RESOURCE_TYPE[price.PlayerResourceType];
-			int price_amount = price.Amount;
+			int price_amount = (int)price.Amount;
 
 			PlayerResourceDelta delta = product_standard_player_resource.Delta;
 			string amount_resource = EnumCache.PLAYER_RESOURCE_TYPE[delta.PlayerResourceType];
-			int amount_amount = delta.Amount;
+			int amount_amount = (int)delta.Amount;
 
 			UIButton[] buttons = widget_product_player_resource.GetComponentsInChildren<UIButton>();
 			all_buttons.AddRange(buttons);

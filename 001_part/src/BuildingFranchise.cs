@@ -673,13 +673,13 @@ public class BuildingFranchise : BuildingBase
         TierType tier = Definition.get_gilded_tier(GildedLevel);
 
         // The gold-tier gold-empire perk applies from Gold upward. The platinum-tier perk applies
-        // only from Diamond upward. The two multiply together.
-        if (tier == TierType.Gold || tier == TierType.Diamond || tier == TierType.Platinum)
+        // only from Platinum upward. The two multiply together.
+        if (tier == TierType.Gold || tier == TierType.Platinum)
         {
             advisor_total_value *= AdvisorManager.get_total_value(PerkType.GoldEmpireIncome, LineageType, KingdomType, Definition, TierType.Gold);
         }
 
-        if (tier == TierType.Diamond || tier == TierType.Platinum)
+        if (tier == TierType.Platinum)
         {
             advisor_total_value *= AdvisorManager.get_total_value(PerkType.GoldEmpireIncome, LineageType, KingdomType, Definition, TierType.Platinum);
         }
@@ -779,7 +779,7 @@ public class BuildingFranchise : BuildingBase
                     return true;
                 }
 
-                if (tier == TierType.Gold || tier == TierType.Diamond || tier == TierType.Platinum)
+                if (tier == TierType.Gold || tier == TierType.Platinum)
                 {
                     if (perk.PerkType == PerkType.GoldEmpireIncome && perk.TierType == TierType.Gold)
                     {
@@ -787,7 +787,7 @@ public class BuildingFranchise : BuildingBase
                     }
                 }
 
-                if (tier == TierType.Diamond || tier == TierType.Platinum)
+                if (tier == TierType.Platinum)
                 {
                     if (perk.PerkType == PerkType.GoldEmpireIncome && perk.TierType == TierType.Platinum)
                     {

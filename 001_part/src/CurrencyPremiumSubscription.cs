@@ -70,7 +70,7 @@ public static class CurrencyPremiumSubscription
 		{
 			// Counts whole days left. This is 0 in the last partial day and negative after the
 			// end.
-			return (int)Math.Floor(SecondsRemaining / (double)Main.SECONDS_PER_DAY);
+			return (int)Math.Floor(SecondsRemaining / (double)Main.SECONDS_IN_DAY);
 		}
 	}
 
@@ -172,12 +172,12 @@ public static class CurrencyPremiumSubscription
 		// away. An active one is extended by 30 days.
 		if (EndTime < Main.CurrentTime)
 		{
-			EndTime = Main.Midnight + (Main.SECONDS_PER_DAY * 29);
+			EndTime = Main.Midnight + (Main.SECONDS_IN_DAY * 29);
 			CollectTime = Main.CurrentTime;
 		}
 		else
 		{
-			EndTime += Main.SECONDS_PER_DAY * 30;
+			EndTime += Main.SECONDS_IN_DAY * 30;
 		}
 
 		if (on_currency_premium_subscription_start_event != null)

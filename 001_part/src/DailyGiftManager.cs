@@ -7,6 +7,10 @@ public static class DailyGiftManager
 
 	private const int MIN_SESSION = 2;
 
+	public const int DAY_COUNT_3 = 3;
+	public const int DAY_COUNT_5 = 5;
+	public const int DAY_COUNT_7 = 7;
+
 	public static event Action<RewardPlayerResource> on_daily_gift_collected_event;
 
 	public static bool IsAvailable

@@ -50,7 +50,7 @@ public static class EnumCache {
     public static readonly Dictionary<ProductFestivalVideo.Variant, string> PRODUCT_FESTIVAL_VIDEO_VARIANT = new Dictionary<ProductFestivalVideo.Variant, string>();
     public static readonly Dictionary<ProductIAPCurrencyPremium.Variant, string> PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT = new Dictionary<ProductIAPCurrencyPremium.Variant, string>();
     public static readonly Dictionary<ProductIAPSubscription.Variant, string> PRODUCT_IAP_SUBSCRIPTION_VARIANT = new Dictionary<ProductIAPSubscription.Variant, string>();
-    public static readonly Dictionary<ProductShop.Variant, string> PRODUCT_SHOP_VARIANT = new Dictionary<ProductShop.Variant, string>();
+    public static readonly Dictionary<ProductShop.ProductVariantShop, string> PRODUCT_SHOP_VARIANT = new Dictionary<ProductShop.ProductVariantShop, string>();
     public static readonly Dictionary<ProductStandardPlayerResource.Variant, string> PRODUCT_STANDARD_PLAYER_RESOURCE_VARIANT = new Dictionary<ProductStandardPlayerResource.Variant, string>();
     public static readonly Dictionary<ProductSource, string> PRODUCT_SOURCE = new Dictionary<ProductSource, string>();
     public static readonly Dictionary<ProductSpendingType, string> PRODUCT_SPENDING_TYPE = new Dictionary<ProductSpendingType, string>();
@@ -126,7 +126,7 @@ public static class EnumCache {
 		GameHelperTycoon.set_values<ProductFestivalVideo.Variant>(EnumCache.PRODUCT_FESTIVAL_VIDEO_VARIANT);
 		GameHelperTycoon.set_values<ProductIAPCurrencyPremium.Variant>(EnumCache.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT);
 		GameHelperTycoon.set_values<ProductIAPSubscription.Variant>(EnumCache.PRODUCT_IAP_SUBSCRIPTION_VARIANT);
-		GameHelperTycoon.set_values<ProductShop.Variant>(EnumCache.PRODUCT_SHOP_VARIANT);
+		GameHelperTycoon.set_values<ProductShop.ProductVariantShop>(EnumCache.PRODUCT_SHOP_VARIANT);
 		GameHelperTycoon.set_values<ProductStandardPlayerResource.Variant>(EnumCache.PRODUCT_STANDARD_PLAYER_RESOURCE_VARIANT);
 		GameHelperTycoon.set_values<ProductSource>(EnumCache.PRODUCT_SOURCE);
 		GameHelperTycoon.set_values<ProductSpendingType>(EnumCache.PRODUCT_SPENDING_TYPE);

@@ -32,7 +32,7 @@ public static class EnumList
 	public static readonly PriceTier[] PRICE_TIER;
 	public static readonly ProductIAPCurrencyPremium.Variant[] PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT;
 	public static readonly ProductIAPSubscription.Variant[] PRODUCT_IAP_SUBSCRIPTION_VARIANT;
-	public static readonly ProductShop.Variant[] PRODUCT_SHOP_VARIANT;
+	public static readonly ProductShop.ProductVariantShop[] PRODUCT_SHOP_VARIANT;
 	public static readonly ProductSpendingType[] PRODUCT_SPENDING_TYPE;
 	public static readonly ProductTier[] PRODUCT_TIER;
 	public static readonly ProfitBoostBonus.State[] PROFIT_BOOST_BONUS_STATE;
@@ -76,7 +76,7 @@ public static class EnumList
 		GameHelperTycoon.set_values<PriceTier>(ref EnumList.PRICE_TIER);
 		GameHelperTycoon.set_values<ProductIAPCurrencyPremium.Variant>(ref EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT);
 		GameHelperTycoon.set_values<ProductIAPSubscription.Variant>(ref EnumList.PRODUCT_IAP_SUBSCRIPTION_VARIANT);
-		GameHelperTycoon.set_values<ProductShop.Variant>(ref EnumList.PRODUCT_SHOP_VARIANT);
+		GameHelperTycoon.set_values<ProductShop.ProductVariantShop>(ref EnumList.PRODUCT_SHOP_VARIANT);
 		GameHelperTycoon.set_values<ProductSpendingType>(ref EnumList.PRODUCT_SPENDING_TYPE);
 		GameHelperTycoon.set_values<ProductTier>(ref EnumList.PRODUCT_TIER);
 		GameHelperTycoon.set_values<ProfitBoostBonus.State>(ref EnumList.PROFIT_BOOST_BONUS_STATE);

@@ -31,8 +31,14 @@ public static class FacebookRewardManager
   const string SAVE_KEY_FACEBOOK_REQUEST_LIST = "Social::RequestType{0}";
   const string SAVE_KEY_FACEBOOK_REQUEST_TIME = "Social::RequestTime{0}";
 
+  const string SAVE_KEY_FACEBOOK_FRIENDS_CLAIMED = "Social::FriendsClaimed";
+  const string SAVE_KEY_FACEBOOK_FRIENDS_VIEWED = "Social::FriendsViewed";
+
   const int INVITE_LIMIT_PER_DAY = 5;
   const int REQUEST_LIMIT_PER_DAY = 10;
+  const int FRIENDS_PER_REWARD = 5;
+
+  static RewardPlayerResource s_current_friend_reward = null;
 
   // CALLBACKS
   public static RewardPlayerResource LoginReward { get; set; }
@@ -95,6 +101,70 @@ public static class FacebookRewardManager
     }
   }
 
+  /// <summary>
+  /// The reward for the next FRIENDS_PER_REWARD friends; a claimed one is replaced by a new one.
+  /// </summary>
+  public static RewardPlayerResource CurrentFriendReward
+  {
+    get
+    {
+      if (s_current_friend_reward == null || s_current_friend_reward.IsClaimed)
+      {
+        s_current_friend_reward = new RewardPlayerResource(PlayerResourceType.CrateKey, CRATE_KEY_REQUEST_AMOUNT, RewardSource.Facebook);
+      }
+      return s_current_friend_reward;
+    }
+  }
+
+  /// <summary>
+  /// The number of the user's friends who play the game.
+  /// </summary>
+  public static int NumFriends
+  {
+    get
+    {
+      return GCFacebookManager.Instance.Friends.Count;
+    }
+  }
+
+  /// <summary>
+  /// The number of friends already counted toward claimed friend rewards.
+  /// </summary>
+  public static int NumFriendsClaimed
+  {
+    get
+    {
+      return SaveSystem.get_int(SAVE_KEY_FACEBOOK_FRIENDS_CLAIMED, 0);
+    }
+    private set
+    {
+      SaveSystem.set_int(SAVE_KEY_FACEBOOK_FRIENDS_CLAIMED, value);
+    }
+  }
+
+  public static int NumFriendsRequired
+  {
+    get
+    {
+      return FRIENDS_PER_REWARD;
+    }
+  }
+
+  /// <summary>
+  /// The number of friends the user has seen counted in the invite popup.
+  /// </summary>
+  public static int NumFriendsViewed
+  {
+    get
+    {
+      return SaveSystem.get_int(SAVE_KEY_FACEBOOK_FRIENDS_VIEWED, 0);
+    }
+    set
+    {
+      SaveSystem.set_int(SAVE_KEY_FACEBOOK_FRIENDS_VIEWED, value);
+    }
+  }
+
   //============================================================================
   // ADD / REMOVE LISTENERS
   //============================================================================
@@ -105,6 +175,7 @@ public static class FacebookRewardManager
 
     // add listeners
     GCFacebookManager.on_app_invite_completed_event += on_app_invite_completed_listener;
+    RewardBase.on_reward_claim_event += on_reward_claim_listener;
   }
 
   /// <summary>
@@ -114,6 +185,7 @@ public static class FacebookRewardManager
   {
     // remove listeners
     GCFacebookManager.on_app_invite_completed_event -= on_app_invite_completed_listener;
+    RewardBase.on_reward_claim_event -= on_reward_claim_listener;
   }
 
   //============================================================================
@@ -154,6 +226,14 @@ public static class FacebookRewardManager
     // fresh day.
     SaveSystem.set_double(key, Main.Midnight);
     clear_friend_id_request_list(app_request_type);
+  }
+
+  /// <summary>
+  /// True when enough friends not yet counted toward a reward play the game.
+  /// </summary>
+  public static bool can_claim_friend_reward()
+  {
+    return (NumFriends - NumFriendsClaimed) >= NumFriendsRequired;
   }
 
   /// <summary>
@@ -503,6 +583,17 @@ public static class FacebookRewardManager
 
     // update number of daily invites sent
     NumDailyInviteSent += friend_ids.Count;
+  }
+
+  /// <summary>
+  /// Claiming the current friend reward uses up the friends it was earned with.
+  /// </summary>
+  static void on_reward_claim_listener(RewardBase reward)
+  {
+    if (reward != null && reward == s_current_friend_reward)
+    {
+      NumFriendsClaimed += NumFriendsRequired;
+    }
   }
 
   //============================================================================

@@ -19,10 +19,10 @@ public static class FestivalProductProgression
   /// Lookup tables filled by the static constructor. Their keys must cover every variant that
   /// CurrentVariant can hold, or an indexer lookup throws.
   /// </summary>
-  private static readonly Dictionary<PriceTier, ProductIAPCurrencyPremium.PackVariant> PRODUCT_VARIANTS_DEFAULT;
-  private static readonly Dictionary<PriceTier, ProductIAPCurrencyPremium.PackVariant> PRODUCT_VARIANTS_INITIAL;
-  private static readonly Dictionary<ProductIAPCurrencyPremium.PackVariant, ProductIAPCurrencyPremium.PackVariant> PRODUCT_VARIANTS_PROMOTION;
-  private static readonly Dictionary<ProductIAPCurrencyPremium.PackVariant, ProductIAPCurrencyPremium.PackVariant> PRODUCT_VARIANTS_DEMOTION;
+  private static readonly Dictionary<PriceTier, ProductIAPCurrencyPremium.Variant> PRODUCT_VARIANTS_DEFAULT;
+  private static readonly Dictionary<PriceTier, ProductIAPCurrencyPremium.Variant> PRODUCT_VARIANTS_INITIAL;
+  private static readonly Dictionary<ProductIAPCurrencyPremium.Variant, ProductIAPCurrencyPremium.Variant> PRODUCT_VARIANTS_PROMOTION;
+  private static readonly Dictionary<ProductIAPCurrencyPremium.Variant, ProductIAPCurrencyPremium.Variant> PRODUCT_VARIANTS_DEMOTION;
   private const string SAVE_KEY_TIME_AVAILABLE = "FestivalProductProgression::TimeAvailable";
   private const string SAVE_KEY_TIME_EXPIRES = "FestivalProductProgression::TimeExpires";
   private const string SAVE_KEY_VARIANT = "FestivalProductProgression::Variant";
@@ -41,9 +41,9 @@ public static class FestivalProductProgression
   /// Persisted through SaveSystem. Invalid means no variant has been chosen yet for this festival
   /// run.
   /// </summary>
-  public static ProductIAPCurrencyPremium.PackVariant CurrentVariant
+  public static ProductIAPCurrencyPremium.Variant CurrentVariant
   {
-    get => SaveSystem.get_enum(SAVE_KEY_VARIANT, ProductIAPCurrencyPremium.PackVariant.Invalid);
+    get => SaveSystem.get_enum(SAVE_KEY_VARIANT, ProductIAPCurrencyPremium.Variant.Invalid);
     private set => SaveSystem.set_enum(SAVE_KEY_VARIANT, value);
   }
 
@@ -128,7 +128,7 @@ public static class FestivalProductProgression
       return ProductManager.get_product(PRODUCT_VARIANTS_DEFAULT[price_tier]);
     // The first request seeds the variant from the asked price tier. Later calls ignore
     // price_tier.
-    if (CurrentVariant == ProductIAPCurrencyPremium.PackVariant.Invalid)
+    if (CurrentVariant == ProductIAPCurrencyPremium.Variant.Invalid)
       set_initial_variant(price_tier);
     // The expiry check runs after seeding, so a stale window is demoted before the product is
     // returned.
@@ -149,7 +149,7 @@ public static class FestivalProductProgression
     // through the setter.
     if (TimeAvailable == 0)
       TimeAvailable = Main.CurrentTime;
-    if (CurrentVariant == ProductIAPCurrencyPremium.PackVariant.Invalid)
+    if (CurrentVariant == ProductIAPCurrencyPremium.Variant.Invalid)
       return;
     // No demotion is applied in the last ten minutes of the festival, which matches the window
     // clipping in set_expiration.
@@ -204,7 +204,7 @@ public static class FestivalProductProgression
       return;
     // Promotion needs an active festival and a variant that has already been seeded by
     // get_product_festival.
-    if (FestivalManager.FeatureState != FeatureState.Active || CurrentVariant == ProductIAPCurrencyPremium.PackVariant.Invalid)
+    if (FestivalManager.FeatureState != FeatureState.Active || CurrentVariant == ProductIAPCurrencyPremium.Variant.Invalid)
       return;
     // Purchases made during the cooldown do not promote, so at most one promotion happens per
     // window.
@@ -229,63 +229,63 @@ public static class FestivalProductProgression
   /// </summary>
   static FestivalProductProgression()
   {
-    Dictionary<PriceTier, ProductIAPCurrencyPremium.PackVariant>
-    PRODUCT_VARIANTS_DEFAULT = new Dictionary<PriceTier, ProductIAPCurrencyPremium.PackVariant>(),
-    PRODUCT_VARIANTS_INITIAL = new Dictionary<PriceTier, ProductIAPCurrencyPremium.PackVariant>();
-    Dictionary<ProductIAPCurrencyPremium.PackVariant, ProductIAPCurrencyPremium.PackVariant>
-    PRODUCT_VARIANTS_PROMOTION = new Dictionary<ProductIAPCurrencyPremium.PackVariant, ProductIAPCurrencyPremium.PackVariant>(),
-    PRODUCT_VARIANTS_DEMOTION = new Dictionary<ProductIAPCurrencyPremium.PackVariant, ProductIAPCurrencyPremium.PackVariant>();
-    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.One, ProductIAPCurrencyPremium.PackVariant.PackTierOneI);
-    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Two, ProductIAPCurrencyPremium.PackVariant.PackTierTwoI);
-    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Three, ProductIAPCurrencyPremium.PackVariant.PackTierTwoI);
-    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Five, ProductIAPCurrencyPremium.PackVariant.PackTierTwoI);
-    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Ten, ProductIAPCurrencyPremium.PackVariant.PackTierThreeI);
-    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Fifteen, ProductIAPCurrencyPremium.PackVariant.PackTierThreeI);
-    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Twenty, ProductIAPCurrencyPremium.PackVariant.PackTierFourI);
-    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.TwentyFive, ProductIAPCurrencyPremium.PackVariant.PackTierFiveI);
-    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Fifty, ProductIAPCurrencyPremium.PackVariant.PackTierFiveI);
-    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Hundred, ProductIAPCurrencyPremium.PackVariant.PackTierSixI);
+    Dictionary<PriceTier, ProductIAPCurrencyPremium.Variant>
+    PRODUCT_VARIANTS_DEFAULT = new Dictionary<PriceTier, ProductIAPCurrencyPremium.Variant>(),
+    PRODUCT_VARIANTS_INITIAL = new Dictionary<PriceTier, ProductIAPCurrencyPremium.Variant>();
+    Dictionary<ProductIAPCurrencyPremium.Variant, ProductIAPCurrencyPremium.Variant>
+    PRODUCT_VARIANTS_PROMOTION = new Dictionary<ProductIAPCurrencyPremium.Variant, ProductIAPCurrencyPremium.Variant>(),
+    PRODUCT_VARIANTS_DEMOTION = new Dictionary<ProductIAPCurrencyPremium.Variant, ProductIAPCurrencyPremium.Variant>();
+    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.One, ProductIAPCurrencyPremium.Variant.PackTierOneI);
+    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Two, ProductIAPCurrencyPremium.Variant.PackTierTwoI);
+    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Three, ProductIAPCurrencyPremium.Variant.PackTierTwoI);
+    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Five, ProductIAPCurrencyPremium.Variant.PackTierTwoI);
+    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Ten, ProductIAPCurrencyPremium.Variant.PackTierThreeI);
+    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Fifteen, ProductIAPCurrencyPremium.Variant.PackTierThreeI);
+    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Twenty, ProductIAPCurrencyPremium.Variant.PackTierFourI);
+    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.TwentyFive, ProductIAPCurrencyPremium.Variant.PackTierFiveI);
+    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Fifty, ProductIAPCurrencyPremium.Variant.PackTierFiveI);
+    PRODUCT_VARIANTS_DEFAULT.Add(PriceTier.Hundred, ProductIAPCurrencyPremium.Variant.PackTierSixI);
 
-    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.One, ProductIAPCurrencyPremium.PackVariant.PackTierOneJ);
-    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Two, ProductIAPCurrencyPremium.PackVariant.PackTierOneJ);
-    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Three, ProductIAPCurrencyPremium.PackVariant.PackTierOneJ);
-    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Five, ProductIAPCurrencyPremium.PackVariant.PackTierTwoJ);
-    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Ten, ProductIAPCurrencyPremium.PackVariant.PackTierThreeJ);
-    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Fifteen, ProductIAPCurrencyPremium.PackVariant.PackTierThreeJ);
-    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Twenty, ProductIAPCurrencyPremium.PackVariant.PackTierFourJ);
-    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.TwentyFive, ProductIAPCurrencyPremium.PackVariant.PackTierFourJ);
-    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Fifty, ProductIAPCurrencyPremium.PackVariant.PackTierFiveJ);
-    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Hundred, ProductIAPCurrencyPremium.PackVariant.PackTierSixJ);
+    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.One, ProductIAPCurrencyPremium.Variant.PackTierOneJ);
+    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Two, ProductIAPCurrencyPremium.Variant.PackTierOneJ);
+    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Three, ProductIAPCurrencyPremium.Variant.PackTierOneJ);
+    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Five, ProductIAPCurrencyPremium.Variant.PackTierTwoJ);
+    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Ten, ProductIAPCurrencyPremium.Variant.PackTierThreeJ);
+    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Fifteen, ProductIAPCurrencyPremium.Variant.PackTierThreeJ);
+    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Twenty, ProductIAPCurrencyPremium.Variant.PackTierFourJ);
+    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.TwentyFive, ProductIAPCurrencyPremium.Variant.PackTierFourJ);
+    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Fifty, ProductIAPCurrencyPremium.Variant.PackTierFiveJ);
+    PRODUCT_VARIANTS_INITIAL.Add(PriceTier.Hundred, ProductIAPCurrencyPremium.Variant.PackTierSixJ);
 
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierOneJ, ProductIAPCurrencyPremium.PackVariant.PackTierTwoJ);
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierTwoJ, ProductIAPCurrencyPremium.PackVariant.PackTierThreeK);
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierThreeJ, ProductIAPCurrencyPremium.PackVariant.PackTierFourJ);
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierFourJ, ProductIAPCurrencyPremium.PackVariant.PackTierFiveJ);
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierFiveJ, ProductIAPCurrencyPremium.PackVariant.PackTierSixJ);
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierSixJ, ProductIAPCurrencyPremium.PackVariant.PackTierSixK);
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierOneK, ProductIAPCurrencyPremium.PackVariant.PackTierTwoK);
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierTwoK, ProductIAPCurrencyPremium.PackVariant.PackTierOneJ);
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierThreeK, ProductIAPCurrencyPremium.PackVariant.PackTierFiveJ);
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierFourK, ProductIAPCurrencyPremium.PackVariant.PackTierSixJ);
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierFiveK, ProductIAPCurrencyPremium.PackVariant.PackTierSixJ);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierOneJ, ProductIAPCurrencyPremium.Variant.PackTierTwoJ);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierTwoJ, ProductIAPCurrencyPremium.Variant.PackTierThreeK);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierThreeJ, ProductIAPCurrencyPremium.Variant.PackTierFourJ);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierFourJ, ProductIAPCurrencyPremium.Variant.PackTierFiveJ);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierFiveJ, ProductIAPCurrencyPremium.Variant.PackTierSixJ);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierSixJ, ProductIAPCurrencyPremium.Variant.PackTierSixK);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierOneK, ProductIAPCurrencyPremium.Variant.PackTierTwoK);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierTwoK, ProductIAPCurrencyPremium.Variant.PackTierOneJ);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierThreeK, ProductIAPCurrencyPremium.Variant.PackTierFiveJ);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierFourK, ProductIAPCurrencyPremium.Variant.PackTierSixJ);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierFiveK, ProductIAPCurrencyPremium.Variant.PackTierSixJ);
     // The SixL entry maps to itself in both the promotion and demotion tables, so it is a fixed
     // point.
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierSixK, ProductIAPCurrencyPremium.PackVariant.PackTierSixL);
-    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierSixL, ProductIAPCurrencyPremium.PackVariant.PackTierSixL);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierSixK, ProductIAPCurrencyPremium.Variant.PackTierSixL);
+    PRODUCT_VARIANTS_PROMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierSixL, ProductIAPCurrencyPremium.Variant.PackTierSixL);
 
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierOneJ, ProductIAPCurrencyPremium.PackVariant.PackTierTwoK);
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierTwoJ, ProductIAPCurrencyPremium.PackVariant.PackTierOneJ);
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierThreeJ, ProductIAPCurrencyPremium.PackVariant.PackTierTwoJ);
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierFourJ, ProductIAPCurrencyPremium.PackVariant.PackTierThreeK);
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierFiveJ, ProductIAPCurrencyPremium.PackVariant.PackTierFourK);
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierSixJ, ProductIAPCurrencyPremium.PackVariant.PackTierSixK);
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierOneK, ProductIAPCurrencyPremium.PackVariant.PackTierOneK);
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierTwoK, ProductIAPCurrencyPremium.PackVariant.PackTierOneK);
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierThreeK, ProductIAPCurrencyPremium.PackVariant.PackTierThreeJ);
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierFourK, ProductIAPCurrencyPremium.PackVariant.PackTierFiveK);
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierFiveK, ProductIAPCurrencyPremium.PackVariant.PackTierFourJ);
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierSixK, ProductIAPCurrencyPremium.PackVariant.PackTierSixL);
-    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.PackVariant.PackTierSixL, ProductIAPCurrencyPremium.PackVariant.PackTierSixL);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierOneJ, ProductIAPCurrencyPremium.Variant.PackTierTwoK);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierTwoJ, ProductIAPCurrencyPremium.Variant.PackTierOneJ);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierThreeJ, ProductIAPCurrencyPremium.Variant.PackTierTwoJ);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierFourJ, ProductIAPCurrencyPremium.Variant.PackTierThreeK);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierFiveJ, ProductIAPCurrencyPremium.Variant.PackTierFourK);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierSixJ, ProductIAPCurrencyPremium.Variant.PackTierSixK);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierOneK, ProductIAPCurrencyPremium.Variant.PackTierOneK);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierTwoK, ProductIAPCurrencyPremium.Variant.PackTierOneK);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierThreeK, ProductIAPCurrencyPremium.Variant.PackTierThreeJ);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierFourK, ProductIAPCurrencyPremium.Variant.PackTierFiveK);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierFiveK, ProductIAPCurrencyPremium.Variant.PackTierFourJ);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierSixK, ProductIAPCurrencyPremium.Variant.PackTierSixL);
+    PRODUCT_VARIANTS_DEMOTION.Add(ProductIAPCurrencyPremium.Variant.PackTierSixL, ProductIAPCurrencyPremium.Variant.PackTierSixL);
 
     FestivalProductProgression.PRODUCT_VARIANTS_DEFAULT = PRODUCT_VARIANTS_DEFAULT;
     FestivalProductProgression.PRODUCT_VARIANTS_INITIAL = PRODUCT_VARIANTS_INITIAL;

@@ -409,7 +409,7 @@ public class FlyoffManager : MonoBehaviourSingletonTycoon<FlyoffManager>
         MonoBehaviour requestor,
         PlayerResourceDelta delta,
         float delay = 0f,
-        Transform start = null
+        Transform origin_transform = null
     )
     {
         if (requestor == null || delta == null)
@@ -417,7 +417,7 @@ public class FlyoffManager : MonoBehaviourSingletonTycoon<FlyoffManager>
             return 0f;
         }
 
-        return show_player_resource_flyoffs(requestor, delta.PlayerResourceType, delta.Amount, delay, start);
+        return show_player_resource_flyoffs(requestor, delta.PlayerResourceType, delta.Amount, delay, origin_transform);
     }
 
     /// <summary>

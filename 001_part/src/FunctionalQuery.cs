@@ -127,7 +127,7 @@ public class FunctionalQuery
             case OperatorType.Equals:
                 // Double equality goes through MathHelper.approximately with a 0.1 tolerance
                 // rather than exact ==.
-                return MathHelper.approximately(value_lhs, value_rhs, 0.1);
+                return MathHelper.approximately(value_lhs.Value, value_rhs.Value, 0.1);
             case OperatorType.GreaterThan:
                 return value_lhs > value_rhs;
             case OperatorType.GreaterThanEqual:
@@ -137,7 +137,7 @@ public class FunctionalQuery
             case OperatorType.LessThanEqual:
                 return value_lhs <= value_rhs;
             case OperatorType.NotEquals:
-                return !MathHelper.approximately(value_lhs, value_rhs, 0.1);
+                return !MathHelper.approximately(value_lhs.Value, value_rhs.Value, 0.1);
         }
 
         return false;

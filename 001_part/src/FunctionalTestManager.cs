@@ -359,18 +359,18 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
       return;
     }
 
-    data[TestConst.PARAM_NAME_BUILDING] = building;
+    data[TestConst.BUILDING] = building;
 
     switch (building.BuildingType)
     {
       case BuildingType.Franchise:
       {
-        data[TestConst.PARAM_NAME_FRANCHISE] = building as BuildingFranchise;
+        data[TestConst.FRANCHISE] = building as BuildingFranchise;
         break;
       }
       case BuildingType.House:
       {
-        data[TestConst.PARAM_NAME_HOUSE] = building as BuildingHouse;
+        data[TestConst.HOUSE] = building as BuildingHouse;
         break;
       }
     }
@@ -425,10 +425,10 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_ADVISOR,           advisor },
-      { TestConst.PARAM_NAME_IS_NEW_LEVEL,      is_new_level },
-      { TestConst.PARAM_NAME_IS_NEW_UNLOCK,     is_new_unlock },
-      { TestConst.PARAM_NAME_SOURCE,            source },
+      { TestConst.ADVISOR,           advisor },
+      { TestConst.IS_NEW_LEVEL,      is_new_level },
+      { TestConst.IS_NEW_UNLOCK,     is_new_unlock },
+      { TestConst.SOURCE,            source },
     };
     exec(s_tests_pending[EventNames.ON_ADVISOR_COUNT_CHANGED], data);
   }
@@ -440,7 +440,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
 
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_UPGRADE_INFO,      info },
+      { TestConst.UPGRADE_INFO,      info },
     };
 
     append_building_data(building, data);
@@ -451,7 +451,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_FUNCTIONAL_TEST,      functional_test },
+      { TestConst.FUNCTIONAL_TEST,      functional_test },
     };
 
     exec(s_tests_pending[EventNames.ON_FUNCTIONAL_TEST_COMPLETE], data);
@@ -481,7 +481,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_LUCKY_EVENT,      lucky_event },
+      { TestConst.LUCKY_EVENT,      lucky_event },
     };
 
     exec(s_tests_pending[EventNames.ON_LUCKY_EVENT_ACCEPTED], data);
@@ -491,7 +491,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_LUCKY_EVENT,      lucky_event },
+      { TestConst.LUCKY_EVENT,      lucky_event },
     };
 
     exec(s_tests_pending[EventNames.ON_LUCKY_EVENT_AVAILABLE], data);
@@ -501,7 +501,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_LUCKY_EVENT_TIMED_EFFECT,      lucky_event_timed_effect },
+      { TestConst.LUCKY_EVENT_TIMED_EFFECT,      lucky_event_timed_effect },
     };
 
     exec(s_tests_pending[EventNames.ON_LUCKY_EVENT_COMPLETE], data);
@@ -511,7 +511,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_LUCKY_EVENT,      lucky_event },
+      { TestConst.LUCKY_EVENT,      lucky_event },
     };
 
     exec(s_tests_pending[EventNames.ON_LUCKY_EVENT_EXPIRED], data);
@@ -522,8 +522,8 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
     Dictionary<string, object> data = new Dictionary<string, object>
     {
       { "player_resource",                  player_resource },
-      { TestConst.PARAM_NAME_DELTA,         delta },
-      { TestConst.PARAM_NAME_SOURCE,        source },
+      { TestConst.DELTA,         delta },
+      { TestConst.SOURCE,        source },
     };
 
     exec(s_tests_pending[EventNames.ON_PLAYER_RESOURCE_CHANGED], data);
@@ -534,8 +534,8 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_IS_RESET,      is_reset },
-      { TestConst.PARAM_NAME_DELTA,         currency_prestige_delta },
+      { TestConst.IS_RESET,      is_reset },
+      { TestConst.DELTA,         currency_prestige_delta },
     };
 
     exec(s_tests_pending[EventNames.ON_PLAYER_PRESTIGE_COMPLETE], data);
@@ -545,7 +545,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_POPUP, popup },
+      { TestConst.POPUP, popup },
     };
 
     exec(s_tests_pending[EventNames.ON_POPUP_DISMISS], data);
@@ -555,7 +555,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_POPUP, popup },
+      { TestConst.POPUP, popup },
     };
 
     exec(s_tests_pending[EventNames.ON_POPUP_SHOW], data);
@@ -565,16 +565,16 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_PRODUCT, product },
-      { TestConst.PARAM_NAME_SOURCE, source },
+      { TestConst.PRODUCT, product },
+      { TestConst.SOURCE, source },
     };
 
     ProductStandard product_standard = product as ProductStandard;
     if (product_standard != null)
     {
-      data[TestConst.PARAM_NAME_PRICE] = product_standard.Price;
-      data[TestConst.PARAM_NAME_PRICE_DEFAULT] = product_standard.PriceDefault;
-      data[TestConst.PARAM_NAME_PRICE_SALE] = product_standard.PriceDefault;
+      data[TestConst.PRICE] = product_standard.Price;
+      data[TestConst.PRICE_DEFAULT] = product_standard.PriceDefault;
+      data[TestConst.PRICE_SALE] = product_standard.PriceDefault;
     }
 
     exec(s_tests_pending[EventNames.ON_PRODUCT_PURCHASED], data);
@@ -584,7 +584,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_OFFER_ID, offer_id },
+      { TestConst.OFFER_ID, offer_id },
     };
 
     exec(s_tests_pending[EventNames.ON_PURCHASE_FAILED], data);
@@ -594,7 +594,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_OFFER_ID, offer_id },
+      { TestConst.OFFER_ID, offer_id },
     };
 
     exec(s_tests_pending[EventNames.ON_PURCHASE_INITIATED], data);
@@ -604,7 +604,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_OFFER, offer },
+      { TestConst.OFFER, offer },
     };
 
     exec(s_tests_pending[EventNames.ON_PURCHASE_SUCCESSFUL], data);
@@ -614,7 +614,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_SCREEN, screen },
+      { TestConst.SCREEN, screen },
     };
 
     exec(s_tests_pending["on_screen_dimiss"], data);
@@ -624,7 +624,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_SCREEN, screen },
+      { TestConst.SCREEN, screen },
     };
 
     exec(s_tests_pending[EventNames.ON_SCREEN_SHOW], data);
@@ -634,7 +634,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_TUTORIAL, tutorial },
+      { TestConst.TUTORIAL, tutorial },
     };
 
     exec(s_tests_pending[EventNames.ON_TUTORIAL_DISMISS], data);
@@ -644,7 +644,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
   {
     Dictionary<string, object> data = new Dictionary<string, object>
     {
-      { TestConst.PARAM_NAME_TUTORIAL, tutorial },
+      { TestConst.TUTORIAL, tutorial },
     };
 
     exec(s_tests_pending[EventNames.ON_TUTORIAL_SHOW], data);

@@ -1140,7 +1140,7 @@ public class GameMetrics : MonoBehaviourSingletonTycoon<GameMetrics>
 			data[DATA_KEY_OFFER_DISPLAYED] = ProfitBoostManager.get_multiplier(KingdomManager.ActiveLineage, true).ToString("0.0");
 			// Source order: a held profit-boost token wins, then the video A/B flag, and otherwise
 			// premium currency.
-			data[DATA_KEY_TYPE] = b ? EnumCache.PROFIT_BOOST_SOURCE[ProfitBoostSource.TokenProfitBoost] : ABVariables.PROFIT_BOOST_VIDEO_ENABLED.Value ? EnumCache.PROFIT_BOOST_SOURCE[ProfitBoostSource.Video] : EnumCache.PROFIT_BOOST_SOURCE[ProfitBoostSource.CurrencyPremium];
+			data[DATA_KEY_TYPE] = b ? EnumCache.PROFIT_BOOST_SOURCE[ProfitBoostSource.TokenProfitBoost] : ABVariables.PROFIT_BOOST_IS_VIDEO_ENABLED.Value ? EnumCache.PROFIT_BOOST_SOURCE[ProfitBoostSource.Video] : EnumCache.PROFIT_BOOST_SOURCE[ProfitBoostSource.CurrencyPremium];
 		}
 		else if (popup is PopupProfitBoostProduct)
 		{
@@ -1179,7 +1179,7 @@ public class GameMetrics : MonoBehaviourSingletonTycoon<GameMetrics>
 		if (screen is ScreenMenu)
 		{
 			// The menu also requires the A/B flag before reporting the Tapjoy bonus.
-			if (ABVariables.TAPJOY_SHOW_IN_MENU.Value && !IncentivizeManager.IsTapjoyDailyBonusLocked && IncentivizeManager.IsTapjoyDailyBonusAvailable)
+			if (ABVariables.OFFER_WALL_SHOW_IN_MENU.Value && !IncentivizeManager.IsTapjoyDailyBonusLocked && IncentivizeManager.IsTapjoyDailyBonusAvailable)
 			{
 				data[DATA_KEY_OFFER_DISPLAYED] = EnumCache.PLAYER_RESOURCE_TYPE[IncentivizeManager.TapjoyDailyBonus.PlayerResourceType];
 			}
@@ -1775,7 +1775,7 @@ public class GameMetrics : MonoBehaviourSingletonTycoon<GameMetrics>
                 { DATA_KEY_CURRENCY_PREMIUM_CHEATER, BOOL_NAME[PlayerResourceManager.IsCurrencyPremiumCheater] },
             };
 
-            Singleton<ABTestManager>.Instance.user_attributes = my_attributes;
+            Singleton<ABTestManager>.Instance.set_user_attributes(my_attributes);
         }
 
 		append_progression_data(data);
@@ -2586,8 +2586,8 @@ public class GameMetrics : MonoBehaviourSingletonTycoon<GameMetrics>
 		Dictionary<string, string> data = new Dictionary<string, string>();
 		data[DATA_KEY_NAME] = EnumCache.PUSH_NOTIFICATION_TYPE[push_notification_type];
 
-		// Only PlusGems10 adds a reward type, the premium currency.
-		if (push_notification_type == PushNotificationType.PlusGems10)
+		// Only ChurnIncentivized adds a reward type, the premium currency.
+		if (push_notification_type == PushNotificationType.ChurnIncentivized)
 		{
 			data[DATA_KEY_REWARD_TYPE] = EnumCache.PLAYER_RESOURCE_TYPE[PlayerResourceType.CurrencyPremium];
 		}

@@ -8,7 +8,7 @@ public class GiftWithPurchase : MonoBehaviour {
 	// Serialized
 	[SerializeField] GiftWithPurchaseType m_gift_with_purchase_type;
 	[SerializeField] List<PlayerResourceDelta> m_resources = new System.Collections.Generic.List<PlayerResourceDelta>();
-	[SerializeField] List<ProductShop.fr> m_product_variants = new System.Collections.Generic.List<ProductShop.fr>();
+	[SerializeField] List<ProductShop.ProductVariantShop> m_product_variants = new System.Collections.Generic.List<ProductShop.ProductVariantShop>();
 	[SerializeField] List<string> m_advisor_ids = new System.Collections.Generic.List<string>();
 
 	//=================================================================================================
@@ -72,7 +72,7 @@ public class GiftWithPurchase : MonoBehaviour {
 			
 			// Festival currencies are rewritten to whichever festival is active now, so the stored
 			// delta follows the current festival rather than the authored one.
-			if(player_resource_type.is_currency_festival()) {
+			if(PlayerResourceManager.is_currency_festival(player_resource_type)) {
 				player_resource_type = FestivalManager.ActiveCurrencyFestival;
 				m_resources[i] = new PlayerResourceDelta(player_resource_type, m_resources[i].Amount);
 			}
@@ -113,9 +113,9 @@ public class GiftWithPurchase : MonoBehaviour {
 			var player_resource_type = PlayerResourceTypes[i];
 			// Resource types added by the variant loop are already counted through their product,
 			// so they are skipped here.
-			if(player_resource_type.is_currency_prestige() && has_prestige ||
-				player_resource_type.is_currency_soft() && has_soft ||
-				player_resource_type.is_income_multiplier() && has_income_multiplier) {
+			if(PlayerResourceManager.is_currency_prestige(player_resource_type) && has_prestige ||
+				PlayerResourceManager.is_currency_soft(player_resource_type) && has_soft ||
+				PlayerResourceManager.is_income_multiplier(player_resource_type) && has_income_multiplier) {
 				continue;
 			}
 			NumItems++;
@@ -168,13 +168,13 @@ public class GiftWithPurchase : MonoBehaviour {
 
 		for(int i = 0; i < m_products.Count; i++) {
 			var product = m_products[i];
-			if(player_resource_type.is_currency_soft() && (product is ProductShopCurrencySoft)) {
+			if(PlayerResourceManager.is_currency_soft(player_resource_type) && (product is ProductShopCurrencySoft)) {
 				amount += (product as ProductShopCurrencySoft).Amount;
 			}
-			else if(player_resource_type.is_currency_prestige() && (product is ProductShopCurrencyPrestige)) {
+			else if(PlayerResourceManager.is_currency_prestige(player_resource_type) && (product is ProductShopCurrencyPrestige)) {
 				amount += (product as ProductShopCurrencyPrestige).Amount;
 			}
-			else if(player_resource_type.is_income_multiplier() && (product is ProductShopIncomeMultiplier)) {
+			else if(PlayerResourceManager.is_income_multiplier(player_resource_type) && (product is ProductShopIncomeMultiplier)) {
 				amount += (product as ProductShopIncomeMultiplier).Amount;
 			}
 		}
@@ -193,7 +193,7 @@ public class GiftWithPurchase : MonoBehaviour {
 		var player_resources = new List<PlayerResourceDelta>(PlayerResourceTypes.Count);
 		for(int i = 0; i < PlayerResourceTypes.Count; i++) {
 			var player_resource_type = PlayerResourceTypes[i];
-			var lineage_type = player_resource_type.get_lineage_type();
+			var lineage_type = KingdomManager.get_lineage_type(player_resource_type);
 			// Lineage-bound resources only pay out for the active lineage; lineage-free types
 			// always pass.
 			if(lineage_type != LineageType.Invalid && lineage_type != KingdomManager.ActiveLineage) {

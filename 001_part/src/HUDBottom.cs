@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
-using Constants = ConstantsTycoon;
 
 public class HUDBottom
     : UIBase

@@ -41,9 +41,9 @@ public class InternalInterstitialAdvisorProductAvailable : InternalInterstitialP
 
 		// Walks the advisor sale products as a contiguous enum range. The enum order must keep
 		// these bounds first and last.
-		for (int i = (int)ProductShop.fr.advisor_tip_sale; i <= (int)ProductShop.fr.advisor_tap_sale; ++i)
+		for (int i = (int)ProductShop.ProductVariantShop.AdvisorOne; i <= (int)ProductShop.ProductVariantShop.AdvisorSix; ++i)
 		{
-			AdvisorBase advisor = ProductManager.get_advisor((ProductShop.fr)i);
+			AdvisorBase advisor = ProductManager.get_advisor((ProductShop.ProductVariantShop)i);
 
 			if (advisor == null || advisor.IsMaxLevel)
 			{

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using GC_Plugins;
-using ScriptLocalization;
 
-using ABVariables = AppLovinABVariables;
 
 /// <summary>
 /// Offers the premium-currency pack tied to the kingdom with the highest income per second in the

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using GC_Plugins;
-using ScriptLocalization;
 
-using ABVariables = AppLovinABVariables;
 
 /// <summary>
 /// Offers the tier-zero premium pack to players who have collected at least one lucky event.

@@ -1,7 +1,4 @@
-using GC_Plugins;
-using ScriptLocalization;
 
-using ABVariables = AppLovinABVariables;
 
 /// <summary>
 /// Shows the premium-currency sale popup while the sale is available, on an A/B-configured

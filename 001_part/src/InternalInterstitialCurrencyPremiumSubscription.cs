@@ -1,7 +1,4 @@
-using GC_Plugins;
-using ScriptLocalization;
 
-using ABVariables = AppLovinABVariables;
 
 /// <summary>
 /// Offers the premium-currency subscription only to players who do not hold an active one.

@@ -1,9 +1,6 @@
 using System;
 
-using GC_Plugins;
-using ScriptLocalization;
 
-using ABVariables = AppLovinABVariables;
 
 /// <summary>
 /// Invites players who are not logged in to Facebook to log in, at most every four hours.

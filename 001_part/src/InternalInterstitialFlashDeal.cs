@@ -1,9 +1,6 @@
 using System;
 
-using GC_Plugins;
-using ScriptLocalization;
 
-using ABVariables = AppLovinABVariables;
 
 /// <summary>
 /// Shows the flash-deal popup for the product held in Product, once at least one advisor is

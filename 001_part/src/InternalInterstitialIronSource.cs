@@ -1,9 +1,6 @@
 using System;
 
-using GC_Plugins;
-using ScriptLocalization;
 
-using ABVariables = AppLovinABVariables;
 
 /// <summary>
 /// Shows the partner video popup, limited only by the connection, the shared rules and a random

@@ -1,9 +1,6 @@
 using System;
 
-using GC_Plugins;
-using ScriptLocalization;
 
-using ABVariables = AppLovinABVariables;
 
 /// <summary>
 /// Offers the tap booster until the player owns every tier; it does not require a network

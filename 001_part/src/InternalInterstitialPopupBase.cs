@@ -1,9 +1,6 @@
 using System;
 
-using GC_Plugins;
-using ScriptLocalization;
 
-using ABVariables = AppLovinABVariables;
 
 /// <summary>
 /// Rules shared by every popup interstitial: one global cooldown across all of them, plus screen,

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Kingdoms;
 
 /// <summary>
 /// Offers a purchasable pack near the end of a profit boost, with the same per-lineage 30 minute

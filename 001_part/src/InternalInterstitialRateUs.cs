@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Kingdoms;
 
 /// <summary>
 /// Asks for a rating after a minimum session count, limited by a saved view count and an A/B

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Kingdoms;
 
 /// <summary>
 /// Offer wall popup; the cooldown is a fixed 86400 seconds (24 hours), not an A/B value.
@@ -50,7 +49,7 @@ public class InternalInterstitialRewardVault : InternalInterstitialPopupBase
         if (!NetworkStateManager.isConnected) { return false; }
 
         // if our level is too low
-        if (PlayerManager.Level < ((ABVariable<int>)ABVariables.TAPJOY_INTTERSTITIAL_REQUIRED_LEVEL).Value) { return false; }
+        if (PlayerManager.Level < ((ABVariable<int>)ABVariables.OFFER_WALL_INTTERSTITIAL_REQUIRED_LEVEL).Value) { return false; }
 
         // if our save data says we cant show then dont show
         if (InternalInterstitialRewardVault.SecondsUntilCanShow > 0) { return false; }

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Kingdoms;
 
 /// <summary>
 /// Sale popup. The product is set from outside through Product, and the cooldown is drawn at random

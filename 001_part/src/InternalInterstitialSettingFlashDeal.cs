@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class InternalInterstitialSettingFlashDeal : InternalInterstitialSetting
 {
-    [SerializeField] private ProductIAPCurrencyPremium.eType[] m_product_variants;
+    [SerializeField] private ProductIAPCurrencyPremium.Variant[] m_product_variants;
 
     public override bool CanShow
     {
@@ -44,13 +44,13 @@ public class InternalInterstitialSettingFlashDeal : InternalInterstitialSetting
         settings.cache_values();
         Unit.test(InternalInterstitialFlashDeal.Product == null);
 
-        settings.m_product_variants = new ProductIAPCurrencyPremium.eType[1]
+        settings.m_product_variants = new ProductIAPCurrencyPremium.Variant[1]
         {
-            ProductIAPCurrencyPremium.eType.DiscountThree,
+            ProductIAPCurrencyPremium.Variant.DiscountThree,
         };
 
         settings.cache_values();
-        Unit.test(InternalInterstitialFlashDeal.Product.ProductVariant == ProductIAPCurrencyPremium.eType.DiscountThree);
+        Unit.test(InternalInterstitialFlashDeal.Product.ProductVariant == ProductIAPCurrencyPremium.Variant.DiscountThree);
 
         InternalInterstitialFlashDeal.Product = null;
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class InternalInterstitialSettingGacha : InternalInterstitialSetting
 {
-    [SerializeField] private ProductIAPCurrencyPremium.eType[] m_product_variants;
+    [SerializeField] private ProductIAPCurrencyPremium.Variant[] m_product_variants;
 
     public override bool CanShow
     {
@@ -42,13 +42,13 @@ public class InternalInterstitialSettingGacha : InternalInterstitialSetting
         settings.cache_values();
         Unit.test(InternalInterstitialGacha.Product == null);
 
-        settings.m_product_variants = new ProductIAPCurrencyPremium.eType[1]
+        settings.m_product_variants = new ProductIAPCurrencyPremium.Variant[1]
         {
-            ProductIAPCurrencyPremium.eType.DiscountThree,
+            ProductIAPCurrencyPremium.Variant.DiscountThree,
         };
 
         settings.cache_values();
-        Unit.test(InternalInterstitialGacha.Product.ProductVariant == ProductIAPCurrencyPremium.eType.DiscountThree);
+        Unit.test(InternalInterstitialGacha.Product.ProductVariant == ProductIAPCurrencyPremium.Variant.DiscountThree);
 
         InternalInterstitialGacha.Product = null;
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class InternalInterstitialSettingSale : InternalInterstitialSetting
 {
-    [SerializeField] private ProductIAPCurrencyPremium.eType[] m_product_variants;
+    [SerializeField] private ProductIAPCurrencyPremium.Variant[] m_product_variants;
 
     public override bool CanShow
     {
@@ -41,13 +41,13 @@ public class InternalInterstitialSettingSale : InternalInterstitialSetting
         settings.cache_values();
         Unit.test(InternalInterstitialSale.Product == null);
 
-        settings.m_product_variants = new ProductIAPCurrencyPremium.eType[1]
+        settings.m_product_variants = new ProductIAPCurrencyPremium.Variant[1]
         {
-            ProductIAPCurrencyPremium.eType.DiscountThree,
+            ProductIAPCurrencyPremium.Variant.DiscountThree,
         };
 
         settings.cache_values();
-        Unit.test(InternalInterstitialSale.Product.ProductVariant == ProductIAPCurrencyPremium.eType.DiscountThree);
+        Unit.test(InternalInterstitialSale.Product.ProductVariant == ProductIAPCurrencyPremium.Variant.DiscountThree);
 
         InternalInterstitialSale.Product = null;
 

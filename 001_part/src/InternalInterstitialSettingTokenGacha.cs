@@ -5,9 +5,9 @@ using UnityEngine;
 /// </summary>
 public class InternalInterstitialSettingTokenGacha : InternalInterstitialSetting
 {
-    [SerializeField] private ProductIAPCurrencyPremium.eType[] m_product_iap_variants;
-    [SerializeField] private ProductShop.eType[] m_product_shop_variants;
-    [SerializeField] private ProductVideo.eType[] m_product_video_variants;
+    [SerializeField] private ProductIAPCurrencyPremium.Variant[] m_product_iap_variants;
+    [SerializeField] private ProductShop.ProductVariantShop[] m_product_shop_variants;
+    [SerializeField] private ProductVideo.Variant[] m_product_video_variants;
 
     public override bool CanShow
     {
@@ -49,29 +49,29 @@ public class InternalInterstitialSettingTokenGacha : InternalInterstitialSetting
         settings.cache_values();
         Unit.test(InternalInterstitialTokenGacha.Product == null);
 
-        settings.m_product_video_variants = new ProductVideo.eType[1]
+        settings.m_product_video_variants = new ProductVideo.Variant[1]
         {
-            ProductVideo.eType.InternalInterstitialGachaOne
+            ProductVideo.Variant.InternalInterstitialGachaOne
         };
 
         settings.cache_values();
-        Unit.test(InternalInterstitialTokenGacha.Product.Variant == ProductVideo.eType.InternalInterstitialGachaOne.ToString());
+        Unit.test(InternalInterstitialTokenGacha.Product.Variant == ProductVideo.Variant.InternalInterstitialGachaOne.ToString());
 
-        settings.m_product_shop_variants = new ProductShop.eType[1]
+        settings.m_product_shop_variants = new ProductShop.ProductVariantShop[1]
         {
-            ProductShop.eType.AdvisorFive
+            ProductShop.ProductVariantShop.AdvisorFive
         };
 
         settings.cache_values();
-        Unit.test(InternalInterstitialTokenGacha.Product.Variant == ProductShop.eType.AdvisorFive.ToString());
+        Unit.test(InternalInterstitialTokenGacha.Product.Variant == ProductShop.ProductVariantShop.AdvisorFive.ToString());
 
-        settings.m_product_iap_variants = new ProductIAPCurrencyPremium.eType[1]
+        settings.m_product_iap_variants = new ProductIAPCurrencyPremium.Variant[1]
         {
-            ProductIAPCurrencyPremium.eType.DiscountEight
+            ProductIAPCurrencyPremium.Variant.DiscountEight
         };
 
         settings.cache_values();
-        Unit.test(InternalInterstitialTokenGacha.Product.Variant == ProductIAPCurrencyPremium.eType.DiscountEight.ToString());
+        Unit.test(InternalInterstitialTokenGacha.Product.Variant == ProductIAPCurrencyPremium.Variant.DiscountEight.ToString());
 
         InternalInterstitialTokenGacha.Product = null;
 

@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class InternalInterstitialSettingTokenGachaGold : InternalInterstitialSetting
 {
-    [SerializeField] private ProductIAPCurrencyPremium.eType[] m_product_iap_variants;
-    [SerializeField] private ProductShop.eType[] m_product_shop_variants;
+    [SerializeField] private ProductIAPCurrencyPremium.Variant[] m_product_iap_variants;
+    [SerializeField] private ProductShop.ProductVariantShop[] m_product_shop_variants;
 
     public override bool CanShow
     {
@@ -46,21 +46,21 @@ public class InternalInterstitialSettingTokenGachaGold : InternalInterstitialSet
         settings.cache_values();
         Unit.test(InternalInterstitialTokenGachaGold.Product == null);
 
-        settings.m_product_shop_variants = new ProductShop.eType[1]
+        settings.m_product_shop_variants = new ProductShop.ProductVariantShop[1]
         {
-            ProductShop.eType.AdvisorFive
+            ProductShop.ProductVariantShop.AdvisorFive
         };
 
         settings.cache_values();
-        Unit.test(InternalInterstitialTokenGachaGold.Product.Variant == ProductShop.eType.AdvisorFive.ToString());
+        Unit.test(InternalInterstitialTokenGachaGold.Product.Variant == ProductShop.ProductVariantShop.AdvisorFive.ToString());
 
-        settings.m_product_iap_variants = new ProductIAPCurrencyPremium.eType[1]
+        settings.m_product_iap_variants = new ProductIAPCurrencyPremium.Variant[1]
         {
-            ProductIAPCurrencyPremium.eType.DiscountEight
+            ProductIAPCurrencyPremium.Variant.DiscountEight
         };
 
         settings.cache_values();
-        Unit.test(InternalInterstitialTokenGachaGold.Product.Variant == ProductIAPCurrencyPremium.eType.DiscountEight.ToString());
+        Unit.test(InternalInterstitialTokenGachaGold.Product.Variant == ProductIAPCurrencyPremium.Variant.DiscountEight.ToString());
 
         InternalInterstitialTokenGachaGold.Product = null;
 

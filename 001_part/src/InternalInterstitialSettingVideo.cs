@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class InternalInterstitialSettingVideo : InternalInterstitialSetting
 {
-    [SerializeField] private ProductVideo.eType[] m_product_variants;
+    [SerializeField] private ProductVideo.Variant[] m_product_variants;
 
     #region Methods
 
@@ -30,13 +30,13 @@ public class InternalInterstitialSettingVideo : InternalInterstitialSetting
         settings.cache_values();
         Unit.test(InternalInterstitialVideo.ProductVariant == null);
 
-        settings.m_product_variants = new ProductVideo.eType[1]
+        settings.m_product_variants = new ProductVideo.Variant[1]
         {
-            ProductVideo.eType.InternalInterstitialGachaOne
+            ProductVideo.Variant.InternalInterstitialGachaOne
         };
 
         settings.cache_values();
-        Unit.test(InternalInterstitialVideo.ProductVariant.ProductVariant == ProductVideo.eType.InternalInterstitialGachaOne);
+        Unit.test(InternalInterstitialVideo.ProductVariant.ProductVariant == ProductVideo.Variant.InternalInterstitialGachaOne);
 
         InternalInterstitialVideo.ProductVariant = null;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Kingdoms;
 
 /// <summary>
 /// Starter pack promotion, shown while StarterPack reports it is available, with a fixed 4 hour

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Kingdoms;
 
 /// <summary>
 /// Tap multiplier offer. Needs the A/B feature flag, at least level 5, and a Midas tier below the

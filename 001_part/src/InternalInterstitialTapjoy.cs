@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Kingdoms;
 
 /// <summary>
 /// Tapjoy offer popup, gated only by connection and a random cooldown.

@@ -58,7 +58,7 @@ public class InternalInterstitialTokenGacha : InternalInterstitialPopupBase
 	}
 
 	[Conditional("UNITY_EDITOR"), Conditional("DEBUG")]
-	public static void debug_show_early_shop(ProductShop.Variant variant, double seconds, bool ignore_conditions = false)
+	public static void debug_show_early_shop(ProductShop.ProductVariantShop variant, double seconds, bool ignore_conditions = false)
 	{
 		TimeCanShow = Main.CurrentTime + seconds;
 		Product = ProductManager.get_product(variant);

@@ -58,7 +58,7 @@ public class InternalInterstitialTokenGachaGold : InternalInterstitialPopupBase
 	public static void debug_show_early_shop(double seconds, bool ignore_conditions = false)
 	{
 		TimeCanShow = Main.CurrentTime + seconds;
-		Product = ProductManager.get_product(ProductShop.Variant.InterstitialTokenGachaGold);
+		Product = ProductManager.get_product(ProductShop.ProductVariantShop.InterstitialTokenGachaGold);
 	}
 
 	#endregion

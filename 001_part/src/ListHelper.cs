@@ -10,7 +10,7 @@ public static class ListHelper
     /// Returns true only when the item was added. A null source, or a null item when nulls are not
     /// allowed, adds nothing.
     /// </summary>
-    public static bool add_unique<T>(this IList<T> source, T item, bool is_null_allowed = false)
+    public static bool add_unique<T>(IList<T> source, T item, bool is_null_allowed = false)
     {
         if (source == null || (item == null && !is_null_allowed))
             return false;

@@ -31,6 +31,9 @@ public class LootTable : MonoBehaviour, IWeightedObject
         }
     }
 
+    // The weight is fixed by the serialized value; this exists only to satisfy IWeightedObject.
+    public void cache_weight() { }
+
     public List<Entry> Entries
     {
         get
@@ -102,6 +105,9 @@ public class LootTable : MonoBehaviour, IWeightedObject
                 return m_adjusted_weight;
             }
         }
+
+        // The adjusted weight is set by setup and zero_out_weight; nothing to refresh here.
+        public void cache_weight() { }
 
         public int DefaultWeight
         {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Debug = SgLib.Debug;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Static manager for timed bonus events. All state lives in statics or the save system, so the
@@ -516,8 +516,8 @@ public class LuckyEventManager : MonoBehaviourSingletonTycoon<LuckyEventManager>
 
     public override void editor_validate()
     {
-        Array.ForEach( m_lucky_event_effects_default, x => x.editor_validate( this ) );
-        Array.ForEach( m_lucky_event_effects_non_converter, x => x.editor_validate( this ) );
+        Array.ForEach( m_lucky_event_effects_default, x => x.editor_validate() );
+        Array.ForEach( m_lucky_event_effects_non_converter, x => x.editor_validate() );
     }
 
     // MonoBehaviourSingleton
@@ -562,7 +562,7 @@ public class LuckyEventManager : MonoBehaviourSingletonTycoon<LuckyEventManager>
             string[] definition_text = definitions_text[ i ].Split( ',' );
             if( definition_text.Length != 5 )
             {
-                Debug.LogError();
+                Debug.LogError( definitions_text[ i ] );
                 continue;
             }
 
@@ -636,7 +636,7 @@ public class LuckyEventManager : MonoBehaviourSingletonTycoon<LuckyEventManager>
         }
 
         // Paid doubling takes priority over the video, and the video over none.
-        LuckyEventDoubling doubling_type = IsDoublingAvailable ? LuckyEventDoubling.Currency : IsIncentAvailable ? LuckyEventDoubling.IncentVideo : LuckyEventDoubling.None;
+        LuckyEventDoubling doubling_type = IsDoublingAvailable ? LuckyEventDoubling.CurrencyPremium : IsIncentAvailable ? LuckyEventDoubling.IncentVideo : LuckyEventDoubling.None;
 
         // Lucky events always start with the pre-defined lucky events.
         if( KingdomManager.ActiveLineage == LineageType.Earth )

@@ -5,6 +5,7 @@ using System.Linq;
 using CoreTech;
 using CoreTech.NativeUtilities;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 public class Main : MonoBehaviourSingletonTycoon<Main>
 {
@@ -921,7 +922,7 @@ public class Main : MonoBehaviourSingletonTycoon<Main>
     yield return GameHelper.WAIT_FOR_DECISECOND;
     
     // Values other than 1, 2 or 3 leave the Tapjoy reward method as it is.
-    switch (ABVariables.TAPJOY_METHOD.Value)
+    switch (ABVariables.OFFER_WALL_METHOD.Value)
     {
       case 1:
         TapjoyAdapter.RewardMethod = TapjoyAdapter.Method.SYNCHRONOUS;

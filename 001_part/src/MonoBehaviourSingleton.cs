@@ -10,6 +10,7 @@ using Debug = UnityEngine.Debug;
 public abstract class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviour
 {
     protected static T Data;
+    public static T Instance { get { return Data; } protected set { set_mono_behavior(value); } }
     private static MonoBehaviourSingleton<T> s_mono_t = null;
     private static MonoBehaviour s_mono_behavior;
 
@@ -62,12 +63,12 @@ public abstract class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBe
 
     protected static void wait_to_call(System.Action action, ref Coroutine coroutine, float delay = 0f, bool end_of_frame = false)
     {
-        GameHelperTycoon.wait_to_call(s_mono_behavior, action, ref coroutine, delay, end_of_frame);
+        GameHelper.wait_to_call(s_mono_behavior, action, ref coroutine, delay, end_of_frame);
     }
 
     protected static Coroutine wait_to_call(System.Action action, float delay = 0f, bool end_of_frame = false)
     {
-        return GameHelperTycoon.wait_to_call(s_mono_behavior, action, delay, end_of_frame);
+        return GameHelper.wait_to_call(s_mono_behavior, action, delay, end_of_frame);
     }
 
     protected virtual void on_stop_all_coroutines()

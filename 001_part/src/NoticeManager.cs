@@ -69,7 +69,7 @@ public class NoticeManager : MonoBehaviourSingletonTycoon<NoticeManager>
         {
             if (s_product_gold_empire == null)
             {
-                s_product_gold_empire = ProductManager.get_product(PlayerResourceType.CurrencyGoldEmpire, ProductStandardPlayerResource.fs.GoldEmpireSoft) as ProductCurrencyGoldEmpire;
+                s_product_gold_empire = ProductManager.get_product(PlayerResourceType.CurrencyGoldEmpire, ProductStandardPlayerResource.Variant.GoldEmpireSoft) as ProductCurrencyGoldEmpire;
             }
 
             return s_product_gold_empire;
@@ -171,7 +171,7 @@ public class NoticeManager : MonoBehaviourSingletonTycoon<NoticeManager>
     /// <summary>
     /// A null array gives false. The loop returns at the first active entry.
     /// </summary>
-    public static bool is_any_active(NoticeType[] notice_types)
+    public static bool is_any_active(params NoticeType[] notice_types)
     {
         if (notice_types == null)
         {
@@ -401,7 +401,7 @@ public class NoticeManager : MonoBehaviourSingletonTycoon<NoticeManager>
     /// </summary>
     private static void update_profit_boost_notice()
     {
-        if (PlayerResourceManager.has_amount(PlayerResourceType.TokenProfitBoost))
+        if (PlayerResourceManager.has_amount(PlayerResourceType.TokenProfitBoost, 1))
         {
             set_active(NoticeType.ProfitBoost, true);
         }
@@ -466,14 +466,14 @@ public class NoticeManager : MonoBehaviourSingletonTycoon<NoticeManager>
         // Reads the TapjoyPoints value stored before this call. In update_notices this method runs
         // ahead of update_offer_wall_points_notice, so it sees the points state from the previous
         // evaluation.
-        if (s_is_tapjoy_incent_suppressed || is_active(NoticeType.TapjoyPoints))
+        if (s_is_tapjoy_incent_suppressed || NoticeManager.is_active(NoticeType.TapjoyPoints))
         {
             set_active(NoticeType.TapjoyIncent, false);
             return;
         }
 
         if (!NetworkStateManager.isConnected ||
-            !ABVariables.TAPJOY_SHOW_IN_MENU.Value ||
+            !ABVariables.OFFER_WALL_SHOW_IN_MENU.Value ||
             PlayerManager.Level < ABVariables.TAPJOY_REQUIRED_LEVEL.Value)
         {
 			set_active(NoticeType.TapjoyIncent, false);
@@ -804,7 +804,7 @@ public class NoticeManager : MonoBehaviourSingletonTycoon<NoticeManager>
     {
         Unit.test(s_product_gold_empire == null);
         Unit.test(ProductCurrencyGoldEmpire != null);
-        Unit.test(ProductCurrencyGoldEmpire == ProductManager.get_product(PlayerResourceType.CurrencyGoldEmpire, ProductStandardPlayerResource.fs.GoldEmpireSoft));
+        Unit.test(ProductCurrencyGoldEmpire == ProductManager.get_product(PlayerResourceType.CurrencyGoldEmpire, ProductStandardPlayerResource.Variant.GoldEmpireSoft));
         return true;
     }
 
@@ -1099,7 +1099,7 @@ public class NoticeManager : MonoBehaviourSingletonTycoon<NoticeManager>
 
         PlayerResourceManager.remove_all(PlayerResourceType.CurrencyPremium, PlayerResourceSource.UnitTest);
         update_tapjoy_incent_notice();
-        Unit.test(is_active(NoticeType.TapjoyIncent) == ABVariables.TAPJOY_SHOW_IN_MENU.Value);
+        Unit.test(is_active(NoticeType.TapjoyIncent) == ABVariables.OFFER_WALL_SHOW_IN_MENU.Value);
 
         set_active(NoticeType.TapjoyPoints, true);
         update_tapjoy_incent_notice();

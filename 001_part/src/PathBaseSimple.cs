@@ -97,7 +97,7 @@ public class PathBaseSimple
 
         Vector3 eval_result = Vector3.zero;
 
-        if (m_path_type == PathType.Nurbs)
+        if (m_path_type == PathType.Bezier)
         {
             eval_result = evaluate_bezier(raw_t);
         }

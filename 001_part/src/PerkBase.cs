@@ -161,7 +161,7 @@ public abstract class PerkBase : DefinitionBase
     {
         // A reward crate with a soft currency maps to the SocialCrate perk type, not a RewardCrate
         // one.
-        if (source == RewardSource.RewardCrate)
+        if (source == RewardSource.CrateKey)
         {
             if (PlayerResourceManager.is_currency_festival(player_resource_type)) return PerkType.RewardCrateCurrencyFestival;
             if (player_resource_type == PlayerResourceType.CurrencyGoldEmpire) return PerkType.RewardCrateCurrencyGoldEmpire;

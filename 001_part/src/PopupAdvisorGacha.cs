@@ -157,7 +157,7 @@ public class PopupAdvisorGacha : PopupProducts
 	private void populate_showcase()
 	{
 		// Shuffled each show so the first pair and the rotation order vary.
-		this.m_showcase_advisors.shuffle(string.Empty);
+		this.m_showcase_advisors.shuffle();
 		for (int i = 0; i < this.m_showcase_widgets.Length; i++)
 		{
 			if (this.m_showcase_advisors.is_index_valid(i))

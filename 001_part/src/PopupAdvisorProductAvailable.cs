@@ -72,7 +72,7 @@ public class PopupAdvisorProductAvailable : PopupBase
 		this.dismiss();
 		ScreenManager.show<ScreenShop>(new object[]
 		{
-			ProductShop.fr.AdvisorOne,
+			ProductShop.ProductVariantShop.AdvisorOne,
 			UIShowSource.PopupAdvisorProductAvailableButton
 		});
 		if (null != PopupAdvisorProductAvailable.on_shop_click_event)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameMasterMobileConstRef;
 
 /// <summary>
 /// Promotes reward crates. Declining hides it for 604800 seconds, which is 7 days. Opening the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameMasterMobileConstRef;
 
 /// <summary>
 /// Any dismiss sets the serialized cooldown. Opening the gold empire screen sets 86400 seconds

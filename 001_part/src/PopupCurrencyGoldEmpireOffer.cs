@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GameMasterMobileConstRef;
 
 public class PopupCurrencyGoldEmpireOffer : PopupProducts
 {
@@ -10,7 +9,7 @@ public class PopupCurrencyGoldEmpireOffer : PopupProducts
   /// Static, so it keeps the variant from the last fetch even after the popup closes. It is Invalid
   /// when no pack exists.
   /// </summary>
-  public static ProductIAPCurrencyPremium.fg ProductVariant
+  public static ProductIAPCurrencyPremium.Variant ProductVariant
   {
     get;
     private set;
@@ -58,7 +57,7 @@ public class PopupCurrencyGoldEmpireOffer : PopupProducts
     // The pack always uses the tier-zero price.
     PriceTier price_tier = ProductManager.get_price_tier(ProductTier.Zero);
     m_product_pack = ProductManager.get_product_gold_empire(price_tier);
-    ProductVariant = m_product_pack != null ? m_product_pack.ProductVariant : ProductIAPCurrencyPremium.fg.Invalid;
+    ProductVariant = m_product_pack != null ? m_product_pack.ProductVariant : ProductIAPCurrencyPremium.Variant.Invalid;
   }
 
   protected override void refresh_widgets_product()

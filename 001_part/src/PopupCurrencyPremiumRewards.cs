@@ -15,10 +15,10 @@ public class PopupCurrencyPremiumRewards : PopupBase
     public static bool show_if_pending()
     {
         // Stays pending until no tutorial or other popup is active.
-        if (!Pending || MonoBehaviourSingleton<TutorialManager>.Instance.is_any_active() || MonoBehaviourSingleton<PopupManager>.Instance.is_any_active(false))
+        if (!Pending || TutorialManager.is_any_active() || PopupManager.is_any_active(false))
             return false;
 
-        MonoBehaviourSingleton<PopupManager>.Instance.get<PopupCurrencyPremiumRewards>().show(UIShowSource.Untracked);
+        PopupManager.get<PopupCurrencyPremiumRewards>().show(UIShowSource.Untracked);
         Pending = false;
         return true;
     }
@@ -26,13 +26,13 @@ public class PopupCurrencyPremiumRewards : PopupBase
     public void on_offer_wall_support_click()
     {
         dismiss();
-        MonoBehaviourSingleton<UIManager>.Instance.open_url(ABVariables.OFFER_WALL_SUPPORT_URL.Value);
+        UIManager.open_url(ABVariables.OFFER_WALL_SUPPORT_URL.Value);
     }
 
     public void on_reward_vault_click()
     {
         dismiss();
-        MonoBehaviourSingleton<PopupManager>.Instance.get<PopupRewardVault>().show(UIShowSource.Untracked);
+        PopupManager.get<PopupRewardVault>().show(UIShowSource.Untracked);
     }
 
     protected override void on_show_start()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameMasterMobileConstRef;
 using System;
 
 public class PopupCurrencyPremiumSale : PopupBase

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GameMasterMobileConstRef;
 
 public class PopupCurrencyPremiumSubscriptionCollect : PopupBase
 {
@@ -72,7 +71,7 @@ public class PopupCurrencyPremiumSubscriptionCollect : PopupBase
   {
     base.on_show_start();
 
-    m_product = ProductManager.get_product(ProductIAPSubscription.fi.CurrencyPremiumA);
+    m_product = ProductManager.get_product(ProductIAPSubscription.Variant.CurrencyPremiumA);
     m_widget_product_subscription.populate(m_product);
 
     refresh();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameMasterMobileConstRef;
 
 /// <summary>
 /// Offers the premium-currency subscription alongside a one-off gem bundle for comparison.
@@ -53,10 +52,10 @@ public class PopupCurrencyPremiumSubscriptionOffer : PopupBase
     IsDeclined = false;
 
     // Subscription Widget
-    m_widget_product_subscription.populate(ProductManager.get_product(ProductIAPSubscription.fi.CurrencyPremiumA));
+    m_widget_product_subscription.populate(ProductManager.get_product(ProductIAPSubscription.Variant.CurrencyPremiumA));
 
     // Gem Bundle Widget
-    m_widget_product_default.populate(ProductManager.get_product(ProductIAPCurrencyPremium.fg.Three));
+    m_widget_product_default.populate(ProductManager.get_product(ProductIAPCurrencyPremium.Variant.Three));
 
     // Daily
     UIHelper.set_loc(m_label_daily, "PHRASE_CURRENCY_PREMIUM_SUBSCRIPTION_DAILY", StringDefinitions.double_to_string(CurrencyPremiumSubscription.AmountPerDay));

@@ -110,7 +110,7 @@ public class PopupDailyGift : PopupBase
     {
         base.on_timer_changed();
         // Fraction of a day left, e.g. 21600 seconds remaining gives 0.25.
-        m_progress_bar.fillAmount = (float)(DailyGiftManager.SecondsRemaining / GameHelper.SECONDS_IN_DAY);
+        m_progress_bar.fillAmount = (float)(DailyGiftManager.SecondsRemaining / GameHelper.SECONDS_PER_DAY);
     }
 
     protected override void fetch_seconds()

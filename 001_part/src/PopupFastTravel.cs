@@ -127,7 +127,7 @@ public partial class PopupFastTravel : PopupBase
         }
 
         var description = Localization.Format("DESCRIPTION_LOCKED_CURRENCY_SOFT",
-            StringDefinitions.build_string(house.Definition.CostBase.Amount));
+            StringDefinitions.build_string(house.Definition.CostBase));
 
         show_widget_unavailable_info(widget.transform, description);
     }
@@ -136,6 +136,28 @@ public partial class PopupFastTravel : PopupBase
     {
         base.on_show_start();
         refresh_widgets();
+    }
+
+    /// <summary>
+    /// Fills the kingdom widgets with the active lineage's kingdoms in order (spare widgets hide)
+    /// and refreshes the lineage widgets.
+    /// </summary>
+    void refresh_widgets()
+    {
+        var kingdom_types = KingdomManager.KINGDOMS[KingdomManager.ActiveLineage];
+        for (int i = 0; i < m_widgets_kingdom.Length; ++i)
+        {
+            m_widgets_kingdom[i].populate(i < kingdom_types.Count ? KingdomManager.get_kingdom_definition(kingdom_types[i]) : null);
+        }
+
+        for (int i = 0; i < m_widgets_lineage.Length; ++i)
+        {
+            m_widgets_lineage[i].refresh();
+        }
+
+        UIHelper.set_value(m_label_active_lineage, StringDefinitions.DISPLAY_NAMES_LINEAGE[KingdomManager.ActiveLineage]);
+        m_grid_kingdom_widgets.Reposition();
+        m_grid_lineage_widgets.Reposition();
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ public class PopupFestivalCrates : PopupProducts
     double m_seconds_tap;
     double m_seconds_until_midnight;
 
-    public static ProductIAPCurrencyPremium.VariantType ProductVariant { get; private set; }
+    public static ProductIAPCurrencyPremium.Variant ProductVariant { get; private set; }
     public static bool IsPending { get; set; }
 
     public WidgetPlayerResource WidgetCurrencyFestival { get { return m_widget_currency_festival; } }
@@ -68,7 +68,7 @@ public class PopupFestivalCrates : PopupProducts
     public void watch_video(ProductFestivalVideo product)
     {
         // Ignores requests while hidden or locked, and for invalid or unavailable products.
-        if (!IsShowing || IsInputDisabled || product == null || product.ProductVariant == ProductFestivalVideo.VariantType.Invalid || !product.IsAvailable)
+        if (!IsShowing || IsInputDisabled || product == null || product.ProductVariant == ProductFestivalVideo.Variant.Invalid || !product.IsAvailable)
         {
             return;
         }

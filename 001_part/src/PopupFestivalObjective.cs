@@ -11,15 +11,15 @@ public class PopupFestivalObjective : PopupBase
     {
         // Does nothing while any tutorial is active, and keeps Pending set so a later call can
         // still show the popup.
-        if (!Pending || MonoBehaviourSingleton<TutorialManager>.Instance.is_any_active()) return false;
+        if (!Pending || TutorialManager.is_any_active()) return false;
 
         // Pending is cleared before the availability check, so a festival that has become
         // unavailable drops the request instead of retrying it.
         Pending = false;
 
-        if (!MonoBehaviourSingleton<FestivalManager>.Instance.IsAvailable) return false;
+        if (!FestivalManager.IsAvailable) return false;
 
-        MonoBehaviourSingleton<PopupManager>.Instance.get<PopupFestivalObjective>().show(UIShowSource.Untracked);
+        PopupManager.get<PopupFestivalObjective>().show(UIShowSource.Untracked);
 
         return true;
     }
@@ -35,7 +35,7 @@ public class PopupFestivalObjective : PopupBase
     {
         // The popup is dismissed before the objectives screen is shown.
         dismiss();
-        MonoBehaviourSingleton<ScreenManager>.Instance.get<ScreenFestivalObjectives>().show(UIShowSource.Untracked);
+        ScreenManager.get<ScreenFestivalObjectives>().show(UIShowSource.Untracked);
     }
 
     /*---------------------------------------------------------------------------------------*/
@@ -43,11 +43,11 @@ public class PopupFestivalObjective : PopupBase
     {
         base.on_show_start();
         for (int i = 0; i < m_displays.Length; i++)
-            NGUITools.SetActive(m_displays[i], i == MonoBehaviourSingleton<FestivalManager>.Instance.NumObjectivesComplete);
-        StartCoroutine(timer_coroutine());
+            NGUITools.SetActive(m_displays[i], i == FestivalManager.NumObjectivesComplete);
+        start_timer();
     }
     /// <summary>
     /// Supplies the countdown that timer_coroutine reads, from the festival's remaining seconds.
     /// </summary>
-    protected override void fetch_seconds() { m_seconds = MonoBehaviourSingleton<FestivalManager>.Instance.SecondsRemaining; }
+    protected override void fetch_seconds() { m_seconds = FestivalManager.SecondsRemaining; }
 }

@@ -40,7 +40,7 @@ public class PopupLuckyEvent : PopupBase {
 	private UILabel[] m_label_header;
 	private LuckyEvent m_lucky_event;
 
-	public static bool IsPending { get; protected set; }
+	public static bool IsPending { get; set; }
 
 	/// <summary>
 	/// Several accept buttons exist, one for each display variant; this returns the first one

@@ -298,7 +298,7 @@ public class PopupNotEnoughCurrencySoft : PopupBase
       // twice.
       clear();
       dismiss();
-      PopupManager.handle_reward(incent_reward, source:UIShowSource.PopupNotEnoughCurrencySoftButtonIncent);
+      PopupManager.handle_reward(incent_reward, false, source:UIShowSource.PopupNotEnoughCurrencySoftButtonIncent);
    }
 
    //-----------------------------------------------------------------------
@@ -505,7 +505,7 @@ public class PopupNotEnoughCurrencySoft : PopupBase
       m_exchange_price = new PlayerResourceDelta(PlayerResourceType.CurrencyPremium, soft_currency_premium_amount);
       // The price is recomputed on every refresh, so PriceStatus reflects the player's current
       // premium balance.
-      PriceStatus = (PlayerResourceManager.has_amount(m_exchange_price)) ? PriceStatus.Can_Afford : PriceStatus.Too_Expensive;
+      PriceStatus = (PlayerResourceManager.has_amount(m_exchange_price)) ? PriceStatus.Affordable : PriceStatus.NotAffordable;
 
       UIHelper.set_loc(m_label_title, "TITLE_NOT_ENOUGH", StringDefinitions.DISPLAY_NAMES_PLAYER_RESOURCE_PLURAL[soft_currency_type]);
       UIHelper.set_loc(m_label_description, "DESCRIPTION_NOT_ENOUGH_CURRENCY_SOFT", StringDefinitions.build_string(soft_currency_type, PlayerResourceManager.get_amount(soft_currency_type)), StringDefinitions.double_to_string(soft_currency_premium_amount));

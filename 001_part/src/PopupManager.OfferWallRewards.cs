@@ -35,7 +35,7 @@ public class PopupOfferWallRewards : PopupBase
    public void on_offer_wall_support_click()
    {
       dismiss();
-      UIManager.open_url(ABVariables.TAPJOY_SUPPORT_URL.Value);
+      UIManager.open_url(ABVariables.OFFER_WALL_SUPPORT_URL.Value);
    }
 
    //-----------------------------------------------------------------------
@@ -74,7 +74,7 @@ public class PopupOfferWallRewards : PopupBase
       // Display Currency Reward
       NGUITools.SetActive(m_display_default, m_incent_type == IncentType.IronSource);
       // The support panel appears only for Tapjoy, and only when a support URL is configured.
-      NGUITools.SetActive(m_display_support, m_incent_type == IncentType.Tapjoy && !string.IsNullOrEmpty(ABVariables.TAPJOY_SUPPORT_URL.Value));
+      NGUITools.SetActive(m_display_support, m_incent_type == IncentType.Tapjoy && !string.IsNullOrEmpty(ABVariables.OFFER_WALL_SUPPORT_URL.Value));
       NGUITools.SetActive(m_display_tapjoy, m_incent_type == IncentType.Tapjoy);
       NGUITools.SetActive(m_display_ironsource, m_incent_type == IncentType.IronSource);
 

@@ -604,7 +604,7 @@ public class PopupManager : MonoBehaviourSingletonTycoon<PopupManager>
 
 		// manage dependent Confirmation popups.
 
-		if(popup_confirmation != null && popup_confirmation.DismissOnConfirm && popup_confirmation.DescisionState == DecisionState.Accept)
+		if(popup_confirmation != null && popup_confirmation.DismissOnConfirm && popup_confirmation.DescisionState == PopupConfirmation.State.Confirmed)
 		{
 			popup_confirmation.invoke_confirm_callback();
 		}
@@ -624,7 +624,7 @@ public class PopupManager : MonoBehaviourSingletonTycoon<PopupManager>
 
 	private static void on_festival_state_changed_listener()
 	{
-		PopupFestivalState.IsPending	= FestivalManager.FeatureState == FeatureState.Introducing ||
+		PopupFestivalState.IsPending	= FestivalManager.FeatureState == FeatureState.Preview ||
 											FestivalManager.FeatureState == FeatureState.Active ||
 											FestivalManager.FeatureState == FeatureState.Concluding;
 		
@@ -721,7 +721,7 @@ public class PopupManager : MonoBehaviourSingletonTycoon<PopupManager>
 		
 		PopupDailyGift.IsPending	= DailyGiftManager.IsAvailable;
 		
-		PopupFestivalState.IsPending	= FestivalManager.FeatureState == FeatureState.Introducing ||
+		PopupFestivalState.IsPending	= FestivalManager.FeatureState == FeatureState.Preview ||
 											FestivalManager.FeatureState == FeatureState.Active ||
 											FestivalManager.FeatureState == FeatureState.Concluding;
 		PopupNewContent.IsPending		= true;

@@ -60,7 +60,7 @@ public class PopupMidasTap : PopupBase
 		base.on_show_start();
 		
 		// Cast result is not checked; a product of another type would leave m_product null.
-		m_product	= ProductManager.get_product(ProductShop.fr.MidasTap) as ProductShopMidasTap;
+		m_product	= ProductManager.get_product(ProductShop.ProductVariantShop.MidasTap) as ProductShopMidasTap;
 		
 		NGUITools.SetActive(m_display_tier_new, false);
 		

@@ -49,7 +49,7 @@ public class PopupNotEnoughCurrencyPremium : PopupBase
 
 	public static PriceStatus PriceStatus { get; private set; }
 
-	public static ProductIAPCurrencyPremium.fg ProductVariant { get; private set; }
+	public static ProductIAPCurrencyPremium.Variant ProductVariant { get; private set; }
 
 	public static bool IsPending { get; set; }
 
@@ -297,7 +297,7 @@ public class PopupNotEnoughCurrencyPremium : PopupBase
 
 	private void clear()
 	{
-		ProductVariant = ProductIAPCurrencyPremium.fg.Invalid;
+		ProductVariant = ProductIAPCurrencyPremium.Variant.Invalid;
 		CurrentVariant = Variant.Invalid;
 		Callback = null;
 		m_incent_reward = null;
@@ -546,7 +546,7 @@ public class PopupNotEnoughCurrencyPremium : PopupBase
 		{
 			return;
 		}
-		if (currentBuilding.BuildingType == BuildingType.TycoonCenter)
+		if (currentBuilding.BuildingType == BuildingType.Franchise)
 		{
 			UIHelper.set_sprite(m_icon_building, currentBuilding.DefinitionBase.SpriteName);
 			return;

@@ -8,14 +8,14 @@ public class PopupPrestigeWarning : PopupConfirmation
         var description_2 = Localization.Format("DESCRIPTION_PRESTIGE_WARNING_INFO", resource_string);
         // The show source is taken from the caller's arguments and passed on after the title and
         // the two descriptions.
-        base.show(Localization.Get("TITLE_PRESTIGE_WARNING"), description_1, description_2, GameHelperTycoon.get_enum<UIShowSource>(args));
+        base.show(Localization.Get("TITLE_PRESTIGE_WARNING"), description_1, description_2, GameHelperTycoon.get_enum<UIShowSource>(args, UIShowSource.Untracked));
     }
 
     public override void invoke_confirm_callback()
     {
         // Only a confirmed decision moves on to the prestige confirmation popup; other states do
         // nothing.
-        if (DescisionState == DecisionState.Confirmed)
+        if (DescisionState == State.Confirmed)
         {
             PopupManager.show<PopupPrestigeConfirmation>(UIShowSource.PopupPrestigeWarning);
         }

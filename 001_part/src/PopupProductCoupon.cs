@@ -33,7 +33,7 @@ public class PopupProductCoupon : PopupBase
      * Static Properties
      * Static Properties
      */
-    public static ProductIAPCurrencyPremium.fg ProductVariant { get; private set; }
+    public static ProductIAPCurrencyPremium.Variant ProductVariant { get; private set; }
     public static bool IsPending { get; set; }
 
     /* PUBLIC
@@ -76,7 +76,7 @@ public class PopupProductCoupon : PopupBase
     public void on_get_currency_click()
     {
         dismiss();
-        ScreenManager.show<ScreenShop>(ProductIAPCurrencyPremium.fg.One, UIShowSource.PopupProductCouponButton);
+        ScreenManager.show<ScreenShop>(ProductIAPCurrencyPremium.Variant.One, UIShowSource.PopupProductCouponButton);
 
         if (on_get_currency_click_event != null)
         {
@@ -106,7 +106,7 @@ public class PopupProductCoupon : PopupBase
             case CouponSource.RewardCrate: UIHelper.set_loc(m_label_description, "DESCRIPTION_COUPON_ACQUIRED_REWARD_CRATE"); break;
         }
 
-        ProductVariant = ProductIAPCurrencyPremium.fg.Invalid;
+        ProductVariant = ProductIAPCurrencyPremium.Variant.Invalid;
         // A discount coupon uses its own discount product; other coupon types look up the target
         // product. With no product the popup closes.
         var product = ProductCoupon.CouponType == CouponType.Discount ? ProductCoupon.DiscountProduct : ProductManager.get_product(ProductCoupon.Target);

@@ -104,7 +104,7 @@ public class PopupProfitBoost : PopupBase
 	{
 		PlayerResourceDelta playerResourceDelta = ProfitBoostManager.get_activation_price();
 		// Any price type other than premium currency counts as a token activation.
-		var source = (playerResourceDelta.PlayerResourceType == PlayerResourceType.CurrencyPremium) ? ProfitBoostSource.Currency : ProfitBoostSource.Token;
+		var source = (playerResourceDelta.PlayerResourceType == PlayerResourceType.CurrencyPremium) ? ProfitBoostSource.CurrencyPremium : ProfitBoostSource.TokenProfitBoost;
 
 		// The boost is activated only after the price has been removed; on failure nothing changes
 		// and the shortfall popup is shown instead.
@@ -221,12 +221,12 @@ public class PopupProfitBoost : PopupBase
 
 		var profit_boost_bonus_state  = ProfitBoostManager.get_bonus_state(lineage_type);
 		var is_profit_boost_active    = ProfitBoostManager.get_seconds_remaining(lineage_type) > 0.0;
-		var is_show_tier              = profit_boost_bonus_state == ProfitBoostBonus.State.Earned || profit_boost_bonus_state == ProfitBoostBonus.State.Available;
+		var is_show_tier              = profit_boost_bonus_state == ProfitBoostBonus.State.Active || profit_boost_bonus_state == ProfitBoostBonus.State.Available;
 		// Free only when the player holds a token and the lineage still has token uses left.
 		var is_profit_boost_free      = PlayerResourceManager.get_amount(PlayerResourceType.TokenProfitBoost) > 0.0 && ProfitBoostManager.get_num_tokens_remaining(lineage_type) > 0;
 		var is_additions_remaining    = ProfitBoostManager.get_num_additions_remaining(lineage_type) > 0;
 
-		m_button_video.NGUITools_SetActive(!is_profit_boost_free && ABVariables.PROFIT_BOOST_VIDEO_ENABLED.Value);
+		m_button_video.NGUITools_SetActive(!is_profit_boost_free && ABVariables.PROFIT_BOOST_IS_VIDEO_ENABLED.Value);
 		// Purchase and video buttons are mutually exclusive; the video button takes precedence
 		// when enabled.
 		m_button_purchase.NGUITools_SetActive(!m_button_video.is_active());

@@ -5,13 +5,13 @@ using UnityEngine;
 /// </summary>
 public class PopupProfitBoostProduct : PopupProductPack
 {
-	public static ProductIAPCurrencyPremium.fg ProductVariant { get; private set; }
+	public static ProductIAPCurrencyPremium.Variant ProductVariant { get; private set; }
 
 	public override void show(params object[] args)
 	{
 		var product_iap = GameHelperTycoon.get<ProductIAPCurrencyPremium>(args);
 
-		ProductVariant = product_iap != null ? product_iap.ProductVariant : ProductIAPCurrencyPremium.fg.Invalid;
+		ProductVariant = product_iap != null ? product_iap.ProductVariant : ProductIAPCurrencyPremium.Variant.Invalid;
 
 		base.show(args);
 	}

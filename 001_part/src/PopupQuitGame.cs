@@ -34,7 +34,7 @@ public class PopupQuitGame : PopupBase
 		base.on_show_start();
 
 		// Try to save before the ad or user cancels the popup in case the OS kills us.
-		Main.save(force_cloud_save: true);
+		Main.save(true, true);
 	}
 	#endregion
 

@@ -40,7 +40,7 @@ public class PopupRateUs : PopupBase
 	public void on_offer_wall_support_click()
 	{
 		dismiss();
-		UIManager.open_url(ABVariables.TAPJOY_SUPPORT_URL.Value);
+		UIManager.open_url(ABVariables.OFFER_WALL_SUPPORT_URL.Value);
 	}
 
 	public void on_rate_us_click()

@@ -46,7 +46,7 @@ public abstract class PopupScrollable : PopupBase
         {
             // The scrollable is optional at Awake, but toggle_additional_input and
             // refresh_scrollable_base assume it exists.
-            m_scrollable_base.setup(this);
+            m_scrollable_base.setup(this, null);
         }
     }
 }

@@ -54,7 +54,7 @@ public class PopupTapMultiplier : PopupBase
         if (m_product == null)
         {
             // Falls back to the five-times product when no timed offer is active.
-            m_product = ProductManager.get_product(ProductShop.ShopProductId.TimedTapMultiplierFive) as ProductShopTimedTapMultiplier;
+            m_product = ProductManager.get_product(ProductShop.ProductVariantShop.TimedTapMultiplierFive) as ProductShopTimedTapMultiplier;
         }
 
         refresh();

@@ -20,7 +20,7 @@ public class PopupTournamentPrestige : PopupConfirmation
     {
         // Only a confirmed decision continues to the prestige popup; any other decision just
         // closes the warning.
-        if (DescisionState == PromptDecision.Confirmed)
+        if (DescisionState == State.Confirmed)
         {
             PopupManager.show<PopupPrestigeConfirmation>(new object[] { UIShowSource.PopupTournamentPrestigeConfirm });
         }

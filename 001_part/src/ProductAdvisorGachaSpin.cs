@@ -30,7 +30,7 @@ public class ProductAdvisorGachaSpin : ProductStandard {
 	/// <summary>
 	/// Only a bronze spin priced in soft currency runs on a cooldown.
 	/// </summary>
-	public bool IsTimeBased { get { return (TierType == TierType.Bronze) && Price.PlayerResourceType.is_currency_soft(); } }
+	public bool IsTimeBased { get { return (TierType == TierType.Bronze) && PlayerResourceManager.is_currency_soft(Price.PlayerResourceType); } }
 	public double SecondsRemaining { get { return IsTimeBased ? (TimeAvailable - Main.CurrentTime) : 0.0; } }
 	public TierType TierType { get { return m_tier_type; } }
 	public double TimeAvailable {

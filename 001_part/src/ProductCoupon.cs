@@ -48,15 +48,15 @@ public static class ProductCoupon
 		}
 	}
 
-	public static ProductIAPCurrencyPremium.VariantType Target
+	public static ProductIAPCurrencyPremium.Variant Target
 	{
 		get
 		{
-			return SaveSystem.get_enum<ProductIAPCurrencyPremium.VariantType>(SAVE_KEY_PRODUCT_VARIANT, ProductIAPCurrencyPremium.VariantType.Invalid);
+			return SaveSystem.get_enum<ProductIAPCurrencyPremium.Variant>(SAVE_KEY_PRODUCT_VARIANT, ProductIAPCurrencyPremium.Variant.Invalid);
 		}
 		private set
 		{
-			SaveSystem.set_enum<ProductIAPCurrencyPremium.VariantType>(SAVE_KEY_PRODUCT_VARIANT, value);
+			SaveSystem.set_enum<ProductIAPCurrencyPremium.Variant>(SAVE_KEY_PRODUCT_VARIANT, value);
 		}
 	}
 
@@ -204,7 +204,7 @@ public static class ProductCoupon
 			}
 			// A BOGO coupon needs a target variant, a discount coupon needs the separate
 			// discounted product; without them the offer is not shown.
-			if (CouponType == CouponType.BOGO && Target == ProductIAPCurrencyPremium.VariantType.Invalid)
+			if (CouponType == CouponType.BOGO && Target == ProductIAPCurrencyPremium.Variant.Invalid)
 			{
 				return false;
 			}
@@ -282,7 +282,7 @@ public static class ProductCoupon
 		}
 	}
 
-	public static void start(ProductIAPCurrencyPremium.VariantType product_variant, CouponType coupon_type, CouponSource coupon_source)
+	public static void start(ProductIAPCurrencyPremium.Variant product_variant, CouponType coupon_type, CouponSource coupon_source)
 	{
 		DiscountProduct = null;
 		CouponSource = coupon_source;
@@ -328,7 +328,7 @@ public static class ProductCoupon
 		CouponSource = CouponSource.Invalid;
 		CouponType = CouponType.Invalid;
 		DiscountProduct = null;
-		Target = ProductIAPCurrencyPremium.VariantType.Invalid;
+		Target = ProductIAPCurrencyPremium.Variant.Invalid;
 		if (clear_end_time)
 		{
 			EndTime = 0.0;
@@ -437,7 +437,7 @@ public static class ProductCoupon
 	private static void on_advisor_count_changed_listener(AdvisorBase advisor, bool is_new_level, bool is_new_unlock, AdvisorSource source)
 	{
 		// Only gacha spins count toward the advisor trigger.
-		if (source >= AdvisorSource.GachaOne && source <= AdvisorSource.GachaTwelve)
+		if (source >= AdvisorSource.GachaBronze && source <= AdvisorSource.GachaGold)
 		{
 			if (RemainingAdvisors <= 0)
 			{

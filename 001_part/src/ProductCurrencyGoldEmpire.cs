@@ -28,9 +28,9 @@ public class ProductCurrencyGoldEmpire : ProductStandardPlayerResource
 		return SaveSystem.get_int(SAVE_KEY_NUM_SOFT_PURCHASES[soft_resource_type]);
 	}
 
-	public static double get_variant_premium_amount(VariantType variant)
+	public static double get_variant_premium_amount(Variant variant)
 	{
-		double num = ((variant != VariantType.GoldEmpirePremiumOne) ? ABVariables.GOLD_EMPIRE_PRODUCT_PREMIUM_AMOUNT_MULTIPLIER[1].Value : ABVariables.GOLD_EMPIRE_PRODUCT_PREMIUM_AMOUNT_MULTIPLIER[0].Value);
+		double num = ((variant != Variant.GoldEmpirePremiumOne) ? ABVariables.GOLD_EMPIRE_PRODUCT_PREMIUM_AMOUNT_MULTIPLIER[1].Value : ABVariables.GOLD_EMPIRE_PRODUCT_PREMIUM_AMOUNT_MULTIPLIER[0].Value);
 		// Premium amount scales the soft amount summed over unlocked lineages; for example, soft
 		// total 1000 times multiplier 0.5 gives 500.
 		return get_variant_soft_amount() * (double)num;
@@ -95,17 +95,17 @@ public class ProductCurrencyGoldEmpire : ProductStandardPlayerResource
 		PlayerResourceType playerResourceType = PlayerResourceType.CurrencyPremium;
 		switch (ProductVariant)
 		{
-		case VariantType.GoldEmpireSoft:
+		case Variant.GoldEmpireSoft:
 			amount = get_variant_soft_amount(KingdomManager.ActiveLineage);
 			amount2 = get_variant_soft_price(KingdomManager.ActiveLineage, out isAffectedByAdvisorPerk);
 			playerResourceType = KingdomManager.ActiveCurrencySoft;
 			break;
-		case VariantType.GoldEmpirePremiumOne:
-			amount = get_variant_premium_amount(VariantType.GoldEmpirePremiumOne);
+		case Variant.GoldEmpirePremiumOne:
+			amount = get_variant_premium_amount(Variant.GoldEmpirePremiumOne);
 			amount2 = ABVariables.GOLD_EMPIRE_PRODUCT_PREMIUM_PRICE_ONE.Value;
 			break;
-		case VariantType.GoldEmpirePremiumTwo:
-			amount = get_variant_premium_amount(VariantType.GoldEmpirePremiumTwo);
+		case Variant.GoldEmpirePremiumTwo:
+			amount = get_variant_premium_amount(Variant.GoldEmpirePremiumTwo);
 			amount2 = ABVariables.GOLD_EMPIRE_PRODUCT_PREMIUM_PRICE_TWO.Value;
 			break;
 		}
@@ -118,7 +118,7 @@ public class ProductCurrencyGoldEmpire : ProductStandardPlayerResource
 	public override void finalize_purchase(ProductSource source, bool is_gift = false, bool is_video_purchase = false)
 	{
 		base.finalize_purchase(source, is_gift);
-		if (ProductVariant == VariantType.GoldEmpireSoft)
+		if (ProductVariant == Variant.GoldEmpireSoft)
 		{
 			// The counter is bumped after the base purchase, so refresh prices the next purchase
 			// higher.

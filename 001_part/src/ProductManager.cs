@@ -60,55 +60,55 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	private static int s_timed_multiplier_video_override_max = 0;
 	private static int s_timed_multiplier_video_override_min = 0;
 
-	private static readonly List<ProductIAPCurrencyPremium.fg> PRODUCT_VARIANTS_FORTUNE_WHEEL = new List<ProductIAPCurrencyPremium.fg>
-		(new ProductIAPCurrencyPremium.fg[] { ProductIAPCurrencyPremium.fg.PackTierTwoL });
+	private static readonly List<ProductIAPCurrencyPremium.Variant> PRODUCT_VARIANTS_FORTUNE_WHEEL = new List<ProductIAPCurrencyPremium.Variant>
+		(new ProductIAPCurrencyPremium.Variant[] { ProductIAPCurrencyPremium.Variant.PackTierTwoL });
 
-	private static readonly Dictionary<PriceTier, ProductIAPCurrencyPremium.fg> PRODUCT_VARIANTS_FESTIVAL = new Dictionary<PriceTier, ProductIAPCurrencyPremium.fg>
+	private static readonly Dictionary<PriceTier, ProductIAPCurrencyPremium.Variant> PRODUCT_VARIANTS_FESTIVAL = new Dictionary<PriceTier, ProductIAPCurrencyPremium.Variant>
 	{
-		{ PriceTier.One, ProductIAPCurrencyPremium.fg.PackTierOneI },
-		{ PriceTier.Two, ProductIAPCurrencyPremium.fg.PackTierOneI },
-		{ PriceTier.Three, ProductIAPCurrencyPremium.fg.PackTierOneI },
-		{ PriceTier.Five, ProductIAPCurrencyPremium.fg.PackTierTwoI },
-		{ PriceTier.Ten, ProductIAPCurrencyPremium.fg.PackTierThreeI },
-		{ PriceTier.Fifteen, ProductIAPCurrencyPremium.fg.PackTierThreeI },
-		{ PriceTier.Twenty, ProductIAPCurrencyPremium.fg.PackTierFourI },
-		{ PriceTier.TwentyFive, ProductIAPCurrencyPremium.fg.PackTierFourI },
-		{ PriceTier.Fifty, ProductIAPCurrencyPremium.fg.PackTierFiveI },
-		{ PriceTier.Hundred, ProductIAPCurrencyPremium.fg.PackTierSixI },
+		{ PriceTier.One, ProductIAPCurrencyPremium.Variant.PackTierOneI },
+		{ PriceTier.Two, ProductIAPCurrencyPremium.Variant.PackTierOneI },
+		{ PriceTier.Three, ProductIAPCurrencyPremium.Variant.PackTierOneI },
+		{ PriceTier.Five, ProductIAPCurrencyPremium.Variant.PackTierTwoI },
+		{ PriceTier.Ten, ProductIAPCurrencyPremium.Variant.PackTierThreeI },
+		{ PriceTier.Fifteen, ProductIAPCurrencyPremium.Variant.PackTierThreeI },
+		{ PriceTier.Twenty, ProductIAPCurrencyPremium.Variant.PackTierFourI },
+		{ PriceTier.TwentyFive, ProductIAPCurrencyPremium.Variant.PackTierFourI },
+		{ PriceTier.Fifty, ProductIAPCurrencyPremium.Variant.PackTierFiveI },
+		{ PriceTier.Hundred, ProductIAPCurrencyPremium.Variant.PackTierSixI },
 	};
 
-	private static readonly Dictionary<PriceTier, ProductIAPCurrencyPremium.fg> PRODUCT_VARIANTS_GOLD_EMPIRE = new Dictionary<PriceTier, ProductIAPCurrencyPremium.fg>
+	private static readonly Dictionary<PriceTier, ProductIAPCurrencyPremium.Variant> PRODUCT_VARIANTS_GOLD_EMPIRE = new Dictionary<PriceTier, ProductIAPCurrencyPremium.Variant>
 	{
-		{ PriceTier.One, ProductIAPCurrencyPremium.fg.PackTierOneE },
-		{ PriceTier.Two, ProductIAPCurrencyPremium.fg.PackTierOneE },
-		{ PriceTier.Three, ProductIAPCurrencyPremium.fg.PackTierOneE },
-		{ PriceTier.Five, ProductIAPCurrencyPremium.fg.PackTierTwoE },
-		{ PriceTier.Ten, ProductIAPCurrencyPremium.fg.PackTierThreeE },
-		{ PriceTier.Fifteen, ProductIAPCurrencyPremium.fg.PackTierThreeE },
-		{ PriceTier.Twenty, ProductIAPCurrencyPremium.fg.PackTierFourE },
-		{ PriceTier.TwentyFive, ProductIAPCurrencyPremium.fg.PackTierFourE },
-		{ PriceTier.Fifty, ProductIAPCurrencyPremium.fg.PackTierFiveE },
-		{ PriceTier.Hundred, ProductIAPCurrencyPremium.fg.PackTierSixE },
+		{ PriceTier.One, ProductIAPCurrencyPremium.Variant.PackTierOneE },
+		{ PriceTier.Two, ProductIAPCurrencyPremium.Variant.PackTierOneE },
+		{ PriceTier.Three, ProductIAPCurrencyPremium.Variant.PackTierOneE },
+		{ PriceTier.Five, ProductIAPCurrencyPremium.Variant.PackTierTwoE },
+		{ PriceTier.Ten, ProductIAPCurrencyPremium.Variant.PackTierThreeE },
+		{ PriceTier.Fifteen, ProductIAPCurrencyPremium.Variant.PackTierThreeE },
+		{ PriceTier.Twenty, ProductIAPCurrencyPremium.Variant.PackTierFourE },
+		{ PriceTier.TwentyFive, ProductIAPCurrencyPremium.Variant.PackTierFourE },
+		{ PriceTier.Fifty, ProductIAPCurrencyPremium.Variant.PackTierFiveE },
+		{ PriceTier.Hundred, ProductIAPCurrencyPremium.Variant.PackTierSixE },
 	};
 
-	private static readonly Dictionary<ProductShop.fr, string> SAVE_KEY_ADVISOR_ID = new Dictionary<ProductShop.fr, string>
+	private static readonly Dictionary<ProductShop.ProductVariantShop, string> SAVE_KEY_ADVISOR_ID = new Dictionary<ProductShop.ProductVariantShop, string>
 	{
-		{ ProductShop.fr.AdvisorOne, "ProductManager::AdvisorOneID" },
-		{ ProductShop.fr.AdvisorTwo, "ProductManager::AdvisorTwoID" },
-		{ ProductShop.fr.AdvisorThree, "ProductManager::AdvisorThreeID" },
-		{ ProductShop.fr.AdvisorFour, "ProductManager::AdvisorFourID" },
-		{ ProductShop.fr.AdvisorFive, "ProductManager::AdvisorFiveID" },
-		{ ProductShop.fr.AdvisorSix, "ProductManager::AdvisorSixID" },
+		{ ProductShop.ProductVariantShop.AdvisorOne, "ProductManager::AdvisorOneID" },
+		{ ProductShop.ProductVariantShop.AdvisorTwo, "ProductManager::AdvisorTwoID" },
+		{ ProductShop.ProductVariantShop.AdvisorThree, "ProductManager::AdvisorThreeID" },
+		{ ProductShop.ProductVariantShop.AdvisorFour, "ProductManager::AdvisorFourID" },
+		{ ProductShop.ProductVariantShop.AdvisorFive, "ProductManager::AdvisorFiveID" },
+		{ ProductShop.ProductVariantShop.AdvisorSix, "ProductManager::AdvisorSixID" },
 	};
 
-	private static readonly Dictionary<ProductShop.fr, string> SAVE_KEY_ADVISOR_TIME = new Dictionary<ProductShop.fr, string>
+	private static readonly Dictionary<ProductShop.ProductVariantShop, string> SAVE_KEY_ADVISOR_TIME = new Dictionary<ProductShop.ProductVariantShop, string>
 	{
-		{ ProductShop.fr.AdvisorOne, "ProductManager::AdvisorOneTime" },
-		{ ProductShop.fr.AdvisorTwo, "ProductManager::AdvisorTwoTime" },
-		{ ProductShop.fr.AdvisorThree, "ProductManager::AdvisorThreeTime" },
-		{ ProductShop.fr.AdvisorFour, "ProductManager::AdvisorFourTime" },
-		{ ProductShop.fr.AdvisorFive, "ProductManager::AdvisorFiveTime" },
-		{ ProductShop.fr.AdvisorSix, "ProductManager::AdvisorSixTime" },
+		{ ProductShop.ProductVariantShop.AdvisorOne, "ProductManager::AdvisorOneTime" },
+		{ ProductShop.ProductVariantShop.AdvisorTwo, "ProductManager::AdvisorTwoTime" },
+		{ ProductShop.ProductVariantShop.AdvisorThree, "ProductManager::AdvisorThreeTime" },
+		{ ProductShop.ProductVariantShop.AdvisorFour, "ProductManager::AdvisorFourTime" },
+		{ ProductShop.ProductVariantShop.AdvisorFive, "ProductManager::AdvisorFiveTime" },
+		{ ProductShop.ProductVariantShop.AdvisorSix, "ProductManager::AdvisorSixTime" },
 	};
 
 	private static readonly Dictionary<ProductTier, string> SAVE_KEY_IAP_INDEX = new Dictionary<ProductTier, string>
@@ -165,25 +165,25 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		{ ProductTier.VanillaC, 200 },
 	};
 
-	private static readonly ProductShop.fr[,] TIMED_MULTIPLIER_POOL = new ProductShop.fr[,]
+	private static readonly ProductShop.ProductVariantShop[,] TIMED_MULTIPLIER_POOL = new ProductShop.ProductVariantShop[,]
 	{
 		{
-			ProductShop.fr.TimedIncomeMultiplierOne,
-			ProductShop.fr.TimedIncomeMultiplierTwo,
-			ProductShop.fr.TimedTapMultiplierOne,
-			ProductShop.fr.TimedTapMultiplierTwo,
+			ProductShop.ProductVariantShop.TimedIncomeMultiplierOne,
+			ProductShop.ProductVariantShop.TimedIncomeMultiplierTwo,
+			ProductShop.ProductVariantShop.TimedTapMultiplierOne,
+			ProductShop.ProductVariantShop.TimedTapMultiplierTwo,
 		},
 		{
-			ProductShop.fr.TimedIncomeMultiplierThree,
-			ProductShop.fr.TimedIncomeMultiplierFour,
-			ProductShop.fr.TimedTapMultiplierThree,
-			ProductShop.fr.TimedTapMultiplierFour,
+			ProductShop.ProductVariantShop.TimedIncomeMultiplierThree,
+			ProductShop.ProductVariantShop.TimedIncomeMultiplierFour,
+			ProductShop.ProductVariantShop.TimedTapMultiplierThree,
+			ProductShop.ProductVariantShop.TimedTapMultiplierFour,
 		},
 		{
-			ProductShop.fr.TimedIncomeMultiplierFive,
-			ProductShop.fr.TimedIncomeMultiplierSix,
-			ProductShop.fr.TimedTapMultiplierFive,
-			ProductShop.fr.TimedTapMultiplierSix,
+			ProductShop.ProductVariantShop.TimedIncomeMultiplierFive,
+			ProductShop.ProductVariantShop.TimedIncomeMultiplierSix,
+			ProductShop.ProductVariantShop.TimedTapMultiplierFive,
+			ProductShop.ProductVariantShop.TimedTapMultiplierSix,
 		}
 	};
 
@@ -275,7 +275,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 			for (int iii = 0; iii < products.Count; ++iii)
 			{
 				ProductShopTimedTapMultiplier product = products[iii] as ProductShopTimedTapMultiplier;
-				if (product != null && product.IsAvailable && (product.ProductVariant == ProductShop.fr.TimedTapMultiplierFive || product.ProductVariant == ProductShop.fr.TimedTapMultiplierSix))
+				if (product != null && product.IsAvailable && (product.ProductVariant == ProductShop.ProductVariantShop.TimedTapMultiplierFive || product.ProductVariant == ProductShop.ProductVariantShop.TimedTapMultiplierSix))
 					return product;
 			}
 
@@ -429,8 +429,8 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		string[] split = abv_string.Split('|');
 		for (int iii = 0; iii < split.Length; ++iii)
 		{
-			ProductIAPCurrencyPremium.fg product_variant = ProductIAPCurrencyPremium.get_product_vairant(split[iii]);
-			if (product_variant == ProductIAPCurrencyPremium.fg.Invalid)
+			ProductIAPCurrencyPremium.Variant product_variant = ProductIAPCurrencyPremium.get_product_vairant(split[iii]);
+			if (product_variant == ProductIAPCurrencyPremium.Variant.Invalid)
 				continue;
 
 			ProductIAPCurrencyPremium product = get_product(product_variant);
@@ -445,20 +445,20 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 
 	public static double calculate_price_per_currency_premium()
 	{
-		ProductIAPCurrencyPremium product = get_product(ProductIAPCurrencyPremium.fg.One);
+		ProductIAPCurrencyPremium product = get_product(ProductIAPCurrencyPremium.Variant.One);
 		return calculate_price_per_product_iap(product);
 	}
 
-	public static AdvisorBase get_advisor(ProductShop.fr variant)
+	public static AdvisorBase get_advisor(ProductShop.ProductVariantShop variant)
 	{
 		// With no Earth advisors unlocked, no slot returns an advisor and the stored slots are
 		// left untouched.
 		if (Statistics.get_num_advisors_unlocked(LineageType.Earth) == 0)
 			return null;
 
-		if (variant < ProductShop.fr.AdvisorOne || variant > ProductShop.fr.AdvisorSix)
+		if (variant < ProductShop.ProductVariantShop.AdvisorOne || variant > ProductShop.ProductVariantShop.AdvisorSix)
 			return null; // Provides an early out from non-advisor products.
-		if (variant > ProductShop.fr.AdvisorThree && !IsDoubleAdvisorDay)
+		if (variant > ProductShop.ProductVariantShop.AdvisorThree && !IsDoubleAdvisorDay)
 			return null; // Double Advisor is only available on double advisor days.
 
 		string save_key_advisor_id = SAVE_KEY_ADVISOR_ID[variant];
@@ -480,16 +480,16 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 			AdvisorRarity advisor_type = AdvisorRarity.OneStar;
 			switch (variant)
 			{
-				case ProductShop.fr.AdvisorOne:
-				case ProductShop.fr.AdvisorFour:
+				case ProductShop.ProductVariantShop.AdvisorOne:
+				case ProductShop.ProductVariantShop.AdvisorFour:
 					advisor_type = AdvisorRarity.OneStar;
 					break;
-				case ProductShop.fr.AdvisorTwo:
-				case ProductShop.fr.AdvisorFive:
+				case ProductShop.ProductVariantShop.AdvisorTwo:
+				case ProductShop.ProductVariantShop.AdvisorFive:
 					advisor_type = AdvisorRarity.TwoStar;
 					break;
-				case ProductShop.fr.AdvisorThree:
-				case ProductShop.fr.AdvisorSix:
+				case ProductShop.ProductVariantShop.AdvisorThree:
+				case ProductShop.ProductVariantShop.AdvisorSix:
 					// Slots Three and Six pick Two Star or Three Star with equal odds on every
 					// reroll.
 					advisor_type = UnityEngine.Random.value < 0.5f ? AdvisorRarity.TwoStar : AdvisorRarity.ThreeStar;
@@ -499,11 +499,11 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 			List<AdvisorBase> shop_advisor_ignore = new List<AdvisorBase>(3);
 
 			// Re-roll Advisors (mark the old ones as ignore).
-			if (variant > ProductShop.fr.AdvisorThree)
+			if (variant > ProductShop.ProductVariantShop.AdvisorThree)
 			{
-				shop_advisor_ignore.Add(get_advisor(ProductShop.fr.AdvisorOne));
-				shop_advisor_ignore.Add(get_advisor(ProductShop.fr.AdvisorTwo));
-				shop_advisor_ignore.Add(get_advisor(ProductShop.fr.AdvisorThree));
+				shop_advisor_ignore.Add(get_advisor(ProductShop.ProductVariantShop.AdvisorOne));
+				shop_advisor_ignore.Add(get_advisor(ProductShop.ProductVariantShop.AdvisorTwo));
+				shop_advisor_ignore.Add(get_advisor(ProductShop.ProductVariantShop.AdvisorThree));
 			}
 
 			// Retrieve new advisor.
@@ -598,7 +598,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		return Math.Max(1d, Math.Min(s_max_currency_premium_conversion, Math.Ceiling(premium_cost))); // The 1.0x multiplier ALWAYS needs to be returned because this is how you buy currency soft as currency premium.
 	}
 
-	public static ProductIAPCurrencyPremium get_discounted_product(ProductIAPCurrencyPremium.fg product_variant)
+	public static ProductIAPCurrencyPremium get_discounted_product(ProductIAPCurrencyPremium.Variant product_variant)
 	{
 		ProductIAPCurrencyPremium[] products = MonoBehaviourSingletonTycoon<ProductManager>.Data.m_products_iap_currency_premium;
 		double raw_premium = 0;
@@ -707,12 +707,12 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		return usd;
 	}
 
-	public static ProductStandardPlayerResource get_product(PlayerResourceType player_resource_type, ProductStandardPlayerResource.fs variant)
+	public static ProductStandardPlayerResource get_product(PlayerResourceType player_resource_type, ProductStandardPlayerResource.Variant variant)
 	{
 		return Array.Find(MonoBehaviourSingletonTycoon<ProductManager>.Data.m_products_standard_player_resource, x => x.Delta.PlayerResourceType == player_resource_type && x.ProductVariant == variant);
 	}
 
-	public static ProductIAPCurrencyPremium get_product(ProductIAPCurrencyPremium.fg variant)
+	public static ProductIAPCurrencyPremium get_product(ProductIAPCurrencyPremium.Variant variant)
 	{
 		return Array.Find(MonoBehaviourSingletonTycoon<ProductManager>.Data.m_products_iap_currency_premium, x => x.ProductVariant == variant);
 	}
@@ -725,17 +725,17 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		return Array.Find(MonoBehaviourSingletonTycoon<ProductManager>.Data.m_products_iap_currency_premium, x => x.Offer != null && x.Offer.OfferID == offer.OfferID);
 	}
 
-	public static ProductIAPSubscription get_product(ProductIAPSubscription.fi variant)
+	public static ProductIAPSubscription get_product(ProductIAPSubscription.Variant variant)
 	{
 		return Array.Find(MonoBehaviourSingletonTycoon<ProductManager>.Data.m_products_iap_subscription, x => x.ProductVariant == variant);
 	}
 
-	public static ProductShop get_product(ProductShop.fr variant)
+	public static ProductShop get_product(ProductShop.ProductVariantShop variant)
 	{
 		return Array.Find(MonoBehaviourSingletonTycoon<ProductManager>.Data.m_products_shop, x => x.ProductVariant == variant);
 	}
 
-	public static ProductVideo get_product(ProductVideo.ft variant)
+	public static ProductVideo get_product(ProductVideo.Variant variant)
 	{
 		return Array.Find(MonoBehaviourSingletonTycoon<ProductManager>.Data.m_products_video, x => x.ProductVariant == variant);
 	}
@@ -748,7 +748,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	public static ProductIAPCurrencyPremium get_product_festival(PriceTier price_tier) { return get_product(PRODUCT_VARIANTS_FESTIVAL[price_tier]); }
 	public static ProductIAPCurrencyPremium get_product_gold_empire(PriceTier price_tier) { return get_product(PRODUCT_VARIANTS_GOLD_EMPIRE[price_tier]); }
 
-	public static ProductIAPCurrencyPremium get_random_interstitial_product(ProductIAPCurrencyPremium.fg[] variants)
+	public static ProductIAPCurrencyPremium get_random_interstitial_product(ProductIAPCurrencyPremium.Variant[] variants)
 	{
 		List<ProductIAPCurrencyPremiumVariantWeight> variants_weighted_list = new List<ProductIAPCurrencyPremiumVariantWeight>();
 		for (int iii = 0; iii < variants.Length; ++iii)
@@ -770,7 +770,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		return selected_variant.Product;
 	}
 
-	public static int get_total_weight(ProductIAPCurrencyPremium.fg[] variants) // Quick calculation so we do not need to construct an entire weighted list for checks that we only need the weights from.
+	public static int get_total_weight(ProductIAPCurrencyPremium.Variant[] variants) // Quick calculation so we do not need to construct an entire weighted list for checks that we only need the weights from.
 	{
 		int total_weight = 0;
 		for (int iii = 0; iii < variants.Length; ++iii)
@@ -822,7 +822,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		ProductShop[] products = MonoBehaviourSingletonTycoon<ProductManager>.Data.m_products_shop;
 		for (int iii = 0; iii < products.Length; ++iii)
 		{
-			if (products[iii].ProductVariant >= ProductShop.fr.AdvisorOne && products[iii].ProductVariant <= ProductShop.fr.AdvisorSix)
+			if (products[iii].ProductVariant >= ProductShop.ProductVariantShop.AdvisorOne && products[iii].ProductVariant <= ProductShop.ProductVariantShop.AdvisorSix)
 			{
 				ProductShopAdvisor product = products[iii] as ProductShopAdvisor;
 				if (product != null && product.Advisor == advisor)
@@ -833,25 +833,25 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		return false;
 	}
 
-	public static bool is_product_festival(ProductIAPCurrencyPremium.fg product_variant)
+	public static bool is_product_festival(ProductIAPCurrencyPremium.Variant product_variant)
 	{
 		switch (product_variant)
 		{
-			case ProductIAPCurrencyPremium.fg.PackTierOneX: // Intentional fall-through.
-			case ProductIAPCurrencyPremium.fg.PackTierTwoX: // Intentional fall-through.
-			case ProductIAPCurrencyPremium.fg.PackTierThreeX: // Intentional fall-through.
-			case ProductIAPCurrencyPremium.fg.PackTierFourX: // Intentional fall-through.
-			case ProductIAPCurrencyPremium.fg.PackTierSixL: return true;
+			case ProductIAPCurrencyPremium.Variant.PackTierOneX: // Intentional fall-through.
+			case ProductIAPCurrencyPremium.Variant.PackTierTwoX: // Intentional fall-through.
+			case ProductIAPCurrencyPremium.Variant.PackTierThreeX: // Intentional fall-through.
+			case ProductIAPCurrencyPremium.Variant.PackTierFourX: // Intentional fall-through.
+			case ProductIAPCurrencyPremium.Variant.PackTierSixL: return true;
 		}
 
-		foreach (KeyValuePair<PriceTier, ProductIAPCurrencyPremium.fg> kvp in PRODUCT_VARIANTS_FESTIVAL)
+		foreach (KeyValuePair<PriceTier, ProductIAPCurrencyPremium.Variant> kvp in PRODUCT_VARIANTS_FESTIVAL)
 			if (kvp.Value == product_variant)
 				return true;
 
 		return false;
 	}
 
-	public static bool is_product_fortune_wheel(ProductIAPCurrencyPremium.fg product_variant)
+	public static bool is_product_fortune_wheel(ProductIAPCurrencyPremium.Variant product_variant)
 	{
 		for (int iii = 0; iii < PRODUCT_VARIANTS_FORTUNE_WHEEL.Count; ++iii)
 		{
@@ -862,18 +862,18 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		return false;
 	}
 
-	public static bool is_product_gold_empire(ProductIAPCurrencyPremium.fg product_variant)
+	public static bool is_product_gold_empire(ProductIAPCurrencyPremium.Variant product_variant)
 	{
-		foreach (KeyValuePair<PriceTier, ProductIAPCurrencyPremium.fg> kvp in PRODUCT_VARIANTS_GOLD_EMPIRE)
+		foreach (KeyValuePair<PriceTier, ProductIAPCurrencyPremium.Variant> kvp in PRODUCT_VARIANTS_GOLD_EMPIRE)
 			if (kvp.Value == product_variant)
 				return true;
 
 		return false;
 	}
 
-	public static bool is_starter_pack(ProductIAPCurrencyPremium.fg product_variant) { return product_variant >= ProductIAPCurrencyPremium.fg.StarterPackOne && product_variant <= ProductIAPCurrencyPremium.fg.StarterPackTwoPriceB; }
-	public static bool is_vanilla(ProductIAPCurrencyPremium.fg product_variant) { return product_variant < ProductIAPCurrencyPremium.fg.PackTierOneA; }
-	public static bool is_vanilla_discount(ProductIAPCurrencyPremium.fg product_variant) { return product_variant >= ProductIAPCurrencyPremium.fg.PackTierSevenD && product_variant < ProductIAPCurrencyPremium.fg.PackTierOneA; }
+	public static bool is_starter_pack(ProductIAPCurrencyPremium.Variant product_variant) { return product_variant >= ProductIAPCurrencyPremium.Variant.StarterPackOnePriceA && product_variant <= ProductIAPCurrencyPremium.Variant.StarterPackNinePriceD; }
+	public static bool is_vanilla(ProductIAPCurrencyPremium.Variant product_variant) { return product_variant < ProductIAPCurrencyPremium.Variant.PackTierOneA; }
+	public static bool is_vanilla_discount(ProductIAPCurrencyPremium.Variant product_variant) { return product_variant >= ProductIAPCurrencyPremium.Variant.DiscountThree && product_variant < ProductIAPCurrencyPremium.Variant.StarterPackOnePriceA; }
 
 	public static void localize_strings()
 	{
@@ -939,12 +939,12 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	[Conditional("UNITY_EDITOR"), Conditional("DEBUG")]
 	public static void debug_reroll_shop_advisors_early(double seconds)
 	{
-		SaveSystem.set_double(SAVE_KEY_ADVISOR_TIME[ProductShop.fr.AdvisorOne], Main.CurrentTime + seconds);
-		SaveSystem.set_double(SAVE_KEY_ADVISOR_TIME[ProductShop.fr.AdvisorTwo], Main.CurrentTime + seconds);
-		SaveSystem.set_double(SAVE_KEY_ADVISOR_TIME[ProductShop.fr.AdvisorThree], Main.CurrentTime + seconds);
-		SaveSystem.set_double(SAVE_KEY_ADVISOR_TIME[ProductShop.fr.AdvisorFour], Main.CurrentTime + seconds);
-		SaveSystem.set_double(SAVE_KEY_ADVISOR_TIME[ProductShop.fr.AdvisorFive], Main.CurrentTime + seconds);
-		SaveSystem.set_double(SAVE_KEY_ADVISOR_TIME[ProductShop.fr.AdvisorSix], Main.CurrentTime + seconds);
+		SaveSystem.set_double(SAVE_KEY_ADVISOR_TIME[ProductShop.ProductVariantShop.AdvisorOne], Main.CurrentTime + seconds);
+		SaveSystem.set_double(SAVE_KEY_ADVISOR_TIME[ProductShop.ProductVariantShop.AdvisorTwo], Main.CurrentTime + seconds);
+		SaveSystem.set_double(SAVE_KEY_ADVISOR_TIME[ProductShop.ProductVariantShop.AdvisorThree], Main.CurrentTime + seconds);
+		SaveSystem.set_double(SAVE_KEY_ADVISOR_TIME[ProductShop.ProductVariantShop.AdvisorFour], Main.CurrentTime + seconds);
+		SaveSystem.set_double(SAVE_KEY_ADVISOR_TIME[ProductShop.ProductVariantShop.AdvisorFive], Main.CurrentTime + seconds);
+		SaveSystem.set_double(SAVE_KEY_ADVISOR_TIME[ProductShop.ProductVariantShop.AdvisorSix], Main.CurrentTime + seconds);
 	}
 
 	[Conditional("DEBUG"), Conditional("UNITY_EDITOR")]
@@ -982,14 +982,14 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 
 	private static void build_product_dictionary()
 	{
-		List<ProductIAPCurrencyPremium.fg> banner_placements = new List<ProductIAPCurrencyPremium.fg>(6);
+		List<ProductIAPCurrencyPremium.Variant> banner_placements = new List<ProductIAPCurrencyPremium.Variant>(6);
 		if (!string.IsNullOrEmpty(((ABVariable<string>)ABVariables.SHOP_MOST_POPULAR_BANNER_PLACEMENT).Value))
 		{
 			string[] variant_names = ((ABVariable<string>)ABVariables.SHOP_MOST_POPULAR_BANNER_PLACEMENT).Value.Split('|');
 			for (int iii = 0; iii < variant_names.Length; ++iii)
 			{
-				ProductIAPCurrencyPremium.fg product_variant = ProductIAPCurrencyPremium.get_product_vairant(variant_names[iii]);
-				if (product_variant != ProductIAPCurrencyPremium.fg.Invalid)
+				ProductIAPCurrencyPremium.Variant product_variant = ProductIAPCurrencyPremium.get_product_vairant(variant_names[iii]);
+				if (product_variant != ProductIAPCurrencyPremium.Variant.Invalid)
 					banner_placements.add_unique(product_variant);
 			}
 		}
@@ -1027,8 +1027,8 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 			string[] variant_names = package_order_string.Split('|');
 			for (int jjj = 0; jjj < variant_names.Length; ++jjj)
 			{
-				ProductIAPCurrencyPremium.fg product_variant = ProductIAPCurrencyPremium.get_product_vairant(variant_names[jjj]);
-				if (product_variant == ProductIAPCurrencyPremium.fg.Invalid)
+				ProductIAPCurrencyPremium.Variant product_variant = ProductIAPCurrencyPremium.get_product_vairant(variant_names[jjj]);
+				if (product_variant == ProductIAPCurrencyPremium.Variant.Invalid)
 					continue;
 
 				ProductIAPCurrencyPremium product = get_product(product_variant);
@@ -1784,14 +1784,14 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		string abv_string = "StarterPackTwoPriceA|StarterPackTwoPriceB";
 		List<ProductIAPCurrencyPremium> product_list = build_list_product_iap_currency_premium(abv_string);
 		Unit.test(product_list.Count == 2);
-		Unit.test(product_list[0].ProductVariant == ProductIAPCurrencyPremium.fg.StarterPackTwoPriceA);
-		Unit.test(product_list[1].ProductVariant == ProductIAPCurrencyPremium.fg.StarterPackTwoPriceB);
+		Unit.test(product_list[0].ProductVariant == ProductIAPCurrencyPremium.Variant.StarterPackTwoPriceA);
+		Unit.test(product_list[1].ProductVariant == ProductIAPCurrencyPremium.Variant.StarterPackTwoPriceB);
 		return true;
 	}
 
 	private static bool unit_test_calculate_price_per_currency_premium()
 	{
-		ProductIAPCurrencyPremium product = ProductManager.get_product(ProductIAPCurrencyPremium.fg.One);
+		ProductIAPCurrencyPremium product = ProductManager.get_product(ProductIAPCurrencyPremium.Variant.One);
 		Unit.test(product != null);
 		double soft = product.get_amount(PlayerResourceType.CurrencyPremium, true, true);
 		Unit.test((soft > 0d));
@@ -1807,14 +1807,14 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 
 	private static bool unit_test_get_advisor()
 	{
-		Unit.test(global::ProductManager.get_advisor(ProductShop.fr.AdvisorOne) == null); // We should have no advisors unlocked.
-		Unit.test(global::ProductManager.get_advisor(ProductShop.fr.CrateKeyOne) == null); // This product should never return an advisor.
-		Unit.test(!(global::ProductManager.get_advisor(ProductShop.fr.AdvisorFour) == null) == IsDoubleAdvisorDay); // Double advisors are only available on double advisor days.
-		Unit.test(!(global::ProductManager.get_advisor(ProductShop.fr.AdvisorFour) == null) == IsDoubleAdvisorDay);
+		Unit.test(global::ProductManager.get_advisor(ProductShop.ProductVariantShop.AdvisorOne) == null); // We should have no advisors unlocked.
+		Unit.test(global::ProductManager.get_advisor(ProductShop.ProductVariantShop.CrateKeyOne) == null); // This product should never return an advisor.
+		Unit.test(!(global::ProductManager.get_advisor(ProductShop.ProductVariantShop.AdvisorFour) == null) == IsDoubleAdvisorDay); // Double advisors are only available on double advisor days.
+		Unit.test(!(global::ProductManager.get_advisor(ProductShop.ProductVariantShop.AdvisorFour) == null) == IsDoubleAdvisorDay);
 
-		Unit.test(!(global::ProductManager.get_advisor(ProductShop.fr.AdvisorOne) == null));
-		Unit.test(!(global::ProductManager.get_advisor(ProductShop.fr.AdvisorTwo) == null));
-		Unit.test(!(global::ProductManager.get_advisor(ProductShop.fr.AdvisorThree) == null));
+		Unit.test(!(global::ProductManager.get_advisor(ProductShop.ProductVariantShop.AdvisorOne) == null));
+		Unit.test(!(global::ProductManager.get_advisor(ProductShop.ProductVariantShop.AdvisorTwo) == null));
+		Unit.test(!(global::ProductManager.get_advisor(ProductShop.ProductVariantShop.AdvisorThree) == null));
 		return true;
 	}
 
@@ -1864,7 +1864,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		bool value_tested = false;
 		for (int iii = 1; iii < EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT.Length; ++iii)
 		{
-			ProductIAPCurrencyPremium.fg variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
+			ProductIAPCurrencyPremium.Variant variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
 			ProductIAPCurrencyPremium product = get_product(variant);
 			if (product == null)
 				continue;
@@ -1949,14 +1949,14 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	private static bool unit_test_get_product()
 	{
 		Unit.test(ProductManager.get_product(string.Empty) == null);
-		ProductCurrencyGoldEmpire product = ProductManager.get_product(global::PlayerResourceType.CurrencyGoldEmpire, ProductStandardPlayerResource.fs.GoldEmpireSoft) as ProductCurrencyGoldEmpire;
+		ProductCurrencyGoldEmpire product = ProductManager.get_product(global::PlayerResourceType.CurrencyGoldEmpire, ProductStandardPlayerResource.Variant.GoldEmpireSoft) as ProductCurrencyGoldEmpire;
 		Unit.test(product != null);
-		Unit.test(product.ProductVariant == ProductStandardPlayerResource.fs.GoldEmpireSoft);
+		Unit.test(product.ProductVariant == ProductStandardPlayerResource.Variant.GoldEmpireSoft);
 		Unit.test(ProductManager.get_product(product.SaveKeyBase) == product);
 
 		for (int iii = 0; iii < EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT.Length; ++iii)
 		{
-			ProductIAPCurrencyPremium.fg product_variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
+			ProductIAPCurrencyPremium.Variant product_variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
 			ProductIAPCurrencyPremium product_iap_currency_premium = ProductManager.get_product(product_variant);
 			if (product_iap_currency_premium != null)
 				Unit.test(product_iap_currency_premium.ProductVariant == product_variant);
@@ -1964,7 +1964,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 
 		for (int iii = 0; iii < EnumList.PRODUCT_IAP_SUBSCRIPTION_VARIANT.Length; ++iii)
 		{
-			ProductIAPSubscription.fi product_variant = EnumList.PRODUCT_IAP_SUBSCRIPTION_VARIANT[iii];
+			ProductIAPSubscription.Variant product_variant = EnumList.PRODUCT_IAP_SUBSCRIPTION_VARIANT[iii];
 			ProductIAPSubscription product_iap_subscription = ProductManager.get_product(product_variant);
 			if (product_iap_subscription != null)
 				Unit.test(product_iap_subscription.ProductVariant == product_variant);
@@ -1972,7 +1972,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 
 		for (int iii = 0; iii < EnumList.PRODUCT_SHOP_VARIANT.Length; ++iii)
 		{
-			ProductShop.fr product_variant = EnumList.PRODUCT_SHOP_VARIANT[iii];
+			ProductShop.ProductVariantShop product_variant = EnumList.PRODUCT_SHOP_VARIANT[iii];
 			ProductShop product_shop = ProductManager.get_product(product_variant);
 			if (product_shop != null)
 				Unit.test(product_shop.ProductVariant == product_variant);
@@ -2022,11 +2022,11 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 
 	private static bool unit_test_get_random_interstitial_product()
 	{
-		ProductIAPCurrencyPremium.fg[] variants = new ProductIAPCurrencyPremium.fg[] { ProductIAPCurrencyPremium.fg.PackTierOneM, ProductIAPCurrencyPremium.fg.PackTierTwoM };
+		ProductIAPCurrencyPremium.Variant[] variants = new ProductIAPCurrencyPremium.Variant[] { ProductIAPCurrencyPremium.Variant.PackTierOneM, ProductIAPCurrencyPremium.Variant.PackTierTwoM };
 		for (int iii = 0; iii < 10000; ++iii)
 		{
 			ProductIAPCurrencyPremium product = get_random_interstitial_product(variants);
-			Unit.test(product.ProductVariant == ProductIAPCurrencyPremium.fg.PackTierOneM);
+			Unit.test(product.ProductVariant == ProductIAPCurrencyPremium.Variant.PackTierOneM);
 		}
 
 		return true;
@@ -2057,7 +2057,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	{
 		for (int iii = 0; iii < EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT.Length; ++iii)
 		{
-			ProductIAPCurrencyPremium.fg variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
+			ProductIAPCurrencyPremium.Variant variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
 			Unit.test(global::ProductManager.is_starter_pack(variant) == global::EnumCache.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[variant].Contains("Starter"));
 		}
 
@@ -2068,7 +2068,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	{
 		for (int iii = 0; iii < EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT.Length; ++iii)
 		{
-			ProductIAPCurrencyPremium.fg variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
+			ProductIAPCurrencyPremium.Variant variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
 			Unit.test(!(global::ProductManager.is_vanilla(variant) == global::EnumCache.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[variant].Contains("Pack")));
 		}
 
@@ -2079,7 +2079,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	{
 		for (int iii = 0; iii < EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT.Length; ++iii)
 		{
-			ProductIAPCurrencyPremium.fg variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
+			ProductIAPCurrencyPremium.Variant variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
 			Unit.test(!(global::ProductManager.is_vanilla(variant) == global::EnumCache.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[variant].Contains("Pack")));
 			Unit.test(global::ProductManager.is_vanilla_discount(variant) == global::EnumCache.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[variant].Contains("Discount"));
 		}
@@ -2091,13 +2091,13 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	{
 		for (int iii = 0; iii < EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT.Length; ++iii)
 		{
-			ProductIAPCurrencyPremium.fg variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
-			if (variant == ProductIAPCurrencyPremium.fg.PackTierSixL || variant == ProductIAPCurrencyPremium.fg.PackTierOneX || variant == ProductIAPCurrencyPremium.fg.PackTierTwoX || variant == ProductIAPCurrencyPremium.fg.PackTierThreeX || variant == ProductIAPCurrencyPremium.fg.PackTierFourX)
+			ProductIAPCurrencyPremium.Variant variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
+			if (variant == ProductIAPCurrencyPremium.Variant.PackTierSixL || variant == ProductIAPCurrencyPremium.Variant.PackTierOneX || variant == ProductIAPCurrencyPremium.Variant.PackTierTwoX || variant == ProductIAPCurrencyPremium.Variant.PackTierThreeX || variant == ProductIAPCurrencyPremium.Variant.PackTierFourX)
 				Unit.test(global::ProductManager.is_product_festival(variant));
 			else
 			{
 				bool variant_found = false;
-				foreach (KeyValuePair<PriceTier, ProductIAPCurrencyPremium.fg> kvp in PRODUCT_VARIANTS_FESTIVAL)
+				foreach (KeyValuePair<PriceTier, ProductIAPCurrencyPremium.Variant> kvp in PRODUCT_VARIANTS_FESTIVAL)
 				{
 					if (kvp.Value == variant)
 					{
@@ -2117,7 +2117,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	{
 		for (int iii = 0; iii < EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT.Length; ++iii)
 		{
-			ProductIAPCurrencyPremium.fg variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
+			ProductIAPCurrencyPremium.Variant variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
 			Unit.test(global::ProductManager.is_product_fortune_wheel(variant) == PRODUCT_VARIANTS_FORTUNE_WHEEL.Contains(variant));
 		}
 
@@ -2126,11 +2126,11 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 
 	private static bool unit_test_is_product_gold_empire()
 	{
-		List<ProductIAPCurrencyPremium.fg> gold_empire_keys = PRODUCT_VARIANTS_GOLD_EMPIRE.Values.ToList<ProductIAPCurrencyPremium.fg>();
+		List<ProductIAPCurrencyPremium.Variant> gold_empire_keys = PRODUCT_VARIANTS_GOLD_EMPIRE.Values.ToList<ProductIAPCurrencyPremium.Variant>();
 
 		for (int iii = 0; iii < EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT.Length; ++iii)
 		{
-			ProductIAPCurrencyPremium.fg variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
+			ProductIAPCurrencyPremium.Variant variant = EnumList.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[iii];
 			Unit.test(global::ProductManager.is_product_gold_empire(variant) == gold_empire_keys.Contains(variant));
 		}
 		return true;
@@ -2220,13 +2220,13 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		build_vanilla_c();
 
 		Unit.test(product_list.is_null_or_empty<ProductIAPCurrencyPremium>());
-		ProductCoupon.start(ProductIAPCurrencyPremium.fg.Four, global::CouponType.Discount, global::CouponSource.Debug); // Four is generic and will always exist in all unit test save files.
+		ProductCoupon.start(ProductIAPCurrencyPremium.Variant.Four, global::CouponType.Discount, global::CouponSource.Debug); // Four is generic and will always exist in all unit test save files.
 
 		build_vanilla_c();
 		Unit.test(!product_list.is_null_or_empty<ProductIAPCurrencyPremium>());
 		for (int iii = 0; iii < product_list.Count; ++iii)
 		{
-			ProductIAPCurrencyPremium.fg variant = product_list[iii].ProductVariant;
+			ProductIAPCurrencyPremium.Variant variant = product_list[iii].ProductVariant;
 			Unit.test(global::ProductManager.is_vanilla_discount(variant) == EnumCache.PRODUCT_IAP_CURRENCY_PREMIUM_VARIANT[variant].EndsWith("Four"));
 		}
 

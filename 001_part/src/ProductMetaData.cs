@@ -8,9 +8,9 @@ public class ProductMetaData
         Product = product;
         CouponType = coupon_type;
         UIShowSource = source;
-        // Premium currency amount from the product, doubled only for a DoubleAmount coupon; for
+        // Premium currency amount from the product, doubled only for a BOGO coupon; for
         // example a 100 pack with that coupon records 200.
-        Amount = product.get_amount(PlayerResourceType.CurrencyPremium, true, true) * (CouponType == CouponType.DoubleAmount ? 2d : 1d);
+        Amount = product.get_amount(PlayerResourceType.CurrencyPremium, true, true) * (CouponType == CouponType.BOGO ? 2d : 1d);
     }
 
     public ProductIAP Product { get; private set; }

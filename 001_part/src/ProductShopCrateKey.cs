@@ -30,7 +30,7 @@ public class ProductShopCrateKey : ProductShop
 
 	public override LineageType LineageType{ get{return LineageType.Invalid;} }
 
-	public override PlayerResourceChangeData Price
+	public override PlayerResourceDelta Price
 	{
 		get
 		{
@@ -45,7 +45,7 @@ public class ProductShopCrateKey : ProductShop
 				price = ABVariables.SHOP_CRATE_KEY_PRICE[index].Value;
 			}
 			
-			return new PlayerResourceChangeData(PlayerResourceType.CurrencyPremium, price);
+			return new PlayerResourceDelta(PlayerResourceType.CurrencyPremium, price);
 		}
 	}
 
@@ -91,10 +91,10 @@ public class ProductShopCrateKey : ProductShop
 	//===============================
 	// interface
 	//===============================
-	public override void finalize_purchase(ProductSource source, bool is_gift = false)
+	public override void finalize_purchase(ProductSource source, bool is_gift = false, bool is_video_purchase = false)
 	{
 		// deduct price - gifting takes care of price deduction in ProductBase
-		if(!finalize_purchase_price(source, is_gift))
+		if(!finalize_purchase_price(source, is_gift, is_video_purchase))
 		{
 			// Nothing is granted if the price could not be taken.
 			return;
@@ -108,7 +108,7 @@ public class ProductShopCrateKey : ProductShop
 		}
 
 		// call base last
-		base.finalize_purchase(source, is_gift);
+		base.finalize_purchase(source, is_gift, is_video_purchase);
 	}
 
 	public override void localize_strings()

@@ -15,8 +15,8 @@ public class ProductVideo :
     }
 
   public RewardPlayerResource Reward {
-    // A new, non-unique reward with no tier is built on every read.
-    get { return new RewardPlayerResource(m_player_resource_delta, m_reward_source, TierType.None, is_unique: false); }
+    // A new reward with no tier is built on every read.
+    get { return new RewardPlayerResource(m_player_resource_delta, m_reward_source, TierType.None); }
     }
 
   public override string get_variant() {

@@ -1845,18 +1845,18 @@ public class ProfitBoostManager : MonoBehaviourSingletonTycoon<ProfitBoostManage
 
         // Qualifying IAP while bonus is active
         ProfitBoostBonus = s_bonuses.first();
-        var product_empire_iap = ProductManager.get_product(ProductIAPCurrencyPremium.Type.One);
+        var product_empire_iap = ProductManager.get_product(ProductIAPCurrencyPremium.Variant.One);
         on_product_purchased_listener(product_empire_iap, ProductSource.UnitTest);
         Unit.test(TimeBonusAvailable == 1);
 
         // Does not cause reset if purchased but not qualified IAP
         ProfitBoostBonus = null;
-        var product_empire_soft = ProductManager.get_product(PlayerResourceType.CurrencyGoldEmpire, ProductStandardPlayerResource.Type.GoldEmpireSoft);
+        var product_empire_soft = ProductManager.get_product(PlayerResourceType.CurrencyGoldEmpire, ProductStandardPlayerResource.Variant.GoldEmpireSoft);
         on_product_purchased_listener(product_empire_soft, ProductSource.UnitTest);
         Unit.test(TimeBonusAvailable == 1);
 
         ProfitBoostBonus = null;
-        product_empire_iap = ProductManager.get_product(ProductIAPCurrencyPremium.Type.One);
+        product_empire_iap = ProductManager.get_product(ProductIAPCurrencyPremium.Variant.One);
         on_product_purchased_listener(product_empire_iap, ProductSource.UnitTest);
         Unit.test(TimeBonusAvailable > Main.CurrentTime + 24 * 60 * 60);
 

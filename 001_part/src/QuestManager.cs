@@ -2070,7 +2070,7 @@ public class QuestManager : MonoBehaviourSingletonTycoon<QuestManager>
         }
 
         // Marks how the quest was finished, so that currency is left out of the next quest crate.
-        if(quest.QuestCompletionType == QuestCompletionType.PremiumCurrency)
+        if(quest.QuestCompletionType == QuestCompletionType.CurrencyPremium)
         {
             UsedCurrencyPremium = true;
         }

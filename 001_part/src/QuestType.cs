@@ -44,5 +44,7 @@ public enum QuestType
 	TapCurrencyGoldEmpire		= 165,
 	TapHouse					= 166,
 	TournamentEnroll			= 180,
-	UpgradeFranchise			= 200
+	UpgradeFranchise			= 200,
+	InviteFriends				= 220,
+	SendGifts					= 221
 }

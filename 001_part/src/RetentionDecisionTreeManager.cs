@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using SmartLocalization;
 
 /// <summary>
 /// Builds a per-level retention tree from A/B strings and pulls at most one unpulled lever on each

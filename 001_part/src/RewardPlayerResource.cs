@@ -324,7 +324,7 @@ public class RewardPlayerResource : RewardBase
 	{
 		var perk_type = PerkBase.get_perk_type(source, m_player_resource_type);
 		
-        var bonus = AdvisorManager.get_total_value(perk_type, KingdomManager.ActiveLineage, KingdomType.Invalid, advisor_tier_type: tier_type);
+        var bonus = AdvisorManager.get_total_value(perk_type, KingdomManager.ActiveLineage, KingdomType.Invalid, tier_type: tier_type);
         
         // A bonus above 1 is treated as a multiplier and a fraction as an added share. For
         // example, 2 turns 100 into 200 and 0.25 turns 100 into 125. A bonus of exactly 1 or less

@@ -477,7 +477,7 @@ public class ScreenAdvisorGachaSpin : ScreenScrollable
 		this.m_state.SpinAgain = spin_again;
 		// PriceStatus records whether the player could afford the next spin at the moment they
 		// chose.
-		this.m_state.PriceStatus = PlayerResourceManager.has_amount(this.m_product.Price) ? PriceStatus.Success : PriceStatus.Failure;
+		this.m_state.PriceStatus = PlayerResourceManager.has_amount(this.m_product.Price) ? PriceStatus.Affordable : PriceStatus.NotAffordable;
 		
 		if (ScreenAdvisorGachaSpin.on_gacha_user_choice_event != null)
 		{

@@ -26,7 +26,7 @@ public class ScreenFacebookRequest : ScreenFacebookScrollable
 		// resource type before base.show fetches data.
 		if (args.Length > 0)
 		{
-			invoke_show(GameHelperTycoon.get_enum<PlayerResourceType>(args), args);
+			invoke_show(GameHelperTycoon.get_enum<PlayerResourceType>(args, PlayerResourceType.Invalid), args);
 		}
 		else
 		{

@@ -140,7 +140,7 @@ public class ScreenFestivalObjectives : ScreenScrollable
         m_seconds = FestivalManager.SecondsRemaining;
 
         // Set the timer to red in the last 2 days.
-        UIHelper.set_timer_color(m_label_timer, m_seconds < Common.SECONDS_PER_DAY * 2);
+        UIHelper.set_timer_color(m_label_timer, m_seconds < GameHelper.SECONDS_PER_DAY * 2);
     }
     
     protected override void on_timer_changed()

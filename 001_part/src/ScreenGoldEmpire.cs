@@ -136,6 +136,17 @@ public partial class ScreenGoldEmpire : ScreenScrollable
         m_seconds = VideoEventManager.SecondsRemaining;
     }
 
+	/// <summary>
+	/// Shows the gold empire video event and how many of its videos remain.
+	/// </summary>
+	private void refresh_video_event()
+	{
+		NGUITools.SetActive(m_display_video_event, VideoEventManager.is_active(VideoEventType.GoldEmpire));
+		NGUITools.SetActive(m_display_video_event_max, VideoEventManager.NumVideosRemaining == 0);
+		UIHelper.set_loc(m_label_video_event, "PHRASE_VIDEOS_REMAINING",
+			VideoEventManager.NumVideosRemaining, VideoEventManager.NumVideosRemaining + VideoEventManager.NumVideosWatched);
+	}
+
 	#endregion
 	#region Events Handlers
 	

@@ -453,7 +453,7 @@ public class ScreenManager : MonoBehaviourSingletonTycoon<ScreenManager> {
 
 	static void on_game_notification_processed_listener(GameNotificationBase notification) {
 		if (notification is GameNotificationProductCouponExpiringA || notification is GameNotificationProductCouponExpiringB) {
-			ScreenManager.show<ScreenShop>(ProductIAPCurrencyPremium.fg.One, UIShowSource.GameNotificaion);
+			ScreenManager.show<ScreenShop>(ProductIAPCurrencyPremium.Variant.One, UIShowSource.GameNotificaion);
 		}
 	}
 

@@ -195,7 +195,7 @@ public class ScreenMenu : ScreenBase {
         NGUITools.SetActive(m_display_google_play, !Platforms.IsAmazon && !Platforms.IsiOS);
         NGUITools.SetActive(m_display_ios, Platforms.IsiOS);
         NGUITools.SetActive(m_display_reward_crates_lock, !is_reward_crates_available);
-        NGUITools.SetActive(m_display_tapjoy, ABVariables.TAPJOY_SHOW_IN_MENU.Value);
+        NGUITools.SetActive(m_display_tapjoy, ABVariables.OFFER_WALL_SHOW_IN_MENU.Value);
 
         var is_video_event_active = VideoEventManager.FeatureState == FeatureState.Active;
         NGUITools.SetActive(m_display_video_event_fortune_wheel, is_video_event_active && VideoEventManager.ActiveVideoEvent == VideoEventType.FortuneWheel);

@@ -189,7 +189,7 @@ public class ScreenPrestige : ScreenScrollable {
 	}
 
 	public override void on_watch_video_click() {
-		VideoEvent video = VideoEventManager.ActiveVideoEvent;
+		VideoEventType video = VideoEventManager.ActiveVideoEvent;
 
 		// The video is offered only while the prestige video event is active for this lineage and
 		// a video is available.
@@ -575,6 +575,16 @@ public class ScreenPrestige : ScreenScrollable {
 
 			show_currency_prestige_flyoffs();
 		}
+	}
+
+	/// <summary>
+	/// Shows this lineage's prestige video event and how many of its videos remain.
+	/// </summary>
+	private void refresh_video_event() {
+		NGUITools.SetActive(m_display_video_event, VideoEventManager.is_prestige_active(m_lineage_type));
+		NGUITools.SetActive(m_display_video_event_max, VideoEventManager.NumVideosRemaining == 0);
+		UIHelper.set_loc(m_label_video_event, "PHRASE_VIDEOS_REMAINING",
+			VideoEventManager.NumVideosRemaining, VideoEventManager.NumVideosRemaining + VideoEventManager.NumVideosWatched);
 	}
 
 	private void on_video_event_state_changed_listener() {

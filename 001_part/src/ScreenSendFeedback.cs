@@ -188,8 +188,8 @@ public class ScreenSendFeedback : ScreenBase
         SaveSystem.save_game_state(ScreenSendFeedback.FILE_NAME_GAME_SAVE);
 
         // Save AB Variables.
-        this.save_ab_variables(m_file_path_abv, ABTestManager.VariableValueType.Value);
-        this.save_ab_variables(m_file_path_abv_cached, ABTestManager.VariableValueType.Default);
+        this.save_ab_variables(m_file_path_abv, ABTestManager.VariableValueType.Local);
+        this.save_ab_variables(m_file_path_abv_cached, ABTestManager.VariableValueType.CodeDefault);
 
         // Show / hide certain display items.
         NGUITools.SetActive(m_button_developer, DebugManager.IsDeveloperDevice);
@@ -270,7 +270,7 @@ public class ScreenSendFeedback : ScreenBase
         StringBuilder sb = new StringBuilder(1024);
         sb.AppendLine("Currency Premium History:");
 
-        List<string> currency_premium_history = PlayerResourceManager.fetch_currency_premium_history();
+        string[] currency_premium_history = PlayerResourceManager.fetch_currency_premium_history();
         foreach (string c in currency_premium_history)
         {
             if (!string.IsNullOrEmpty(c))
@@ -288,7 +288,7 @@ public class ScreenSendFeedback : ScreenBase
         StringBuilder sb = new StringBuilder(1024);
         sb.AppendLine("Product Purchase History:");
         
-        List<string> product_history = ProductManager.PurchaseHistoryReceipts;
+        string[] product_history = ProductManager.PurchaseHistoryReceipts;
         foreach (string c in product_history)
         {
             if (!string.IsNullOrEmpty(c))

@@ -46,12 +46,12 @@ public class ScreenShop : ScreenScrollable
     private List<IPoolResource> m_widgets_scrollable = new List<IPoolResource>(6);
     private ProductBase m_product_video;
     private bool m_is_every_advisor_max;
-    private ProductIAPCurrencyPremium.fg m_target_variant_iap = ProductIAPCurrencyPremium.fg.Invalid;
-    private ProductShop.fr m_target_variant_shop = ProductShop.fr.Invalid;
+    private ProductIAPCurrencyPremium.Variant m_target_variant_iap = ProductIAPCurrencyPremium.Variant.Invalid;
+    private ProductShop.ProductVariantShop m_target_variant_shop = ProductShop.ProductVariantShop.Invalid;
     private string m_target_sub_string = string.Empty;
     private int m_index_new = -1;
 
-    public static ProductIAPCurrencyPremium.fg ProductVariant { get; private set; }
+    public static ProductIAPCurrencyPremium.Variant ProductVariant { get; private set; }
 
     public UnityEngine.Transform FlyoffTargetTapMultiplier
     {
@@ -77,13 +77,13 @@ public class ScreenShop : ScreenScrollable
 
     #region Event Handling
 
-    public void on_adivsors_click()       { on_hyperlink_click(ProductShop.fr.AdvisorOne); }
-    public void on_currency_premium_click() { on_hyperlink_click(ProductIAPCurrencyPremium.fg.Four); }
+    public void on_adivsors_click()       { on_hyperlink_click(ProductShop.ProductVariantShop.AdvisorOne); }
+    public void on_currency_premium_click() { on_hyperlink_click(ProductIAPCurrencyPremium.Variant.Four); }
     public void on_currency_premium_pack_click() { on_hyperlink_click(ScreenShop.HYPERLINK_IAP_PACK); }
-    public void on_currency_prestige_click() { on_hyperlink_click(ProductShop.fr.CurrencyPrestige); }
-    public void on_currency_soft_click()  { on_hyperlink_click(ProductShop.fr.CurrencySoftOne); }
-    public void on_midas_tap_click()      { on_hyperlink_click(ProductShop.fr.MidasTap); }
-    public void on_multiplier_click()     { on_hyperlink_click(ProductShop.fr.IncomeMultiplierOne); }
+    public void on_currency_prestige_click() { on_hyperlink_click(ProductShop.ProductVariantShop.CurrencyPrestige); }
+    public void on_currency_soft_click()  { on_hyperlink_click(ProductShop.ProductVariantShop.CurrencySoftOne); }
+    public void on_midas_tap_click()      { on_hyperlink_click(ProductShop.ProductVariantShop.MidasTap); }
+    public void on_multiplier_click()     { on_hyperlink_click(ProductShop.ProductVariantShop.IncomeMultiplierOne); }
     public void on_multiplier_info_click()   { m_widget_multiplier_info.set_info(get_multiplier_info()); }
 
     public void on_vip_click()
@@ -143,17 +143,17 @@ public class ScreenShop : ScreenScrollable
             return;
         }
 
-        ProductIAPCurrencyPremium.fg vi_var = GameHelperTycoon.get_enum(args, ProductIAPCurrencyPremium.fg.Invalid);
+        ProductIAPCurrencyPremium.Variant vi_var = GameHelperTycoon.get_enum(args, ProductIAPCurrencyPremium.Variant.Invalid);
 
-        if (vi_var != ProductIAPCurrencyPremium.fg.Invalid)
+        if (vi_var != ProductIAPCurrencyPremium.Variant.Invalid)
         {
             invoke_show(vi_var, source);
             return;
         }
 
-        ProductShop.fr shop_var = GameHelperTycoon.get_enum(args, ProductShop.fr.Invalid);
+        ProductShop.ProductVariantShop shop_var = GameHelperTycoon.get_enum(args, ProductShop.ProductVariantShop.Invalid);
 
-        if (shop_var != ProductShop.fr.Invalid)
+        if (shop_var != ProductShop.ProductVariantShop.Invalid)
         {
             invoke_show(shop_var, source);
             return;
@@ -243,8 +243,8 @@ public class ScreenShop : ScreenScrollable
 
         // Reset targeting
         m_target_sub_string = string.Empty;
-        m_target_variant_iap = ProductIAPCurrencyPremium.fg.Invalid;
-        m_target_variant_shop = ProductShop.fr.Invalid;
+        m_target_variant_iap = ProductIAPCurrencyPremium.Variant.Invalid;
+        m_target_variant_shop = ProductShop.ProductVariantShop.Invalid;
 
         // Reset newly available label flags
         if (m_scrollable_base.Data == null)
@@ -276,7 +276,7 @@ public class ScreenShop : ScreenScrollable
 
     protected override ISortable[] fetch_data()
     {
-        ProductVariant = ProductIAPCurrencyPremium.fg.Invalid;
+        ProductVariant = ProductIAPCurrencyPremium.Variant.Invalid;
 
         List<ProductShop> products_shop = ProductManager.get_available_products_shop();
 
@@ -360,7 +360,7 @@ public class ScreenShop : ScreenScrollable
         {
             ProductShop product = products_shop[d];
 
-            if (!product.IsAvailable || (product.ProductVariant == ProductShop.fr.AdvisorCustom))
+            if (!product.IsAvailable || (product.ProductVariant == ProductShop.ProductVariantShop.AdvisorCustom))
                 continue; // this product is not available to be shown right now at the current game state
 
             if (data == null)
@@ -691,8 +691,8 @@ public class ScreenShop : ScreenScrollable
     private void invoke_show(string product_sub_string, UIShowSource source)
     {
         m_target_sub_string = product_sub_string;
-        m_target_variant_iap = ProductIAPCurrencyPremium.fg.Invalid;
-        m_target_variant_shop = ProductShop.fr.Invalid;
+        m_target_variant_iap = ProductIAPCurrencyPremium.Variant.Invalid;
+        m_target_variant_shop = ProductShop.ProductVariantShop.Invalid;
 
         // An empty substring dismisses the screen instead of showing it.
         if (string.IsNullOrEmpty(m_target_sub_string))
@@ -709,11 +709,11 @@ public class ScreenShop : ScreenScrollable
         }
     }
 
-    private void invoke_show(ProductIAPCurrencyPremium.fg variant, UIShowSource source)
+    private void invoke_show(ProductIAPCurrencyPremium.Variant variant, UIShowSource source)
     {
         m_target_sub_string = string.Empty;
         m_target_variant_iap = variant;
-        m_target_variant_shop = ProductShop.fr.Invalid;
+        m_target_variant_shop = ProductShop.ProductVariantShop.Invalid;
 
         if (this.IsShowing)
         {
@@ -725,11 +725,11 @@ public class ScreenShop : ScreenScrollable
         }
     }
 
-    private void invoke_show(ProductShop.fr variant, UIShowSource source)
+    private void invoke_show(ProductShop.ProductVariantShop variant, UIShowSource source)
     {
         m_target_sub_string = string.Empty;
         m_target_variant_shop = variant;
-        m_target_variant_iap = ProductIAPCurrencyPremium.fg.Invalid;
+        m_target_variant_iap = ProductIAPCurrencyPremium.Variant.Invalid;
 
         if (this.IsShowing)
         {
@@ -742,7 +742,7 @@ public class ScreenShop : ScreenScrollable
     }
     #region Hyperlinks
 
-    private void on_hyperlink_click(ProductShop.fr variant)
+    private void on_hyperlink_click(ProductShop.ProductVariantShop variant)
     {
         WidgetScrollableShop.WidgetData data = get_data(variant);
 
@@ -757,7 +757,7 @@ public class ScreenShop : ScreenScrollable
         }
     }
 
-    private void on_hyperlink_click(ProductIAPCurrencyPremium.fg variant)
+    private void on_hyperlink_click(ProductIAPCurrencyPremium.Variant variant)
     {
         WidgetScrollableShop.WidgetData data = get_data(variant);
 
@@ -818,19 +818,19 @@ public class ScreenShop : ScreenScrollable
 		{
 			data = get_data(m_target_sub_string);
 		}
-		else if (m_target_variant_iap != ProductIAPCurrencyPremium.fg.Invalid)
+		else if (m_target_variant_iap != ProductIAPCurrencyPremium.Variant.Invalid)
 		{
 			data = get_data(m_target_variant_iap);
 		}
-		else if (m_target_variant_shop != ProductShop.fr.Invalid)
+		else if (m_target_variant_shop != ProductShop.ProductVariantShop.Invalid)
 		{
 			data = get_data(m_target_variant_shop);
 		}
 
 		// The target is consumed whether or not a matching row was found.
 		m_target_sub_string = string.Empty;
-		m_target_variant_iap = ProductIAPCurrencyPremium.fg.Invalid;
-		m_target_variant_shop = ProductShop.fr.Invalid;
+		m_target_variant_iap = ProductIAPCurrencyPremium.Variant.Invalid;
+		m_target_variant_shop = ProductShop.ProductVariantShop.Invalid;
 
 		m_scrollable_base.snap_to_data(data);
 	}
@@ -858,7 +858,7 @@ public class ScreenShop : ScreenScrollable
     /// </summary>
     /// <param name="variant"></param>
     /// <returns></returns>
-    private WidgetScrollableShop.WidgetData get_data(ProductIAPCurrencyPremium.fg variant)
+    private WidgetScrollableShop.WidgetData get_data(ProductIAPCurrencyPremium.Variant variant)
     {
         if (m_scrollable_base.Data == null)
             return null;
@@ -887,7 +887,7 @@ public class ScreenShop : ScreenScrollable
     /// </summary>
     /// <param name="variant"></param>
     /// <returns></returns>
-    private WidgetScrollableShop.WidgetData get_data(ProductShop.fr variant)
+    private WidgetScrollableShop.WidgetData get_data(ProductShop.ProductVariantShop variant)
     {
         if (m_scrollable_base.Data == null)
             return null;

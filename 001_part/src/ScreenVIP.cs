@@ -43,19 +43,19 @@ public class ScreenVIP : ScreenScrollable
     public void on_adivsors_click()
     {
         dismiss();
-        ScreenManager.show<ScreenShop>(ProductShop.fr.AdvisorOne, UIShowSource.ScreenVIPButtonAdvisors);
+        ScreenManager.show<ScreenShop>(ProductShop.ProductVariantShop.AdvisorOne, UIShowSource.ScreenVIPButtonAdvisors);
     }
 
     public void on_currency_premium_click()
     {
         dismiss();
-        ScreenManager.show<ScreenShop>(ProductIAPCurrencyPremium.fg.One, UIShowSource.ScreenVIPButtonCurrencyPremium);
+        ScreenManager.show<ScreenShop>(ProductIAPCurrencyPremium.Variant.One, UIShowSource.ScreenVIPButtonCurrencyPremium);
     }
 
     public void on_multiplier_click()
     {
         dismiss();
-        ScreenManager.show<ScreenShop>(ProductShop.fr.IncomeMultiplierOne, UIShowSource.ScreenVIPButtonMultiplier);
+        ScreenManager.show<ScreenShop>(ProductShop.ProductVariantShop.IncomeMultiplierOne, UIShowSource.ScreenVIPButtonMultiplier);
     }
 
     #endregion

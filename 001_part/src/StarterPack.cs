@@ -43,7 +43,7 @@ public static class StarterPack {
         return false;
         }
 
-      if (ProductVariant == ProductIAPCurrencyPremium.fg.Invalid) {
+      if (ProductVariant == ProductIAPCurrencyPremium.Variant.Invalid) {
         return false;
         }
 
@@ -55,9 +55,9 @@ public static class StarterPack {
       }
     }
 
-  public static ProductIAPCurrencyPremium.fg ProductVariant {
+  public static ProductIAPCurrencyPremium.Variant ProductVariant {
     get {
-      return Product != null ? Product.ProductVariant : ProductIAPCurrencyPremium.fg.Invalid;
+      return Product != null ? Product.ProductVariant : ProductIAPCurrencyPremium.Variant.Invalid;
       }
     }
 
@@ -111,9 +111,9 @@ public static class StarterPack {
     string[] variant_values = variants.Split('|');
 
     for (int i = 0; i < variant_values.Length; ++i) {
-      ProductIAPCurrencyPremium.fg fg = ProductIAPCurrencyPremium.get_product_vairant(variant_values[i]);
+      ProductIAPCurrencyPremium.Variant fg = ProductIAPCurrencyPremium.get_product_vairant(variant_values[i]);
 
-      if (fg == ProductIAPCurrencyPremium.fg.Invalid) {
+      if (fg == ProductIAPCurrencyPremium.Variant.Invalid) {
         continue;
         }
 

@@ -639,7 +639,7 @@ public class TapManager : MonoBehaviourSingletonTycoon<TapManager>
 			if (timed_effect != null)
 			{
 				//add less than 1.0 effects, but clamp the final min to 1.0.
-				double bonus = timed_effect.get_bonus(value: 1.0, at_time: time);
+				double bonus = timed_effect.get_bonus(value: 1.0, time: time);
 				if (bonus > 1.0)
 					coefficient += bonus;
 			}

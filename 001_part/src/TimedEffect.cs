@@ -26,7 +26,7 @@ public class TimedEffect : TimedEffectBase
 	/// Writes the multiplier to the save system at once, overwriting any value already saved under
 	/// this prefix.
 	/// </summary>
-	public TimedEffect(string save_key_prefix, double multiplier) : this(save_key_prefix)
+	public TimedEffect(string tag, double multiplier) : this(tag)
 	{
 		base.Multiplier = multiplier;
 	}

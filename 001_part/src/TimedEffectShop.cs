@@ -34,9 +34,9 @@ public class TimedEffectShop :
     get; private set;
     }
 
-  public ProductShop.fr ProductName {
-    get { return SaveSystem.get_enum<ProductShop.fr>(m_save_key_product_variant, ProductShop.fr.Invalid); }
-    set { SaveSystem.set_enum<ProductShop.fr>(m_save_key_product_variant, value); }
+  public ProductShop.ProductVariantShop ProductName {
+    get { return SaveSystem.get_enum<ProductShop.ProductVariantShop>(m_save_key_product_variant, ProductShop.ProductVariantShop.Invalid); }
+    set { SaveSystem.set_enum<ProductShop.ProductVariantShop>(m_save_key_product_variant, value); }
     }
 
   public override void add_time(double seconds) {

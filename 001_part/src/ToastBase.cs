@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 
-using GameBase;
 
 using UnityEngine;
 using System.Collections.Generic;

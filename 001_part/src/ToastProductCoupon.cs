@@ -21,7 +21,7 @@ public class ToastProductCoupon : ToastBase {
 
         TimeDismissed = Main.CurrentTime;
 
-        ScreenManager.show<ScreenShop>(ProductIAPCurrencyPremium.fg.One, UIShowSource.ToastProductCoupon);
+        ScreenManager.show<ScreenShop>(ProductIAPCurrencyPremium.Variant.One, UIShowSource.ToastProductCoupon);
     }
 
     public override bool is_relevant() {

@@ -89,7 +89,7 @@ public class ToastProfitBoost : ToastBase
 		ProfitBoostBonus.State bonus_state = ProfitBoostManager.get_bonus_state(KingdomManager.ActiveLineage);
 		// Only a bonus that is not yet running or still claimable picks a tier display; any other
 		// bonus state falls back to TierType.None.
-		bool bonus_relevant = bonus_state == ProfitBoostBonus.State.None ||
+		bool bonus_relevant = bonus_state == ProfitBoostBonus.State.Invalid ||
 							  bonus_state == ProfitBoostBonus.State.Available;
 
 		NGUITools.SetActive(m_display_warning, ProfitBoostManager.is_expiring(KingdomManager.ActiveLineage));

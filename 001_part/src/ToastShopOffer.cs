@@ -126,7 +126,7 @@ public class ToastShopOffer : ToastBase
 	{
 		[SerializeField] private GameObject m_display;
 		[SerializeField] private int m_weight;
-		[SerializeField] private ProductShop.fr m_shop_variant = ProductShop.fr.Invalid;
+		[SerializeField] private ProductShop.ProductVariantShop m_shop_variant = ProductShop.ProductVariantShop.Invalid;
 
 		// INTERFACE ------------------------------------------------------------------------------------------------------
 
@@ -135,7 +135,7 @@ public class ToastShopOffer : ToastBase
 		// ================================================================================================================
 		// ACCESSORS ------------------------------------------------------------------------------------------------------
 
-		public ProductShop.fr ProductShopVariant
+		public ProductShop.ProductVariantShop ProductShopVariant
 		{
 			get { return m_shop_variant; }
 		}

@@ -50,7 +50,7 @@ public class ToastStarterPack : ToastBase
 		// The product is refreshed before its variant is checked, so a pack that became invalid
 		// hides the toast.
 		StarterPack.refresh_product();
-		if (StarterPack.ProductVariant == ProductIAPCurrencyPremium.fg.Invalid)
+		if (StarterPack.ProductVariant == ProductIAPCurrencyPremium.Variant.Invalid)
 			return false;
 
 		// A zero timestamp means never dismissed; the first check only starts the cooldown.

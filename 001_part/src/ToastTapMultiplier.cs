@@ -38,7 +38,7 @@ public class ToastTapMultiplier : ToastBase
 		// again.
 		m_num_house_taps = 0;
 
-		PopupManager.show<PopupTapMultiplier>(showSource : UIShowSource.ToastTapMultiplier);
+		PopupManager.show<PopupTapMultiplier>(UIShowSource.ToastTapMultiplier);
 	}
 
 	public override bool is_relevant()

@@ -34,7 +34,7 @@ public class ToastTapjoy : ToastBase
 		DateDismissed = Main.Date;
 
 		// The first time, the tutorial is shown instead of the offer wall.
-		if (ABVariables.TAPJOY_TUTORIAL_01.Value && !TutorialManager.is_complete<TutorialTapjoy01>())
+		if (ABVariables.OFFER_WALL_TUTORIAL_01.Value && !TutorialManager.is_complete<TutorialTapjoy01>())
 		{
 			TutorialManager.show<TutorialTapjoy01>();
 		}
@@ -53,7 +53,7 @@ public class ToastTapjoy : ToastBase
 			return false;
 
 		// Shown only while the player holds less premium currency than the trigger amount.
-		if (PlayerResourceManager.has_amount(PlayerResourceType.CurrencyPremium, ABVariables.TAPJOY_TOAST_LOW_CURRENCY_TRIGGER.Value))
+		if (PlayerResourceManager.has_amount(PlayerResourceType.CurrencyPremium, ABVariables.OFFER_WALL_TOAST_LOW_GEMS_TRIGGER.Value))
 			return false;
 
 		if (PlayerManager.Level < ABVariables.TAPJOY_REQUIRED_LEVEL.Value)
@@ -76,7 +76,7 @@ public class ToastTapjoy : ToastBase
 
 	protected override int fetch_priority()
 	{
-		return ABVariables.TOAST_PRIORITY_TAPJOY.Value;
+		return ABVariables.TOAST_PRIORITY_OFFER_WALL.Value;
 	}
 
 	protected override void on_show_tweens_finished()

@@ -32,7 +32,7 @@ public class ToastTournamentTimer : ToastBase
 
 		if (!NetworkStateManager.isConnected)
 		{
-			PopupManager.show<PopupNoInternet>(showSource : UIShowSource.ToastTournamentTimer);
+			PopupManager.show<PopupNoInternet>(UIShowSource.ToastTournamentTimer);
 			return;
 		}
 
@@ -42,7 +42,7 @@ public class ToastTournamentTimer : ToastBase
 
 		if(TournamentManager.FeatureState == FeatureState.Preview)
 		{
-			PopupManager.show<PopupTournamentState>(showSource: UIShowSource.ToastTournamentTimer);
+			PopupManager.show<PopupTournamentState>(UIShowSource.ToastTournamentTimer);
 			return;
 		}
 
@@ -62,14 +62,14 @@ public class ToastTournamentTimer : ToastBase
 
 		if (TournamentManager.FeatureState == FeatureState.Scoring)
 		{
-			PopupManager.show<PopupTournamentState>(showSource : UIShowSource.ToastTournamentTimer);
+			PopupManager.show<PopupTournamentState>(UIShowSource.ToastTournamentTimer);
 		}
 		else
 		{
 			if (TournamentManager.IsEnrolled)
-				ScreenManager.show<ScreenTournamentLeaderboard>(showSource : UIShowSource.ToastTournamentTimer);
+				ScreenManager.show<ScreenTournamentLeaderboard>(UIShowSource.ToastTournamentTimer);
 			else
-				ScreenManager.show<ScreenTournamentLauncher>(showSource : UIShowSource.ToastTournamentTimer);
+				ScreenManager.show<ScreenTournamentLauncher>(UIShowSource.ToastTournamentTimer);
 
 		}
 

@@ -50,7 +50,7 @@ public class ToastVIPStatus : ToastBase
 
 		TimeDismissed = Main.CurrentTime;
 
-		ScreenManager.show<ScreenVIP>(showSource : UIShowSource.ToastVIPStatus);
+		ScreenManager.show<ScreenVIP>(UIShowSource.ToastVIPStatus);
 	}
 
 	public override bool is_relevant()

@@ -137,7 +137,7 @@ public class Toaster : UIBase
 
 	public void refresh_anchors()
 	{
-		if (AdSystem.BannerPosition == AdSystemBannerPosition.BOTTOM) UIHelper.refresh_anchors(m_aspect_ratios_bottom);
+		if (AdSystem.BannerPosition == AdSystemBannerPosition.Bottom) UIHelper.refresh_anchors(m_aspect_ratios_bottom);
 		else UIHelper.refresh_anchors(m_aspect_ratios_top);
 	}
 

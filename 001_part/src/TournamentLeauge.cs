@@ -61,9 +61,9 @@ public class TournamentLeauge : DefinitionBase
     /// </summary>
     public bool IsValid
     {
-        // This is valid only for tiers from Trading to Stockbroker, relying on the enum order,
+        // This is valid only for tiers from Bronze to Platinum, relying on the enum order,
         // with a set sub-tier.
-        get { return TierType >= TierType.Trading && TierType <= TierType.Stockbroker && SubTier >= SubTier.First; }
+        get { return TierType >= TierType.Bronze && TierType <= TierType.Platinum && SubTier >= SubTier.One; }
     }
 
     public TierType TierType { get { return m_tier_type; } }

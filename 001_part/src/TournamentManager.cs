@@ -1392,7 +1392,7 @@ public class TournamentManager : MonoBehaviourSingletonTycoon<TournamentManager>
 
 	public override void editor_validate()
 	{
-		m_tournament_definitions.ForEach(x => x.editor_validate_required());
+		m_tournament_definitions.ForEach(x => x.editor_validate());
 	}
 	# endregion
 

@@ -43,7 +43,7 @@ public class TutorialAchievement00 : TutorialInteractionHighlight
         ScreenBase.on_screen_show_event += on_screen_show_listener;
     }
 
-    protected override Transform fetch_widget_transform()
+    protected override Transform fetch_widget_transform(int index)
     {
         // Buttons are restored before highlighting, so the target is usable while the tutorial is
         // shown.

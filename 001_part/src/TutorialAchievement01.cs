@@ -40,7 +40,7 @@ public class TutorialAchievement01 : TutorialInteractionHighlight
         ScreenBase.on_screen_show_event += on_screen_show_listener;
     }
 
-    protected override Transform fetch_widget_transform()
+    protected override Transform fetch_widget_transform(int index)
     {
         ScreenMenu screen_menu = ScreenManager.get<ScreenMenu>();
 

@@ -6,7 +6,6 @@
  */
 
 using UnityEngine;
-using TinyTown;
 
 /// <summary>
 /// First step of the duplicate-advisor flow. It fires once the player reveals a gacha advisor they

@@ -6,7 +6,6 @@
  */
 
 using UnityEngine;
-using TinyTown;
 
 /// <summary>
 /// Second duplicate step. It is chained to the dismissal of step 00.

@@ -4,7 +4,6 @@
  * End of the flow for advisor duplicates so that we set the flags
  */
 
-using TinyTown;
 
 /// <summary>
 /// Last duplicate step. It has no highlight; it exists so that completing it marks the whole flow

@@ -6,7 +6,6 @@
  */
 
 using UnityEngine;
-using TinyTown;
 
 /// <summary>
 /// First gacha tutorial. It points at the first advisor socket on the bottom HUD while the player

@@ -6,7 +6,6 @@
  */
 
 using UnityEngine;
-using TinyTown;
 
 /// <summary>
 /// Second gacha step. It highlights the first product in the gacha popup.

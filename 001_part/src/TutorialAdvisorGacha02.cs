@@ -39,7 +39,7 @@ public class TutorialAdvisorGacha02 : TutorialInteractionHighlight
         ScreenBase.on_screen_show_event += on_screen_show_listener;
     }
 
-    protected override Transform fetch_widget_transform()
+    protected override Transform fetch_widget_transform(int index)
     {
         PopupAdvisorGacha popup_advisor_gacha = PopupManager.get<PopupAdvisorGacha>();
 

@@ -7,7 +7,6 @@
  */
 
 using UnityEngine;
-using TinyTown;
 
 /// <summary>
 /// First preset step. It waits on the map until presets are unlocked, exactly 3 advisors are active

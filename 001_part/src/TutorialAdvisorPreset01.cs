@@ -7,7 +7,6 @@
  */
 
 using UnityEngine;
-using TinyTown;
 
 /// <summary>
 /// Second preset step. It highlights the next-preset button on the advisor selection screen.

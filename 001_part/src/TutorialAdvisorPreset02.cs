@@ -4,7 +4,6 @@
  * Explains the flow for advisor presets so that we set the flags
  */
 
-using TinyTown;
 
 /// <summary>
 /// Final preset step. It shows nothing interactive; reaching it marks the flow done, which steps 00

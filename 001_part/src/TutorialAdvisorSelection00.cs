@@ -6,7 +6,6 @@
  */
 
 using UnityEngine;
-using TinyTown;
 
 /// <summary>
 /// First slot-selection step. Same map conditions as preset 00, but without the preset unlock

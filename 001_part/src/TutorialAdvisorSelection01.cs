@@ -6,7 +6,6 @@
  */
 
 using UnityEngine;
-using TinyTown;
 
 /// <summary>
 /// Second slot-selection step. It highlights the first slot on the advisor selection screen.

@@ -5,7 +5,6 @@
  */
 
 using UnityEngine;
-using TinyTown;
 
 /// <summary>
 /// Last slot-selection step. It highlights the first advisor widget until an advisor is activated.

@@ -195,8 +195,8 @@ public abstract class TutorialBase : UIBase
 	{
 		base.on_tombstone();
 
-		// revert_to_default makes a tombstoned tutorial drop its faded background without going
-		// through on_dismiss_start.
-		UIManager.disable_faded_background(this, this.FadedBackgroundType, revert_to_default: true);
+		// A tombstoned tutorial drops its faded background at once, without going through
+		// on_dismiss_start.
+		UIManager.disable_faded_background(this, this.FadedBackgroundType, is_instant: true);
 	}
 }

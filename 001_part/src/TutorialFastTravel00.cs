@@ -19,9 +19,9 @@ public class	TutorialFastTravel00 : TutorialBase
 
 	private static void on_building_purchase_listener(BuildingBase building, BuildingBase.UpgradeInfo upgrade_info)
 	{
-		// Only a franchise purchase at CircusHill or later prompts a check. The heartbeat keeps
+		// Only a franchise purchase at MuseumOfRiches or later prompts a check. The heartbeat keeps
 		// retrying otherwise.
-		if (building.BuildingType != BuildingType.Franchise || (building as BuildingFranchise).FranchiseType < FranchiseType.CircusHill)
+		if (building.BuildingType != BuildingType.Franchise || (building as BuildingFranchise).FranchiseType < FranchiseType.MuseumOfRiches)
 		{
 			return;
 		}

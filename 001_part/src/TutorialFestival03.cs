@@ -26,7 +26,7 @@ public class	TutorialFestival03 : TutorialInteractionHighlight
 
 		// The first active objective widget in sorted order is used. The result is null when none
 		// is active yet.
-		WidgetScrollableFestivalObjective	wsco = screen.get_sorted_component_list<WidgetScrollableFestivalObjective>(inactive: false).first();
+		WidgetScrollableFestivalObjective	wsco = screen.get_sorted_component_list<WidgetScrollableFestivalObjective>(include_inactive: false).first();
 
 		if (wsco == null)
 		{

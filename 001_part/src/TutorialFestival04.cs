@@ -66,9 +66,9 @@ public class	TutorialFestival04 : TutorialInteractionHighlight
 
 	private static void	unsubscribe_and_show()
 	{
-		// Rewards can appear after the festival ends, so Off passes this check as well as Active.
+		// Rewards can appear after the festival ends, so Invalid (ended) passes this check as well as Active.
 		if (!(FestivalManager.FeatureState == FeatureState.Active
-			|| FestivalManager.FeatureState == FeatureState.Off))
+			|| FestivalManager.FeatureState == FeatureState.Invalid))
 		{
 			return;
 		}

@@ -37,14 +37,14 @@ public class	TutorialFestival05 : TutorialInteractionHighlight
 			return null;
 		}
 
-		WidgetScrollableFestivalObjective	wsfo = screen.get_sorted_component_list<WidgetScrollableFestivalObjective>(inactive: false).first();
+		WidgetScrollableFestivalObjective	wsfo = screen.get_sorted_component_list<WidgetScrollableFestivalObjective>(include_inactive: false).first();
 
 		if (wsfo == null)
 		{
 			return null;
 		}
 
-		WidgetFestivalSubObjective	wfso = wsfo.get_sorted_component_list<WidgetFestivalSubObjective>(inactive: false).first();
+		WidgetFestivalSubObjective	wfso = wsfo.get_sorted_component_list<WidgetFestivalSubObjective>(include_inactive: false).first();
 
 		if (wfso == null)
 		{

@@ -35,7 +35,7 @@ public class TutorialFranchiseTapHold01 : TutorialInteractionHighlight
         base.on_show_start();
 
         // Socket widgets are forced visible so the highlighted control can be pressed.
-        TutorialManager.FocusMapSocket.toggle_widgets(true);
+        TutorialManager.FocusMapSocket[0].toggle_widgets(true);
     }
 
     protected override void on_dismiss_start()
@@ -58,9 +58,9 @@ public class TutorialFranchiseTapHold01 : TutorialInteractionHighlight
         PopupBase.on_popup_show_event += on_popup_show_listener;
     }
 
-    protected override Transform fetch_widget_transform()
+    protected override Transform fetch_widget_transform(int index)
     {
-        return TutorialManager.fetch_socket_transform();
+        return TutorialManager.fetch_socket_transform(index);
     }
 
     private void on_building_upgraded_listener(BuildingBase building, BuildingBase.UpgradeInfo upgrade_info)

@@ -1,6 +1,4 @@
-using SK.Framework.ScreenNavigation;
 using UnityEngine;
-using UnityStrings;
 
 /// <summary>
 /// Highlights the house toast on the map and hands off to TutorialHouseNew01 once this one is

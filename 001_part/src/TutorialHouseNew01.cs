@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityStrings;
 
 /// <summary>
 /// Second house step: highlights the MotoCity house socket after TutorialHouseNew00 is dismissed.

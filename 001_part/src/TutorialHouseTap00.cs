@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityStrings;
 
 /// <summary>
 /// Prompts the player to tap a DustValley house until they can afford a franchise.

@@ -28,7 +28,7 @@ public class TutorialHouseTap01 : TutorialInteractionHighlight
     {
         // The click is forwarded first so each tap still acts on the socket, including the final
         // one that dismisses.
-        TutorialManager.FocusMapSocket.on_click();
+        TutorialManager.FocusMapSocket[0].on_click();
 
         // The step is done after 20 taps.
         if (++m_tap_counter >= 20)
@@ -37,10 +37,10 @@ public class TutorialHouseTap01 : TutorialInteractionHighlight
         }
     }
 
-    protected override Transform fetch_widget_transform()
+    protected override Transform fetch_widget_transform(int index)
     {
         // Assumes a focus socket. unsubscribe_and_show skips the step when there is none.
-        return TutorialManager.FocusMapSocket.transform;
+        return TutorialManager.FocusMapSocket[index].transform;
     }
 
     //--------------------------------------------------------------//

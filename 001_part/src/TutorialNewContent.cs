@@ -22,10 +22,10 @@ public class TutorialNewContent : TutorialBase
         // tutorial is reset so it can show again. Example: shown at 1.8, now 1.9, so it resets;
         // now 1.7 with nothing shown, it does not.
         if (AppInfo.Instance.Version > VersionShown && AppInfo.Instance.Version >= VERSION)
-            MonoBehaviourSingleton<TutorialManager>.Instance.reset_tutorial<TutorialNewContent>();
+            TutorialManager.reset<TutorialNewContent>();
 
         // Registers for heartbeats only while the tutorial is still incomplete.
-        if (MonoBehaviourSingleton<TutorialManager>.Instance.has_completed_tutorial<TutorialNewContent>()) return;
+        if (TutorialManager.is_complete<TutorialNewContent>()) return;
 
         TutorialManager.on_tutorial_heartbeat_event += on_tutorial_heartbeat_listener;
     }
@@ -45,15 +45,15 @@ public class TutorialNewContent : TutorialBase
     private static void unsubscribe_and_show()
     {
         // Each heartbeat retries these checks until all of them pass, and only then unsubscribes.
-        if (MonoBehaviourSingleton<TutorialManager>.Instance.is_ui_busy(true)) return;
-        if (!MonoBehaviourSingleton<ScreenManager>.Instance.is_active<ScreenMap>()) return;
+        if (TutorialManager.is_ui_busy(true)) return;
+        if (!ScreenManager.is_active<ScreenMap>()) return;
         // Never shown in the first session.
         if (Main.Session < 2) return;
         if (!KingdomManager.is_lineage_available(LineageType.Jungle)) return;
-        if (!MonoBehaviourSingleton<KingdomManager>.Instance.is_kingdom_unlocked(KingdomType.MotoCity)) return;
+        if (!KingdomManager.is_kingdom_unlocked(KingdomType.MotoCity)) return;
 
         // Unsubscribes before showing so it is shown only once.
         TutorialManager.on_tutorial_heartbeat_event -= on_tutorial_heartbeat_listener;
-        MonoBehaviourSingleton<TutorialManager>.Instance.show_tutorial<TutorialNewContent>();
+        TutorialManager.show<TutorialNewContent>();
     }
 }

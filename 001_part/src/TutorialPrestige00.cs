@@ -117,8 +117,8 @@ public class TutorialPrestige00 : TutorialInteractionHighlight
 
         if (product_shop != null)
         {
-            if (product_shop.ProductVariant == ProductShop.fr.CurrencySoftOne ||
-                product_shop.ProductVariant == ProductShop.fr.CurrencySoftTwo)
+            if (product_shop.ProductVariant == ProductShop.ProductVariantShop.CurrencySoftOne ||
+                product_shop.ProductVariant == ProductShop.ProductVariantShop.CurrencySoftTwo)
             {
                 // Buying either soft currency pack delays the walkthrough by four hours (14400 s).
                 TimeAvailable = Math.Max(TimeAvailable, Main.CurrentTime + 4.0d * 60.0d * 60.0d);

@@ -91,8 +91,8 @@ public class TutorialPrestige11 : TutorialInteractionHighlight
 
         ScreenMap screen_map = ScreenManager.get<ScreenMap>();
         if (screen_map == null) { return; }
-        // The socket belongs to the Earth map, so wait until that kingdom is in view.
-        if (screen_map.VisibleKingdomType != KingdomType.Earth) { return; }
+        // The socket is in Dust Valley, so wait until that kingdom is in view.
+        if (screen_map.VisibleKingdomType != KingdomType.DustValley) { return; }
 
         PlayerManager.on_player_prestige_complete_event -= on_player_prestige_complete_listener;
         ScreenBase.on_screen_show_event -= on_screen_show_listener;

@@ -35,7 +35,7 @@ public class TutorialPrestige12 : TutorialInteractionHighlight
 		}
 
 		// Set multiplier
-		var multiplier = PlayerManager.get_prestige_income_bonus(LineageType.Earth) * Math.Max(1d, PerkManager.get_total_value(PerkType.Income));
+		var multiplier = PlayerManager.get_prestige_income_bonus(LineageType.Earth) * Math.Max(1d, PerkManager.get_total_value(PerkType.Income, LineageType.Earth));
 		// Income perks below 1 are clamped to 1 so they never shrink the shown prestige bonus,
 		// e.g. bonus 2.0 with perk 0.5 shows 2.0.
 		var msg_multiplier = StringDefinitions.build_percent(multiplier);

@@ -73,7 +73,7 @@ public class TutorialProfitBoost00 : TutorialInteractionHighlight
 		if (BuildingManager.get_purchased_count(LineageType.Earth, BuildingType.House) < 2) return;
 
 		// Don't show if they already have them
-		if (PlayerResourceManager.has_amount(PlayerResourceType.TokenProfitBoost)) return;
+		if (PlayerResourceManager.has_amount(PlayerResourceType.TokenProfitBoost, 1)) return;
 
 		// Listeners are dropped only after every gate passes; a failed gate keeps them for the
 		// next heartbeat.

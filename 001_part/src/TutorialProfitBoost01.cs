@@ -80,7 +80,7 @@ public class TutorialProfitBoost01 : TutorialBase
 
 		// With the video variant the free-currency grant is skipped; the activate step 02 then
 		// follows 00 directly.
-		if (ABVariables.PROFIT_BOOST_VIDEO_ENABLED.Value)
+		if (ABVariables.PROFIT_BOOST_IS_VIDEO_ENABLED.Value)
 		{
 			TutorialManager.skip<TutorialProfitBoost01>();
 		}

@@ -51,7 +51,7 @@ public class TutorialProfitBoost02 : TutorialInteractionHighlight
 		}
 
 		// With the video variant step 01 is skipped, so this step hangs off 00 instead.
-		if (ABVariables.PROFIT_BOOST_VIDEO_ENABLED.Value &&
+		if (ABVariables.PROFIT_BOOST_IS_VIDEO_ENABLED.Value &&
 			tutorial is TutorialProfitBoost00)
 		{
 			unsubscribe_and_show();

@@ -4,7 +4,7 @@ public class TutorialTapjoy00 : TutorialInteractionHighlight
 {
 	public static void register()
 	{
-		if (!TutorialManager.is_complete<TutorialTapjoy00>() && ABVariables.TAPJOY_TUTORIAL_00.Value)
+		if (!TutorialManager.is_complete<TutorialTapjoy00>() && ABVariables.OFFER_WALL_TUTORIAL_00.Value)
 		{
 			TutorialManager.on_tutorial_heartbeat_event += on_tutorial_heartbeat_listener;
 		}

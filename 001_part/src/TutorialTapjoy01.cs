@@ -7,7 +7,7 @@ public class TutorialTapjoy01 : TutorialBase
 
 	public static void register()
 	{
-		if (!TutorialManager.is_complete<TutorialTapjoy01>() && ABVariables.TAPJOY_TUTORIAL_01.Value)
+		if (!TutorialManager.is_complete<TutorialTapjoy01>() && ABVariables.OFFER_WALL_TUTORIAL_01.Value)
 		{
 			TutorialBase.on_tutorial_dismiss_event += on_tutorial_dismiss_listener;
 		}

@@ -191,7 +191,7 @@ public class TutorialWelcomeReward : TutorialBase
 
 	private static void on_building_purchase_listener(BuildingBase building, BuildingBase.UpgradeInfo upgrade_info)
 	{
-		if (building.BuildingType != BuildingType.Building1 || building.KingdomType != KingdomType.MotoCity) return;
+		if (building.BuildingType != BuildingType.Franchise || building.KingdomType != KingdomType.MotoCity) return;
 
 		// Saved before showing, so the objective survives a restart. The heartbeat can then show
 		// the step later.

@@ -244,7 +244,7 @@ public abstract class UIBase : MonoBehaviour
     public void on_add_keys_click(UIShowSource source)
     {
         dismiss();
-        ScreenManager.show<ScreenShop>( ProductShop.fr.CrateKeyOne, source );
+        ScreenManager.show<ScreenShop>( ProductShop.ProductVariantShop.CrateKeyOne, source );
     }
 
     public void on_facebook_connect_click()

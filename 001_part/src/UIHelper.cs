@@ -80,7 +80,7 @@ public static class UIHelper
     /// Reset applies only when playing forward; a reverse play continues from the tween's current
     /// factor. The returned time includes the delay.
     /// </summary>
-    public static float play(this UITweener tween, bool forward, bool reset)
+    public static float play(this UITweener tween, bool forward = true, bool reset = true)
     {
         if (tween == null)
         {
@@ -106,7 +106,7 @@ public static class UIHelper
     /// wait on its duration. A null element yields a duration of 0 and is never picked over a real
     /// tween.
     /// </summary>
-    public static UITweener play(this UITweener[] tweens, bool forward, bool reset)
+    public static UITweener play(this UITweener[] tweens, bool forward = true, bool reset = true)
     {
         if (GameHelperTycoon.is_null_empty(tweens))
         {

@@ -203,7 +203,7 @@ public class UIScrollableBase : MonoBehaviour
 	{
 		UIGrid grid = m_scroll_view.GetComponentInChildren<UIGrid>();
 		Transform grid_transform = grid.transform;
-		WidgetScrollable[] widgets = GameHelper.get_sorted_components_in_direct_children<WidgetScrollable>(grid_transform, includeInactive:true);
+		WidgetScrollable[] widgets = GameHelper.get_sorted_components_in_direct_children<WidgetScrollable>(grid_transform, include_inactive:true);
 		if (widgets.Length == 0)
 		{
 			return;

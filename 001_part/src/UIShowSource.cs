@@ -507,8 +507,11 @@ public enum UIShowSource
     WidgetScrollableQuestButtonSkipToken,
     WidgetScrollableQuestButtonWatch,
     /// <summary>
-    /// This is the last member, with value 445. With 446 members the values run 0 to 445, which
-    /// does not fit in a byte.
+    /// This member has value 445, so the values run past what fits in a byte.
     /// </summary>
     WidgetTournamentRewardButtonClaim,
+    PopupFacebookInviteButtonCollect,
+    PopupNotEnoughCurrencySoftButtonConvertPurchase,
+    PopupNotEnoughCurrencySoftButtonConvertUpgrade,
+    ScreenQuestsButtonCompleteNow,
 }

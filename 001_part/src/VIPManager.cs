@@ -283,7 +283,7 @@ public class VIPManager : MonoBehaviourSingletonTycoon<VIPManager>
     {
         // Only gem-collect coupons count. They add VIP points but, unlike purchases, never extend
         // the timed membership.
-        if(ProductCoupon.CouponType == ProductCouponData.Type.COLLECT_GEMS)
+        if(ProductCoupon.CouponType == CouponType.BOGO)
             PlayerResourceManager.add_amount(PlayerResourceType.VIP, product.get_amount(PlayerResourceType.CurrencyPremium, true, true), PlayerResourceSource.IAP);
     }
 
@@ -644,7 +644,7 @@ public class VIPManager : MonoBehaviourSingletonTycoon<VIPManager>
         Unit.test(EndTime == 0);
 
         // IAP Currency Premium
-        ProductIAPCurrencyPremium product_iap_currency_premium = ProductManager.get_product(ProductIAPCurrencyPremium.fg.Three);
+        ProductIAPCurrencyPremium product_iap_currency_premium = ProductManager.get_product(ProductIAPCurrencyPremium.Variant.Three);
         Unit.test(product_iap_currency_premium != null);
 
         on_product_purchased_listener(product_iap_currency_premium, ProductSource.UnitTest);

@@ -245,7 +245,7 @@ public class VideoEventManager : MonoBehaviourSingletonTycoon<VideoEventManager>
 		{
 			// Wraps past the last value back to Invalid. The loop stops on the first unlocked
 			// type, or on the starting type once a full cycle finds none.
-			if(video_event_type < VideoEventType.Count - 1)
+			if(video_event_type < VideoEventType.GoldEmpire)
 			{
 				video_event_type++;
 			}

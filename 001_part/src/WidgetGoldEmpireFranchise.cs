@@ -149,13 +149,13 @@ public class WidgetGoldEmpireFranchise : MonoBehaviour
 		NGUITools.SetActive(m_sprite_advisor_cost, applicable_noncompounding);
 		double compounding_income_bonus = 1d;
 		// Perk values multiply for each tier reached. For example, Gold 1.1 and Platinum 1.2 at
-		// Platinum give 1.32, so the label shows GildedIncomeBonus × 1.32. The Count bound skips
+		// Platinum give 1.32, so the label shows GildedIncomeBonus × 1.32. The Platinum bound skips
 		// out-of-range tiers.
-		if (current_tier_type >= TierType.Gold && current_tier_type < TierType.Count)
+		if (current_tier_type >= TierType.Gold && current_tier_type <= TierType.Platinum)
 		{
 			compounding_income_bonus *= AdvisorManager.get_total_value(PerkType.GoldEmpireIncome, Franchise.LineageType, Franchise.KingdomType, Franchise.Definition, TierType.Gold);
 		}
-		if (current_tier_type >= TierType.Platinum && current_tier_type < TierType.Count)
+		if (current_tier_type >= TierType.Platinum && current_tier_type <= TierType.Platinum)
 		{
 			compounding_income_bonus *= AdvisorManager.get_total_value(PerkType.GoldEmpireIncome, Franchise.LineageType, Franchise.KingdomType, Franchise.Definition, TierType.Platinum);
 		}

@@ -226,7 +226,7 @@ public class WidgetMapBuildingInfo : WidgetMapSocketInfo
 
 			if (purchase(upgrade_info))
 			{
-				SoundManager.play_sound((milestone ? SoundType.UIPurchaseMilestone : SoundType.UIPurchase));
+				SoundManager.play_sound((milestone ? SoundType.UIBuildMilestone : SoundType.UIUpgrade));
 				
 				if (on_single_upgrade_event != null)
 				{
@@ -1103,7 +1103,7 @@ public class WidgetMapBuildingInfo : WidgetMapSocketInfo
 			// which marks the moment the player could afford another upgrade.
 			if (purchase(upgrade_info) && !successful_purchase_streak)
 			{
-				SoundManager.play_sound(is_milestone ? SoundType.UIPurchaseMilestone : SoundType.UIPurchase);
+				SoundManager.play_sound(is_milestone ? SoundType.UIBuildMilestone : SoundType.UIUpgrade);
 
 				if (on_single_upgrade_event != null)
 				{

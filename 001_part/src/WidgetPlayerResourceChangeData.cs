@@ -82,7 +82,7 @@ public class WidgetPlayerResourceChangeData : MonoBehaviour
         }
 
         // Rewards never show the VIP label.
-        populate(reward.PlayerResourceChangeData, false);
+        populate(new PlayerResourceChangeData(reward.PlayerResourceType, reward.PlayerResourceDelta.Amount), false);
     }
 
     public void populate(PlayerResourceChangeData data, bool has_vip = false)
@@ -134,14 +134,14 @@ public class WidgetPlayerResourceChangeData : MonoBehaviour
         }
         else
         {
-            UIHelper.set_value(m_label_amount, m_show_name ? StringDefinitions.build_string(m_player_resource) : StringDefinitions.double_to_string(m_player_resource.Amount));
+            UIHelper.set_value(m_label_amount, m_show_name ? StringDefinitions.build_string(type, m_player_resource.Amount) : StringDefinitions.double_to_string(m_player_resource.Amount));
         }
         // Set whether or not the VIP label is visible, so it always reflects the latest amount.
         UIHelper.set_value(m_label_vip, m_player_resource.Amount);
         if (type == PlayerResourceType.VIPTime)
         {
             // VIPTime amounts are in hours and are converted to seconds for the timer.
-            UIHelper.set_timer(m_label_timer, m_player_resource.Amount * MathHelperTycoon.SECONDS_TO_HOURS);
+            UIHelper.set_timer(m_label_timer, m_player_resource.Amount * MathHelperTycoon.SECONDS_PER_HOUR);
         }
     }
     
@@ -157,7 +157,7 @@ public class WidgetPlayerResourceChangeData : MonoBehaviour
         }
 
         // Falls back to this widget's transform when no origin is assigned.
-        return FlyoffManager.show_popup_resource_flyoffs(this, m_player_resource, delay, m_flyoff_origin ?? transform);
+        return FlyoffManager.show_player_resource_flyoffs(this, m_player_resource.PlayerResourceType, m_player_resource.Amount, delay, m_flyoff_origin ?? transform);
     }
 
     private void build_dictionary()

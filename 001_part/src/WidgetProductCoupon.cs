@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using MergeTycoon;
 
 /// <summary> Coupon for products in the Tycoon game. </summary> 
 public class WidgetProductCoupon : MonoBehaviour

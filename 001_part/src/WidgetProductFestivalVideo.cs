@@ -18,8 +18,8 @@ public class WidgetProductFestivalVideo : WidgetProductBase
         {
             switch (Product.ProductVariant)
             {
-                case ProductFestivalVideo.ProductFestivalVideoTypes.Currency: return UIShowSource.WidgetProductFestivalVideoCurrency;
-                case ProductFestivalVideo.ProductFestivalVideoTypes.Tap: return UIShowSource.WidgetProductFestivalVideoTap;
+                case ProductFestivalVideo.Variant.Currency: return UIShowSource.WidgetProductFestivalVideoCurrency;
+                case ProductFestivalVideo.Variant.Tap: return UIShowSource.WidgetProductFestivalVideoTap;
 
                 default: return UIShowSource.Untracked;
             }
@@ -66,8 +66,8 @@ public class WidgetProductFestivalVideo : WidgetProductBase
 
         switch (Product.ProductVariant)
         {
-            case ProductFestivalVideo.ProductFestivalVideoTypes.Currency: UIHelper.set_value(m_label_amount, StringDefinitions.double_to_string(Product.PlayerResourceDelta.Amount)); break;
-            case ProductFestivalVideo.ProductFestivalVideoTypes.Tap: UIHelper.set_value(m_label_amount, StringDefinitions.build_timer(Product.Duration)); break;
+            case ProductFestivalVideo.Variant.Currency: UIHelper.set_value(m_label_amount, StringDefinitions.double_to_string(Product.PlayerResourceDelta.Amount)); break;
+            case ProductFestivalVideo.Variant.Tap: UIHelper.set_value(m_label_amount, StringDefinitions.build_timer(Product.Duration)); break;
         }
     }
 

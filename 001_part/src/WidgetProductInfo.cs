@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text;
 using System.Collections.Generic;
-using MergeTycoon;
 
 /// <summary> Information widget for tycoon packs.  Displays the content(s) of the packs. </summary>
 public class WidgetProductInfo : WidgetFeatureInfo

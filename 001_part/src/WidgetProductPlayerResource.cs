@@ -22,9 +22,9 @@ public class WidgetProductPlayerResource : WidgetProductBase
 		{
 			switch (Product.ProductVariant)
 			{
-				case ProductStandardPlayerResource.fs.GoldEmpireSoft: 		return UIShowSource.WidgetProductPlayerResourceGoldEmpireSoft;
-				case ProductStandardPlayerResource.fs.GoldEmpirePremiumOne: return UIShowSource.WidgetProductPlayerResourceGoldEmpirePremiumOne;
-				case ProductStandardPlayerResource.fs.GoldEmpirePremiumTwo: return UIShowSource.WidgetProductPlayerResourceGoldEmpirePremiumTwo;
+				case ProductStandardPlayerResource.Variant.GoldEmpireSoft: 		return UIShowSource.WidgetProductPlayerResourceGoldEmpireSoft;
+				case ProductStandardPlayerResource.Variant.GoldEmpirePremiumOne: return UIShowSource.WidgetProductPlayerResourceGoldEmpirePremiumOne;
+				case ProductStandardPlayerResource.Variant.GoldEmpirePremiumTwo: return UIShowSource.WidgetProductPlayerResourceGoldEmpirePremiumTwo;
 			}
 
 			return UIShowSource.Untracked;

@@ -32,34 +32,34 @@ public class WidgetProductShop : WidgetProductBase
 		{
 			switch (Product.ProductVariant)
 			{
-				case ProductShop.fr.AdvisorCustom: 					   	return UIShowSource.WidgetProductShopAdvisorCustom;
-				case ProductShop.fr.AdvisorOne: 					   	return UIShowSource.WidgetProductShopAdvisorOne;
-				case ProductShop.fr.AdvisorTwo: 					   	return UIShowSource.WidgetProductShopAdvisorTwo;
-				case ProductShop.fr.AdvisorThree: 					   	return UIShowSource.WidgetProductShopAdvisorThree;
-				case ProductShop.fr.AdvisorFour: 					   	return UIShowSource.WidgetProductShopAdvisorFour;
-				case ProductShop.fr.AdvisorFive: 						return UIShowSource.WidgetProductShopAdvisorFive;
-				case ProductShop.fr.AdvisorSix: 						return UIShowSource.WidgetProductShopAdvisorSix;
-				case ProductShop.fr.CurrencyPrestige: 					return UIShowSource.WidgetProductShopPrestige;
-				case ProductShop.fr.CurrencySoftOne: 					return UIShowSource.WidgetProductShopCurrencySoftOne;
-				case ProductShop.fr.CurrencySoftTwo: 					return UIShowSource.WidgetProductShopCurrencySoftTwo;
-				case ProductShop.fr.IncomeMultiplierOne: 				return UIShowSource.WidgetProductShopIncomeMultiplierOne;
-				case ProductShop.fr.IncomeMultiplierTwo: 				return UIShowSource.WidgetProductShopIncomeMultiplierTwo;
-				case ProductShop.fr.MidasTap: 							return UIShowSource.WidgetProductShopMidasTap;
-				case ProductShop.fr.TimedIncomeMultiplierOne: 			return UIShowSource.WidgetProductShopTimedIncomeMultiplierOne;
-				case ProductShop.fr.TimedIncomeMultiplierTwo: 			return UIShowSource.WidgetProductShopTimedIncomeMultiplierTwo;
-				case ProductShop.fr.TimedIncomeMultiplierThree: 		return UIShowSource.WidgetProductShopTimedIncomeMultiplierThree;
-				case ProductShop.fr.TimedIncomeMultiplierFour: 			return UIShowSource.WidgetProductShopTimedIncomeMultiplierFour;
-				case ProductShop.fr.TimedIncomeMultiplierFive: 			return UIShowSource.WidgetProductShopTimedIncomeMultiplierFive;
-				case ProductShop.fr.TimedIncomeMultiplierSix: 			return UIShowSource.WidgetProductShopTimedIncomeMultiplierSix;
-				case ProductShop.fr.TimedTapMultiplierOne: 				return UIShowSource.WidgetProductShopTimedTapMultiplierOne;
-				case ProductShop.fr.TimedTapMultiplierTwo: 				return UIShowSource.WidgetProductShopTimedTapMultiplierTwo;
-				case ProductShop.fr.TimedTapMultiplierThree: 			return UIShowSource.WidgetProductShopTimedTapMultiplierThree;
-				case ProductShop.fr.TimedTapMultiplierFour: 			return UIShowSource.WidgetProductShopTimedTapMultiplierFour;
-				case ProductShop.fr.TimedTapMultiplierFive: 			return UIShowSource.WidgetProductShopTimedTapMultiplierFive;
-				case ProductShop.fr.TimedTapMultiplierSix: 				return UIShowSource.WidgetProductShopTimedTapMultiplierSix;
-				case ProductShop.fr.InterstitialTokenGachaOne: 			return UIShowSource.WidgetProductShopInterstitialTokenGachaOne;
-				case ProductShop.fr.InterstitialTokenGachaTwo: 			return UIShowSource.WidgetProductShopInterstitialTokenGachaTwo;
-				case ProductShop.fr.InterstitialTokenGachaGold: 		return UIShowSource.WidgetProductShopInterstitialTokenGachaGold;
+				case ProductShop.ProductVariantShop.AdvisorCustom: 					   	return UIShowSource.WidgetProductShopAdvisorCustom;
+				case ProductShop.ProductVariantShop.AdvisorOne: 					   	return UIShowSource.WidgetProductShopAdvisorOne;
+				case ProductShop.ProductVariantShop.AdvisorTwo: 					   	return UIShowSource.WidgetProductShopAdvisorTwo;
+				case ProductShop.ProductVariantShop.AdvisorThree: 					   	return UIShowSource.WidgetProductShopAdvisorThree;
+				case ProductShop.ProductVariantShop.AdvisorFour: 					   	return UIShowSource.WidgetProductShopAdvisorFour;
+				case ProductShop.ProductVariantShop.AdvisorFive: 						return UIShowSource.WidgetProductShopAdvisorFive;
+				case ProductShop.ProductVariantShop.AdvisorSix: 						return UIShowSource.WidgetProductShopAdvisorSix;
+				case ProductShop.ProductVariantShop.CurrencyPrestige: 					return UIShowSource.WidgetProductShopPrestige;
+				case ProductShop.ProductVariantShop.CurrencySoftOne: 					return UIShowSource.WidgetProductShopCurrencySoftOne;
+				case ProductShop.ProductVariantShop.CurrencySoftTwo: 					return UIShowSource.WidgetProductShopCurrencySoftTwo;
+				case ProductShop.ProductVariantShop.IncomeMultiplierOne: 				return UIShowSource.WidgetProductShopIncomeMultiplierOne;
+				case ProductShop.ProductVariantShop.IncomeMultiplierTwo: 				return UIShowSource.WidgetProductShopIncomeMultiplierTwo;
+				case ProductShop.ProductVariantShop.MidasTap: 							return UIShowSource.WidgetProductShopMidasTap;
+				case ProductShop.ProductVariantShop.TimedIncomeMultiplierOne: 			return UIShowSource.WidgetProductShopTimedIncomeMultiplierOne;
+				case ProductShop.ProductVariantShop.TimedIncomeMultiplierTwo: 			return UIShowSource.WidgetProductShopTimedIncomeMultiplierTwo;
+				case ProductShop.ProductVariantShop.TimedIncomeMultiplierThree: 		return UIShowSource.WidgetProductShopTimedIncomeMultiplierThree;
+				case ProductShop.ProductVariantShop.TimedIncomeMultiplierFour: 			return UIShowSource.WidgetProductShopTimedIncomeMultiplierFour;
+				case ProductShop.ProductVariantShop.TimedIncomeMultiplierFive: 			return UIShowSource.WidgetProductShopTimedIncomeMultiplierFive;
+				case ProductShop.ProductVariantShop.TimedIncomeMultiplierSix: 			return UIShowSource.WidgetProductShopTimedIncomeMultiplierSix;
+				case ProductShop.ProductVariantShop.TimedTapMultiplierOne: 				return UIShowSource.WidgetProductShopTimedTapMultiplierOne;
+				case ProductShop.ProductVariantShop.TimedTapMultiplierTwo: 				return UIShowSource.WidgetProductShopTimedTapMultiplierTwo;
+				case ProductShop.ProductVariantShop.TimedTapMultiplierThree: 			return UIShowSource.WidgetProductShopTimedTapMultiplierThree;
+				case ProductShop.ProductVariantShop.TimedTapMultiplierFour: 			return UIShowSource.WidgetProductShopTimedTapMultiplierFour;
+				case ProductShop.ProductVariantShop.TimedTapMultiplierFive: 			return UIShowSource.WidgetProductShopTimedTapMultiplierFive;
+				case ProductShop.ProductVariantShop.TimedTapMultiplierSix: 				return UIShowSource.WidgetProductShopTimedTapMultiplierSix;
+				case ProductShop.ProductVariantShop.InterstitialTokenGachaOne: 			return UIShowSource.WidgetProductShopInterstitialTokenGachaOne;
+				case ProductShop.ProductVariantShop.InterstitialTokenGachaTwo: 			return UIShowSource.WidgetProductShopInterstitialTokenGachaTwo;
+				case ProductShop.ProductVariantShop.InterstitialTokenGachaGold: 		return UIShowSource.WidgetProductShopInterstitialTokenGachaGold;
 			}
 
 			return UIShowSource.Untracked;
@@ -99,7 +99,7 @@ public class WidgetProductShop : WidgetProductBase
 		UIHelper.set_value(m_label_description, Product, KingdomManager.ActiveLineage);
 
 		NGUITools.SetActive(m_display_maxed, false);
-		if (Product.ProductVariant == ProductShop.fr.MidasTap)
+		if (Product.ProductVariant == ProductShop.ProductVariantShop.MidasTap)
 		{
 			// These checks use m_button_purchase without a null test, so MidasTap and prestige
 			// variants need the button assigned.
@@ -108,7 +108,7 @@ public class WidgetProductShop : WidgetProductBase
 			NGUITools.SetActive(m_display_maxed, is_maxed);
 		}
 
-		if (Product.ProductVariant == ProductShop.fr.CurrencyPrestige)
+		if (Product.ProductVariant == ProductShop.ProductVariantShop.CurrencyPrestige)
 		{
 			m_button_purchase.IsAvailable = PlayerManager.is_prestige_available(KingdomManager.ActiveLineage);
 		}
@@ -126,7 +126,7 @@ public class WidgetProductShop : WidgetProductBase
 		// follows.
 		Product.WasAvailable = true;
 
-		if (Product.ProductVariant == ProductShop.fr.MidasTap)
+		if (Product.ProductVariant == ProductShop.ProductVariantShop.MidasTap)
 		{
 			PopupManager.show<PopupMidasTap>(UIShowSource);
 		}

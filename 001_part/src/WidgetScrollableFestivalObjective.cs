@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 
-using Constants;
-using Metagame;
-using Tycoon.Controls;
 
 public class WidgetScrollableFestivalObjective : WidgetScrollable
 {
@@ -51,7 +48,7 @@ public class WidgetScrollableFestivalObjective : WidgetScrollable
     public void on_claim_click()
     {
         PopupManager.handle_reward(m_festival_objective.Reward,
-            source: UIShowSource.WidgetScrollableFestivalObjectiveButtonClaim);
+            false, source: UIShowSource.WidgetScrollableFestivalObjectiveButtonClaim);
     }
 
     //_Console Functions_____________________________________________

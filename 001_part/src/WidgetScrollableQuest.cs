@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using MergeTycoon;
 
 /// <summary>
 /// Scrollable row for one quest. Claim and skip each run as a single coroutine, and while either
@@ -319,7 +318,7 @@ public class WidgetScrollableQuest : WidgetScrollable, IPoolResource
 
     void on_token_changed_listener(PlayerResource player_resource, double delta, PlayerResourceSource source)
     {
-        if (player_resource.is_quest())
+        if (PlayerResourceManager.is_quest(player_resource.PlayerResourceType))
             refresh();
     }
 

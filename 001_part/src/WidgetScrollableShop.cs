@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MergeTycoon;
 
 /// <summary>
 /// One scrollable row holding up to three shop products, bound through WidgetData.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MergeTycoon;
 
 /// <summary> Advisor shop scrollable panel prefab specific logic. </summary>
 public class WidgetScrollableShopAdvisor : WidgetScrollableShop

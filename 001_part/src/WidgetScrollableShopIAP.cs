@@ -1,5 +1,4 @@
 using UnityEngine;
-using MergeTycoon;
 
 public class WidgetScrollableShopIAP : WidgetScrollableShop
 {

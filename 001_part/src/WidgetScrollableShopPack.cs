@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Diagnostics;
-using MergeTycoon;
 
 public class WidgetScrollableShopPack : WidgetScrollableShop
 {

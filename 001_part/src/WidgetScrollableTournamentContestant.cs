@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using MergeTycoon;
 
 /// <summary> Scrollable prefab logic for the tournament contestant. </summary> 
 public class WidgetScrollableTournamentContestant : WidgetScrollable

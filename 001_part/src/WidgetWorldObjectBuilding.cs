@@ -36,13 +36,13 @@ public class WidgetWorldObjectBuilding : MonoBehaviour
 
 		// Only franchises carry a palette; every other building uses the default.
 		PaletteType palette = building.BuildingType == BuildingType.Franchise ? (building as BuildingFranchise).ActivePalette : PaletteType.Default;
-		m_world_object_building.set_visual(building.VisualTier, palette);
+		m_world_object_building.set_visual(building.VisualTier, palette, building.IsPurchased, true);
 	}
 
 	public void set_palette(PaletteType palette_type)
 	{
 		// Does nothing until a building has been populated.
 		if (m_building != null && m_world_object_building != null)
-			m_world_object_building.set_visual(m_building.VisualTier, palette_type);
+			m_world_object_building.set_visual(m_building.VisualTier, palette_type, m_building.IsPurchased, true);
 	}
 }

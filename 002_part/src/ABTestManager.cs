@@ -202,7 +202,7 @@ public class ABTestManager : Singleton<ABTestManager>
     /// Specifies the targeting state for remote configuration.
     /// </summary>
     /// <param name="state_name">The advance state name for regular remote configuration.</param>
-    public void advance_to_state(string state_name)
+    public void advance_to_state(string state_name = null)
     {
         // All state calls are ignored until initialize has run.
         if (!this.Initialized) return;        

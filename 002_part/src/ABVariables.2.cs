@@ -12,17 +12,30 @@ public partial class ABVariables
     /// </summary>
     public static readonly ABVariableInt RANDOM_SAMPLING_THRESHOLD_LEANPLUM = new ABVariableInt("CoreTech.Metrics.RandomSamplingThreshold.Leanplum", 100);
     public static readonly ABVariableInt RANDOM_SAMPLING_THRESHOLD_GCMETRICS = new ABVariableInt("CoreTech.Metrics.RandomSamplingThreshold.GCMetrics", 100);
+    /// <summary>
+    /// Unlike every other field here this one is not readonly, so code can set it after type
+    /// initialization. As a static bool it starts false until assigned, and there is one copy
+    /// shared by the whole process.
+    /// </summary>
     private static bool s_initialize_called = false;
     /// <summary>
     /// "uninitialized" acts as a marker, so callers can tell a real remote value from this default.
+    /// Declared after s_initialize_called but still static readonly, so it is subject to the same
+    /// assignment rules as the fields above.
     /// </summary>
     public static readonly ABVariableString CROSS_PROMO_VERSION = new ABVariableString("CrossPromo.CrossPromoVersion", "uninitialized");
     /// <summary>
     /// A single "uninitialized" entry acts as a marker, like CROSS_PROMO_VERSION.
+    /// A single ABVariableArrayString rather than an array of ABVariableString, so the whole list
+    /// is one variable instead of one variable per slot.
     /// </summary>
     public static readonly ABVariableArrayString CROSS_PROMO_CAMPAIGN_WATERFALL = new ABVariableArrayString("CrossPromo.CrossPromoCampaignWaterfall", new string[1] { "uninitialized" });
     /// <summary>
     /// This holds five reward values separated by '|'. The order of the values matters.
+    /// All fields here are static readonly, so each can be assigned only by a field initializer or
+    /// a static constructor of ABVariables, in any part of this partial class. Initializers run in
+    /// textual order within one file, but the order across the parts of a partial class is not
+    /// specified. An initializer must not read a field from another part.
     /// </summary>
     public static readonly ABVariableString ACHIEVEMENT_REWARD_000 = new ABVariableString("Achievements.Business101", "15|16|17|18|19");
     public static readonly ABVariableFloat ACHIEVEMENT_REWARD_COEFFICIENT = new ABVariableFloat("Achievements.Coefficient", 1f);
@@ -30,6 +43,9 @@ public partial class ABVariables
     /// Adding an entry with a key that is already present throws while the type initializes, and
     /// every field of this class becomes unusable. Keys here are achievement ids, and each value is
     /// that achievement's difficulty override.
+    /// Readonly fixes only the dictionary reference; entries can still be added, replaced or
+    /// removed at runtime. The indexer throws KeyNotFoundException for an absent key, and
+    /// TryGetValue does not.
     /// </summary>
     public static readonly Dictionary<string, ABVariableInt> ACHIEVEMENT_DIFFICULTY_OVERRIDE = new Dictionary<string, ABVariableInt>
     {
@@ -51,7 +67,6 @@ public partial class ABVariables
     /// has to trim each entry.
     /// </summary>
     public static readonly ABVariableString ADVISOR_FIRST_FEW_UNLOCKED = new ABVariableString("Advisors.FirstFewUnlocked", "proto_advisor_062, proto_advisor_031, proto_advisor_098, proto_advisor_010");
-    public static readonly ABVariableInt ADVISOR_GACHA_POOL_SIZE = new ABVariableInt("Advisors.GachaPoolSize", 20);
     public static readonly ABVariableInt ADVISOR_GACHA_CONSECUTIVE_ONE_STAR_PERCENT = new ABVariableInt("Advisors.GachaConsecutiveOneStarPercent", 10);
     public static readonly ABVariableInt ADVISOR_GACHA_CONSECUTIVE_THREE_STAR_PERCENT = new ABVariableInt("Advisors.GachaConsecutiveThreeStarPercent", 5);
     public static readonly ABVariableInt ADVISOR_GACHA_COOLDOWN_BRONZE = new ABVariableInt("Advisors.GachaCooldownSoftOneFive", 3);
@@ -102,6 +117,9 @@ public partial class ABVariables
     /// Entries are read by position: index 0 is one star and index 4 is five stars, so the order
     /// must not change. The defaults add up to 100, so each weight reads as a percent. For example,
     /// a five-star result has a 1 in 100 chance.
+    /// Readonly does not protect the elements: any slot can be replaced with another ABVariableInt.
+    /// Indexing past the end throws IndexOutOfRangeException, so readers depend on the array length
+    /// set where it is assigned.
     /// </summary>
     public static readonly ABVariableInt[] ADVISOR_PREMIUM_ONE_TO_FIVE_WEIGHTS = new ABVariableInt[5]
     {
@@ -114,6 +132,8 @@ public partial class ABVariables
     /// <summary>
     /// Index 0 is three stars, not one star, so star level = index + 3. The defaults 40/40/20 add
     /// up to 100.
+    /// Same array rules as ADVISOR_PREMIUM_ONE_TO_FIVE_WEIGHTS. Elements are individually
+    /// replaceable and bounds-checked at access.
     /// </summary>
     public static readonly ABVariableInt[] ADVISOR_PREMIUM_THREE_TO_FIVE_WEIGHTS = new ABVariableInt[3]
     {
@@ -125,6 +145,7 @@ public partial class ABVariables
     /// The defaults add up to 200, not 100. The chances are 100/200 = 50% for one star, 30% for
     /// two, 15% for three, 4.5% for four and 0.5% for five. Any remote override changes the total,
     /// so each chance is a weight divided by the current sum.
+    /// Same array rules as the premium weight arrays above.
     /// </summary>
     public static readonly ABVariableInt[] ADVISOR_SOFT_ONE_TO_FIVE_WEIGHTS = new ABVariableInt[5]
     {
@@ -231,6 +252,8 @@ public partial class ABVariables
     /// The keys match the price-tier names used elsewhere in this class ("One" through "Six", as in
     /// SHOP_IAP_VANILLA_A), plus "Seven" and "Eight". A lookup with any other name finds no entry.
     /// A duplicate key throws during type initialization and takes down the whole class.
+    /// A second string-keyed dictionary. The same mutability and missing-key rules apply as for
+    /// ACHIEVEMENT_DIFFICULTY_OVERRIDE.
     /// </summary>
     public static readonly Dictionary<string, ABVariableInt> CURRENCY_PREMIUM_SALE_GIFT_AMOUNTS = new Dictionary<string, ABVariableInt>
     {
@@ -332,6 +355,8 @@ public partial class ABVariables
     /// Each string has four '|'-separated fields. The last two, 172800, equal 2 days if read as
     /// seconds, which matches FESTIVAL_KINGDOM_COOLDOWN. The array order decides which festival
     /// comes first.
+    /// An array of separate ABVariableString instances, one per slot. This differs from the single
+    /// ABVariableArrayString used for CROSS_PROMO_CAMPAIGN_WATERFALL.
     /// </summary>
     public static readonly ABVariableString[] FESTIVAL_KINGDOM_PARAMS = new ABVariableString[2]
     {
@@ -343,6 +368,8 @@ public partial class ABVariables
     /// <summary>
     /// These arrays hold one element, for Earth only. Indexing them with any other world index
     /// throws IndexOutOfRangeException.
+    /// One of six franchise balance arrays of ABVariableFloat. Each is a separate array object with
+    /// its own length, and nothing in the declarations ties their lengths together.
     /// </summary>
     public static readonly ABVariableFloat[] GAME_BALANCE_FRANCHISE_COST_BASE = new ABVariableFloat[1]
     {
@@ -389,6 +416,8 @@ public partial class ABVariables
     /// world arrays in this class. Each string lists house costs separated by '|', starting at 0.0
     /// for the first house. Jungle has six entries while the others have seven, so code reading
     /// these must not assume a fixed count.
+    /// House costs are held as strings, not floats. Readers receive text and must convert it
+    /// themselves.
     /// </summary>
     public static readonly ABVariableString[] GAME_BALANCE_HOUSE_COSTS = new ABVariableString[3]
     {
@@ -404,6 +433,8 @@ public partial class ABVariables
     /// <summary>
     /// Index 0 is the small product and index 1 is the large one, matching the
     /// PremiumCurrencyTicketCostSmall and Big prices.
+    /// The gold empire product arrays mix ABVariableFloat multipliers with ABVariableString bases.
+    /// A base read from here is text, not a number.
     /// </summary>
     public static readonly ABVariableFloat[] GOLD_EMPIRE_PRODUCT_PREMIUM_AMOUNT_MULTIPLIER = new ABVariableFloat[2]
     {
@@ -657,6 +688,8 @@ public partial class ABVariables
     /// <summary>
     /// Index order is Earth, Space, Jungle. It must stay in step with the other per-world arrays,
     /// because the same index selects the same world in each.
+    /// Same element mutability and bounds rules as the other ABVariableFloat arrays. The name is
+    /// kept exactly as declared, because every reader refers to it by this identifier.
     /// </summary>
     public static readonly ABVariableFloat[] RESTIGE_MINIMUM_AMOUNT = new ABVariableFloat[3]
     {
@@ -667,6 +700,8 @@ public partial class ABVariables
     /// <summary>
     /// Index order is Earth, Space, Jungle. With the default 0.02, a bonus is 2% of the base it
     /// scales.
+    /// The prestige coefficient arrays below are independent arrays. An index valid in one is not
+    /// guaranteed valid in another by anything in these declarations.
     /// </summary>
     public static readonly ABVariableFloat[] PRESTIGE_CURRENCY_SOFT_COEFFICIENT = new ABVariableFloat[3]
     {
@@ -736,6 +771,7 @@ public partial class ABVariables
     /// Index order is Earth, Space, then a third world. Each entry is a '|'-separated list of pack
     /// ids. The third entry is empty by default, so that world has no pack unless one is set
     /// remotely.
+    /// An array of string variables; each element is its own ABVariableString instance.
     /// </summary>
     public static readonly ABVariableString[] PROFIT_BOOST_INTERSTITIAL_PRODUCT_PACKS = new ABVariableString[3]
     {
@@ -752,6 +788,7 @@ public partial class ABVariables
     public static readonly ABVariableInt REMOVE_ADS_REQUIRED_LEVEL = new ABVariableInt("RemoveAds.UnlockLevel", 12);
     /// <summary>
     /// Index order is Earth, Space, then a third world. Each entry names a single pack id.
+    /// Same element rules as PROFIT_BOOST_INTERSTITIAL_PRODUCT_PACKS.
     /// </summary>
     public static readonly ABVariableString[] REMOVE_ADS_PACK = new ABVariableString[3]
     {
@@ -764,6 +801,8 @@ public partial class ABVariables
     /// <summary>
     /// The key is a player level. Only level 10 has a tree by default, and its empty string means
     /// no tree is set.
+    /// Keyed by int rather than string. Looking up an absent int key with the indexer throws
+    /// KeyNotFoundException.
     /// </summary>
     public static readonly Dictionary<int, ABVariableString> RETENTION_DECISION_TREE = new Dictionary<int, ABVariableString>
     {
@@ -774,6 +813,8 @@ public partial class ABVariables
     };
     /// <summary>
     /// The key set should match RETENTION_DECISION_TREE so each tree has a version.
+    /// Int-keyed like RETENTION_DECISION_TREE. The two dictionaries are separate objects, so a key
+    /// present in one may be absent from the other.
     /// </summary>
     public static readonly Dictionary<int, ABVariableInt> RETENTION_DECISION_TREE_VERSIONS = new Dictionary<int, ABVariableInt>
     {
@@ -785,6 +826,7 @@ public partial class ABVariables
     /// <summary>
     /// The key set should match RETENTION_DECISION_TREE. An empty string means no versions are
     /// listed.
+    /// A third int-keyed dictionary, with the same missing-key behaviour as the two above.
     /// </summary>
     public static readonly Dictionary<int, ABVariableString> RETENTION_DECISION_TREE_INVALIDATED_VERSIONS = new Dictionary<int, ABVariableString>
     {
@@ -834,14 +876,14 @@ public partial class ABVariables
     public static readonly ABVariableString SHOP_MOST_POPULAR_BANNER_PLACEMENT = new ABVariableString("Shop.MostPopularVariants", string.Empty);
     public static readonly ABVariableBool SHOP_TOAST_OFFER_AVAILABLE = new ABVariableBool("Shop.ToastOffer.IsAvailable", true);
     public static readonly ABVariableInt SHOP_TOAST_OFFER_REQUIRED_LEVEL = new ABVariableInt("Shop.ToastOffer.UnlockLevel", 5);
-    public static readonly ABVariableInt SHOP_TOAST_OFFER_TIME_ON = new ABVariableInt("Shop.ToastOffer.ToastOnTime", 120);
     public static readonly ABVariableInt SHOP_TOAST_OFFER_TIME_OFF = new ABVariableInt("Shop.ToastOffer.ToastOffTime", 300);
     public static readonly ABVariableBool SHOP_TOAST_PACK_STATUS_AVAILABLE = new ABVariableBool("Shop.ToastPackStatus.IsAvailable", true);
     public static readonly ABVariableInt SHOP_TOAST_PACK_STATUS_REQUIRED_LEVEL = new ABVariableInt("Shop.ToastPackStatus.UnlockLevel", 5);
-    public static readonly ABVariableInt SHOP_TOAST_PACK_STATUS_DELAY_TIME = new ABVariableInt("Shop.ToastPackStatus.ToastDelayTime", 120);
     public static readonly ABVariableInt SHOP_TOAST_PACK_STATUS_TIME_ON = new ABVariableInt("Shop.ToastPackStatus.ToastOnTime", 30);
     /// <summary>
     /// Index 0 is the day jump and index 1 is the week jump, as the key names show.
+    /// The shop arrays below are each readonly only at the reference level; their elements stay
+    /// replaceable.
     /// </summary>
     public static readonly ABVariableInt[] SHOP_CURRENCY_SOFT_PRICE = new ABVariableInt[2]
     {
@@ -901,6 +943,8 @@ public partial class ABVariables
     /// CURRENCY_PREMIUM_SALE_GIFT_AMOUNTS. Both dictionaries should list the same variant names so
     /// a lookup by name succeeds in each. "Seven" defaults to 0, so that variant grants no extra
     /// unless it is set remotely.
+    /// String-keyed like the other dictionaries, with mutable entries and an indexer that throws on
+    /// a missing key.
     /// </summary>
     public static readonly Dictionary<string, ABVariableInt> SHOP_EXTRA_CURRENCY_PREMIUM = new Dictionary<string, ABVariableInt>
     {
@@ -1000,7 +1044,6 @@ public partial class ABVariables
     public static readonly ABVariableInt TOAST_PRIORITY_VIP_STATUS = new ABVariableInt("Toast.Priority.VIPStatus", 12);
     public static readonly ABVariableInt TOAST_PRIORITY_VIP_VIDEO = new ABVariableInt("Toast.Priority.VIPVideo", 6);
     public static readonly ABVariableBool TOURNAMENTS_AVAILABLE = new ABVariableBool("Tournaments.Enabled", false);
-    public static readonly ABVariableInt TUTORIAL_COOLDOWN = new ABVariableInt("Tutorials.Cooldown", 95);
     public static readonly ABVariableInt TUTORIAL_GREAT_JOB_COUNT = new ABVariableInt("Tutorials.GreatJobBusiness ", 2);
     public static readonly ABVariableString TUTORIAL_PRESTIGE_REBUILD = new ABVariableString("Tutorials.Prestige.InstantRebuild", string.Empty);
     public static readonly ABVariableString TUTORIAL_LEVEL_04 = new ABVariableString("Tutorials.Level04.ID", string.Empty);
@@ -1028,4 +1071,107 @@ public partial class ABVariables
     public static readonly ABVariableFloat VIDEO_VIP_COOLDOWN = new ABVariableFloat("Video.VIP.IncentVideoWaitSeconds", 8.64E+04f);
     public static readonly ABVariableFloat VIDEO_VIP_TOAST_TIME_ON = new ABVariableFloat("Video.VIP.ToastTimeOn", 30f);
     public static readonly ABVariableFloat VIDEO_VIP_TOAST_TIME_OFF = new ABVariableFloat("Video.VIP.ToastTimeOff", 300f);
+    // Read by game files but missing from the lists above; defaults follow their readers.
+    public static readonly ABVariableFloat CURRENCY_PREMIUM_SPAWN_RATE_MULTIPLIER = new ABVariableFloat("CurrencyPremium.SpawnRateMultiplier", 1f);
+    public static readonly ABVariableBool FEATURE_INFO_PROBABILITY = new ABVariableBool("FeatureInfo.Probability", true);
+    public static readonly ABVariableInt FESTIVAL_VIDEO_LIMIT = new ABVariableInt("Festivals.VideoLimit", 5);
+    public static readonly ABVariableBool FESTIVAL_VIDEO_PRODUCTS_AVAILABLE = new ABVariableBool("Festivals.VideoProductsAvailable", false);
+    public static readonly ABVariableInt FORTUNE_WHEEL_REWARD_TABLE_INDEX = new ABVariableInt("FortuneWheel.RewardTableIndex", 0);
+    /// <summary>
+    /// Keys are RevenueChannel names; AdManager rolls a channel by these weights.
+    /// </summary>
+    public static readonly Dictionary<string, ABVariableInt> INTERSTITIALS_INTERNAL_CHANNEL_WEIGHTS = new Dictionary<string, ABVariableInt>
+    {
+        { "External", new ABVariableInt("Interstitials.Internal.ChannelWeight.External", 1) },
+        { "IAP", new ABVariableInt("Interstitials.Internal.ChannelWeight.IAP", 1) },
+        { "Offerwall", new ABVariableInt("Interstitials.Internal.ChannelWeight.Offerwall", 1) },
+        { "Video", new ABVariableInt("Interstitials.Internal.ChannelWeight.Video", 1) },
+        { "Premium", new ABVariableInt("Interstitials.Internal.ChannelWeight.Premium", 1) },
+        { "Feature", new ABVariableInt("Interstitials.Internal.ChannelWeight.Feature", 1) },
+        { "CrateKeys", new ABVariableInt("Interstitials.Internal.ChannelWeight.CrateKeys", 1) }
+    };
+    public static readonly ABVariableInt INTERSTITIALS_INTERNAL_FREQUENCY_CAP_LIMIT = new ABVariableInt("Interstitials.Internal.TimedCap", 5);
+    public static readonly ABVariableFloat INTERSTITIALS_INTERNAL_FREQUENCY_CAP_TIME = new ABVariableFloat("Interstitials.Internal.TimedCapDuration", 8.64E+04f);
+    /// <summary>
+    /// Keys are the price-tier names that ProductIAPCurrencyPremium.get_lpv_key returns.
+    /// </summary>
+    public static readonly Dictionary<string, ABVariableInt> INTERSTITIALS_INTERNAL_PRICE_POINT_WEIGHT = new Dictionary<string, ABVariableInt>
+    {
+        { "One", new ABVariableInt("Interstitials.Internal.PricePointWeight.One", 1) },
+        { "Two", new ABVariableInt("Interstitials.Internal.PricePointWeight.Two", 1) },
+        { "Three", new ABVariableInt("Interstitials.Internal.PricePointWeight.Three", 1) },
+        { "Four", new ABVariableInt("Interstitials.Internal.PricePointWeight.Four", 1) },
+        { "Five", new ABVariableInt("Interstitials.Internal.PricePointWeight.Five", 1) },
+        { "Six", new ABVariableInt("Interstitials.Internal.PricePointWeight.Six", 1) },
+        { "Eight", new ABVariableInt("Interstitials.Internal.PricePointWeight.Eight", 1) }
+    };
+    public static readonly ABVariableString INTERSTITIALS_INTERNAL_RANDOM_COOLDOWN_RANGE = new ABVariableString("Interstitials.Internal.RandomCooldownRange", "60,120");
+    /// <summary>
+    /// White lists join the External flag and the waterfall of each placement above.
+    /// </summary>
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_ADVISOR_SWAP = new ABVariableString("Interstitials.WhiteList.SwapAdvisor", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_BUY_HOUSE = new ABVariableString("Interstitials.WhiteList.BuyHouse", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_GAME_START = new ABVariableString("Interstitials.WhiteList.GameStart", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_GAME_QUIT = new ABVariableString("Interstitials.WhiteList.GameQuit", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_IDLE = new ABVariableString("Interstitials.WhiteList.Idle", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_LUCKY_EVENT_AD_DECLINED = new ABVariableString("Interstitials.WhiteList.LuckyEventAdDeclined", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_LUCKY_EVENT_LUMP_SUM = new ABVariableString("Interstitials.WhiteList.LuckyEventLumpSum", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_LUCKY_EVENT_TIMER = new ABVariableString("Interstitials.WhiteList.LuckyEventTimer", string.Empty);
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_OFFERWALL_DISMISS = new ABVariableString("Interstitials.WhiteList.ExitOfferwall", string.Empty);
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_POPUP_ADVISOR_GACHA_DISMISS = new ABVariableString("Interstitials.WhiteList.DeclineGacha", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_POPUP_CONFIRMATION_DISMISS = new ABVariableString("Interstitials.WhiteList.ExitConfirmation", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_POPUP_NOT_ENOUGH_CURRENCY_DISMISS = new ABVariableString("Interstitials.WhiteList.ExitNotEnoughCurrency", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_POPUP_PROFIT_BOOST_DISMISS = new ABVariableString("Interstitials.WhiteList.ExitProfitBoost", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_POPUP_REBUILD_DISMISS = new ABVariableString("Interstitials.WhiteList.ExitRebuild", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_SCREEN_ADVISOR_SELECTION_DISMISS = new ABVariableString("Interstitials.WhiteList.ExitAdvisorSelection", "External,PopupCurrencyPremiumSale,PopupStarterPack,PopupMidasTap");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_SCREEN_FORTUNE_WHEEL_DISMISS = new ABVariableString("Interstitials.WhiteList.ExitFortuneWheel", string.Empty);
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_SCREEN_GOLD_EMPIRE_DISMISS = new ABVariableString("Interstitials.WhiteList.ExitGoldEmpire", string.Empty);
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_SCREEN_MAP_SHOW = new ABVariableString("Interstitials.WhiteList.ShowMap", string.Empty);
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_SCREEN_PRESTIGE_DISMISS = new ABVariableString("Interstitials.WhiteList.ExitBizbots", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_SCREEN_REWARD_CRATES_DISMISS = new ABVariableString("Interstitials.WhiteList.ExitRewardCrates", string.Empty);
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_SCREEN_SHOP_DISMISS = new ABVariableString("Interstitials.WhiteList.ExitShop", "External");
+    public static readonly ABVariableString INTERSTITIALS_WHITE_LIST_TOAST_HOUSE = new ABVariableString("Interstitials.WhiteList.TapHouseToast", "External");
+    public static readonly ABVariableBool NOTIFICATIONS_FORTUNE_WHEEL_AVAILABLE = new ABVariableBool("Notifications.FortuneWheelAvailable", false);
+    public static readonly ABVariableInt NOT_ENOUGH_CURRENCY_CURRENCY_SOFT_REQUIRED_LEVEL = new ABVariableInt("NotEnoughCurrency.CurrencySoft.UnlockLevel", 5);
+    public static readonly ABVariableBool PRESTIGE_PRESERVE_PERKS = new ABVariableBool("Prestige.PreservePerks", false);
+    /// <summary>
+    /// Four weights, Bronze first; any other count leaves profit boosts without bonuses.
+    /// </summary>
+    public static readonly ABVariableString PROFIT_BOOST_BONUS_WEIGHTS = new ABVariableString("GemBoosting.BonusWeights", "50|30|15|5");
+    public static readonly ABVariableBool PROFIT_BOOST_TOAST_VIDEO_LAYOUT = new ABVariableBool("GemBoosting.ToastVideoLayout", false);
+    public static readonly ABVariableFloat PROFIT_BOOST_UPGRADE_DURATION_BASE = new ABVariableFloat("GemBoosting.Upgrade.DurationBase", 3600f);
+    public static readonly ABVariableBool PROFIT_BOOST_UPGRADE_DURATION_ENABLED = new ABVariableBool("GemBoosting.Upgrade.DurationEnabled", true);
+    public static readonly ABVariableFloat PROFIT_BOOST_UPGRADE_DURATION_INCREMENT = new ABVariableFloat("GemBoosting.Upgrade.DurationIncrement", 1800f);
+    public static readonly ABVariableInt PROFIT_BOOST_UPGRADE_DURATION_MAX_LEVEL = new ABVariableInt("GemBoosting.Upgrade.DurationMaxLevel", 5);
+    public static readonly ABVariableInt PROFIT_BOOST_UPGRADE_DURATION_MAX_PRICE = new ABVariableInt("GemBoosting.Upgrade.DurationMaxPrice", 30);
+    public static readonly ABVariableInt PROFIT_BOOST_UPGRADE_DURATION_PRICE = new ABVariableInt("GemBoosting.Upgrade.DurationPrice", 10);
+    public static readonly ABVariableInt PROFIT_BOOST_UPGRADE_DURATION_PRICE_INCREMENT = new ABVariableInt("GemBoosting.Upgrade.DurationPriceIncrement", 5);
+    public static readonly ABVariableFloat PROFIT_BOOST_UPGRADE_MULTIPLIER_INCREMENT = new ABVariableFloat("GemBoosting.Upgrade.MultiplierIncrement", 0.5f);
+    public static readonly ABVariableInt PROFIT_BOOST_UPGRADE_MULTIPLIER_MAX_LEVEL = new ABVariableInt("GemBoosting.Upgrade.MultiplierMaxLevel", 5);
+    public static readonly ABVariableInt PROFIT_BOOST_UPGRADE_MULTIPLIER_MAX_PRICE = new ABVariableInt("GemBoosting.Upgrade.MultiplierMaxPrice", 30);
+    public static readonly ABVariableInt PROFIT_BOOST_UPGRADE_MULTIPLIER_PRICE = new ABVariableInt("GemBoosting.Upgrade.MultiplierPrice", 10);
+    public static readonly ABVariableInt PROFIT_BOOST_UPGRADE_MULTIPLIER_PRICE_INCREMENT = new ABVariableInt("GemBoosting.Upgrade.MultiplierPriceIncrement", 5);
+    public static readonly ABVariableBool PROFIT_BOOST_UPGRADE_REDIRECT = new ABVariableBool("GemBoosting.Upgrade.Redirect", false);
+    public static readonly ABVariableInt PROFIT_BOOST_UPGRADE_REQUIRED_LEVEL = new ABVariableInt("GemBoosting.Upgrade.UnlockLevel", 5);
+    public static readonly ABVariableInt QUEST_WEIGHT_INVITE_FRIENDS = new ABVariableInt("Quests.Weight.InviteFriends", 1);
+    public static readonly ABVariableInt QUEST_WEIGHT_SPEND_CURRENCY_PREMIUM = new ABVariableInt("Quests.Weight.SpendCurrencyPremium", 1);
+    public static readonly ABVariableString SHOP_DOUBLE_ADVISOR_DAYS = new ABVariableString("Shop.DoubleAdvisorDays", "Saturday|Sunday");
+    public static readonly ABVariableBool SHOP_ENABLE_ALL_IAP = new ABVariableBool("Shop.EnableAllIAP", false);
+    public static readonly ABVariableInt SHOP_PRESTIGE_COST = new ABVariableInt("Shop.PrestigeCost", 100);
+    public static readonly ABVariableString SHOP_TEMPORARY_MULTIPLIERS_COOLDOWN_RANGE = new ABVariableString("Shop.TemporaryMultipliers.VideoCooldownRange", string.Empty);
+    public static readonly ABVariableBool SHOP_TEMPORARY_MULTIPLIERS_ENABLED = new ABVariableBool("Shop.TemporaryMultipliers.Enabled", false);
+    public static readonly ABVariableInt SHOP_TEMPORARY_MULTIPLIERS_VIDEO_LIMIT = new ABVariableInt("Shop.TemporaryMultipliers.VideoLimit", 3);
+    public static readonly ABVariableBool SOCIAL_CRATE_KEY_PRODUCT_AVAILABLE = new ABVariableBool("Social.CrateKeyProductAvailable", false);
+    public static readonly ABVariableBool SOCIAL_REWARD_CRATE_SHOW_RESET_TIMER = new ABVariableBool("Social.RewardCrate.ShowResetTimer", false);
+    public static readonly ABVariableInt TAPJOY_DAILY_BONUS_UNLOCK_LEVEL = new ABVariableInt("OfferWall.DailyBonusUnlockLevel", 5);
+    public static readonly ABVariableInt TAPJOY_REQUIRED_LEVEL = new ABVariableInt("OfferWall.UnlockLevel", 5);
+    public static readonly ABVariableInt TOAST_PRIORITY_IRON_SOURCE = new ABVariableInt("Toast.Priority.IronSource", 5);
+    public static readonly ABVariableBool TOURNAMENTS_ALTERNATE_UX = new ABVariableBool("Tournaments.AlternateUX", false);
+    public static readonly ABVariableString TOURNAMENTS_DAYS = new ABVariableString("Tournaments.Days", string.Empty);
+    public static readonly ABVariableBool TOURNAMENTS_FACEBOOK_PROMPT = new ABVariableBool("Tournaments.FacebookPrompt", false);
+    public static readonly ABVariableString TUTORIAL_LEVEL_04_REWARDS = new ABVariableString("Tutorials.Level04.Rewards", string.Empty);
+    public static readonly ABVariableString VIDEO_EVENT_DATE_ACTIVE = new ABVariableString("VideoEvents.DateActive", string.Empty);
+    public static readonly ABVariableInt VIDEO_EVENT_LIMIT = new ABVariableInt("VideoEvents.VideoLimit", 3);
+    public static readonly ABVariableString VIDEO_EVENT_TYPE = new ABVariableString("VideoEvents.Type", string.Empty);
+    public static readonly ABVariableBool VIDEO_REWARD_VAULT_AVAILABLE = new ABVariableBool("Video.RewardVault.EnableVideo", false);
 }

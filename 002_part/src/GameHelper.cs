@@ -19,6 +19,15 @@ public static partial class GameHelper
 
     public static readonly UnityEngine.YieldInstruction WAIT_FOR_END_OF_FRAME = new UnityEngine.WaitForEndOfFrame();
     public static readonly UnityEngine.YieldInstruction WAIT_FOR_FIXED_UPDATE = new UnityEngine.WaitForFixedUpdate();
+    public static readonly UnityEngine.YieldInstruction WAIT_FOR_DECISECOND = new UnityEngine.WaitForSeconds(0.1f);
+    public static readonly UnityEngine.YieldInstruction WAIT_FOR_HALF_SECOND = new UnityEngine.WaitForSeconds(0.5f);
+    public static readonly UnityEngine.YieldInstruction WAIT_FOR_SECOND = new UnityEngine.WaitForSeconds(1.0f);
+    public static readonly UnityEngine.YieldInstruction WAIT_FOR_SECONDS_02 = new UnityEngine.WaitForSeconds(2.0f);
+    public static readonly UnityEngine.YieldInstruction WAIT_FOR_SECONDS_05 = new UnityEngine.WaitForSeconds(5.0f);
+
+    public const int SECONDS_IN_MINUTE = 60;
+    public const int SECONDS_PER_HOUR = 60 * SECONDS_IN_MINUTE;
+    public const int SECONDS_PER_DAY = 24 * SECONDS_PER_HOUR;
 
     // Instantiated Singletons
     private static Dictionary<string, UnityEngine.MonoBehaviour> s_instantiated_singletons = new Dictionary<string, UnityEngine.MonoBehaviour>();
@@ -397,7 +406,7 @@ public static partial class GameHelper
     /// Without preserve_local the child is snapped to its parent's origin with identity rotation
     /// and unit scale.
     /// </summary>
-    public static void add_child_to_parent(UnityEngine.Transform child, UnityEngine.Transform parent, bool preserve_local = false)
+    public static void add_child_to_parent(this UnityEngine.Transform child, UnityEngine.Transform parent, bool preserve_local = false)
     {
         // Checked before the null test, so a null child throws here rather than being ignored.
         if (child.parent == parent)
@@ -637,7 +646,7 @@ public static partial class GameHelper
     /// inactive objects. With no delay and no end_of_frame the action still runs one frame later,
     /// not immediately.
     /// </summary>
-    public static UnityEngine.Coroutine wait_to_call_ct(this UnityEngine.MonoBehaviour script, System.Action action, float delay = 0.0f, bool end_of_frame = false)
+    public static UnityEngine.Coroutine wait_to_call(this UnityEngine.MonoBehaviour script, System.Action action, float delay = 0.0f, bool end_of_frame = false)
     {
         if (!script.gameObject.activeInHierarchy)
         {
@@ -645,6 +654,19 @@ public static partial class GameHelper
         }
 
         return script.StartCoroutine(wait_routine(action, delay, end_of_frame));
+    }
+
+    /// <summary>
+    /// Stops the coroutine held in coroutine, if any, and keeps the new one there.
+    /// </summary>
+    public static void wait_to_call(this UnityEngine.MonoBehaviour script, System.Action action, ref UnityEngine.Coroutine coroutine, float delay = 0.0f, bool end_of_frame = false)
+    {
+        if (coroutine != null)
+        {
+            script.StopCoroutine(coroutine);
+        }
+
+        coroutine = wait_to_call(script, action, delay, end_of_frame);
     }
 
     private static System.Collections.IEnumerator wait_routine(System.Action action, float delay, bool end_of_frame)
@@ -668,6 +690,15 @@ public static partial class GameHelper
         }
 
         action.Invoke();
+    }
+
+    public enum CompareType
+    {
+        Equal,
+        GreaterThan,
+        GreaterThanOrEqual,
+        LessThan,
+        LessThanOrEqual,
     }
 
     public static bool compare(int value, int target, GameHelper.CompareType search_type)

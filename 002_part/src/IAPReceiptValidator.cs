@@ -37,6 +37,12 @@ public class IAPReceiptValidator : GCServerRelay
 
     private const string DETAILED_STATUS_KEY = "status_detailed";
 
+    private const string ERROR_STR_KEY = "errorstr";
+
+    private const string SUCCESS_KEY = "success";
+
+    private const string DATA_KEY = "data";
+
     private const string MESSAGE_ENCRYPTION_SAVE_KEY = "IAPReceiptValidator::MessageEncryptionKey";
 
     //this is stored raw and not encrypted because the implementation of this object works on top of a value that only works as an int that leaks through encryption

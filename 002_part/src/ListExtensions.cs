@@ -123,6 +123,22 @@ public static class ListExtensions
         return default;
     }
 
+    /// <summary>
+    /// Covers lists, arrays and dictionaries alike.
+    /// </summary>
+    public static bool is_null_or_empty<T>(this ICollection<T> source)
+    {
+        return (source == null || source.Count == 0);
+    }
+
+    /// <summary>
+    /// Sorts in place through SortingHelper.
+    /// </summary>
+    public static void sort<T>(this IList<T> source, SortType sort_type, bool is_ascending = true) where T : ISortable
+    {
+        SortingHelper.sort(source, sort_type, is_ascending);
+    }
+
     public static bool is_index_valid<T>(this IList<T> source, int index)
     {
         return (source == null ? false : (index >= 0 && index < source.Count));

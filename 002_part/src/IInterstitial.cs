@@ -1,0 +1,13 @@
+/// <summary>
+/// Interstitial side of an ad network adapter. Results come back through the callback object
+/// (loaded, displayed, dismissed, failed).
+/// </summary>
+public interface IInterstitial
+{
+    void show(string placement_alias, string placement_id);
+    void cache(string placement_alias, string placement_id);
+    bool has_cached(string placement_id);
+    void on_pause();
+    void on_unpause();
+    void on_quit();
+}

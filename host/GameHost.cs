@@ -1,0 +1,272 @@
+// The engine's part at the start: builds the scenes from host/Scenes with their data from 001_part/Resources/Data,
+// runs the frame loop in real time (the game reads the device clock), delivers the player's commands and prints the screen.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+public class GameHost
+{
+	public const string FIRST_SCENE = "Loading";
+	const float FRAME_SECONDS = 1f / 30f;
+	const float START_TIMEOUT_SECONDS = 120f;
+
+	readonly string m_data_dir;
+	readonly Stopwatch m_clock = Stopwatch.StartNew();
+	double m_last_frame;
+
+	public GameHost(string data_dir)
+	{
+		m_data_dir = data_dir;
+	}
+
+	public bool IsQuit { get; private set; }
+
+	public static string ScenesPath
+	{
+		get { return Path.Combine(Path.GetDirectoryName(Resources.RootPath.TrimEnd('/')), "..", "host", "Scenes"); }
+	}
+
+	// Starts the game as the engine would and runs it until it is playable.
+	public string start()
+	{
+		Application.persistentDataPath = m_data_dir;
+		SceneManager.scene_builder = build_scene;
+		build_scene(FIRST_SCENE);
+		double deadline = m_clock.Elapsed.TotalSeconds + START_TIMEOUT_SECONDS;
+		while (!Main.IsGamePlayable && m_clock.Elapsed.TotalSeconds < deadline)
+		{
+			frame();
+		}
+		return Main.IsGamePlayable ? "playable\n" : "not playable after " + START_TIMEOUT_SECONDS + " s\n";
+	}
+
+	// One command line: click, wait, show, pause, resume, quit; returns what it prints.
+	public string command(string line)
+	{
+		string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#"))
+		{
+			return "";
+		}
+		try
+		{
+			switch (words[0])
+			{
+				case "click": return click(words.Skip(1).ToArray());
+				case "wait": return wait(float.Parse(words[1], CultureInfo.InvariantCulture));
+				case "show": return show();
+				case "pause": EngineLoop.pause(true); return "paused\n";
+				case "resume": EngineLoop.pause(false); return wait(FRAME_SECONDS);
+				case "quit": EngineLoop.quit(); IsQuit = true; return "quit\n";
+			}
+			return "unknown command: " + words[0] + "\n";
+		}
+		catch (Exception e)
+		{
+			Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+			return "error: " + inner.GetType().Name + ": " + inner.Message + "\n";
+		}
+	}
+
+	// Builds a scene: its objects from host/Scenes/<name>.json, each component's serialized fields from Data/<Type>.json.
+	void build_scene(string name)
+	{
+		JsonNode scene = JsonNode.Parse(File.ReadAllText(Path.Combine(ScenesPath, name + ".json")));
+		add_data(scene);
+		PrefabLoader.build_scene(scene.ToJsonString());
+	}
+
+	static void add_data(JsonNode node)
+	{
+		if (node is JsonArray array)
+		{
+			foreach (JsonNode item in array)
+			{
+				add_data(item);
+			}
+			return;
+		}
+		if (!(node is JsonObject obj))
+		{
+			return;
+		}
+		if (obj["components"] is JsonArray components)
+		{
+			foreach (JsonNode component in components)
+			{
+				string path = Path.Combine(Resources.RootPath, "Data", (string)component["type"] + ".json");
+				if (!File.Exists(path))
+				{
+					continue;
+				}
+				JsonObject fields = component["fields"] as JsonObject ?? new JsonObject();
+				foreach (KeyValuePair<string, JsonNode> field in JsonNode.Parse(File.ReadAllText(path)).AsObject())
+				{
+					if (!fields.ContainsKey(field.Key))
+					{
+						fields[field.Key] = field.Value?.DeepClone();
+					}
+				}
+				component["fields"] = fields;
+			}
+		}
+		if (obj["children"] is JsonArray children)
+		{
+			add_data(children);
+		}
+	}
+
+	// Runs one frame of the real time passed since the last one, at most a tenth of a second.
+	void frame()
+	{
+		double now = m_clock.Elapsed.TotalSeconds;
+		double wait = m_last_frame + FRAME_SECONDS - now;
+		if (wait > 0)
+		{
+			Thread.Sleep(TimeSpan.FromSeconds(wait));
+			now = m_clock.Elapsed.TotalSeconds;
+		}
+		EngineLoop.tick((float)Math.Min(now - m_last_frame, 0.1));
+		m_last_frame = now;
+		if (Application.QuitRequested)
+		{
+			IsQuit = true;
+		}
+	}
+
+	string wait(float seconds)
+	{
+		double end = m_clock.Elapsed.TotalSeconds + seconds;
+		do
+		{
+			frame();
+		}
+		while (m_clock.Elapsed.TotalSeconds < end && !IsQuit);
+		return "";
+	}
+
+	// `click Type.method [@object-name|#index] [argument ...]`: calls the handler a button's onClick would call.
+	string click(string[] words)
+	{
+		int dot = words[0].LastIndexOf('.');
+		Type type = find_type(words[0].Substring(0, dot));
+		string method_name = words[0].Substring(dot + 1);
+		List<string> args = words.Skip(1).ToList();
+		object target = null;
+		MethodInfo method = find_method(type, method_name, args.Count(a => !a.StartsWith("@") && !a.StartsWith("#")));
+		if (!method.IsStatic)
+		{
+			List<Object> live = Object.FindObjectsOfType(type).Where(o => ((Component)o).gameObject.activeInHierarchy).ToList();
+			string pick = args.FirstOrDefault(a => a.StartsWith("@") || a.StartsWith("#"));
+			if (pick != null)
+			{
+				args.Remove(pick);
+				live = pick.StartsWith("@") ? live.Where(o => ((Component)o).gameObject.name == pick.Substring(1)).ToList()
+				                            : live.Skip(int.Parse(pick.Substring(1))).Take(1).ToList();
+			}
+			if (live.Count == 0)
+			{
+				return "no active " + type.Name + "\n";
+			}
+			target = live[0];
+		}
+		ParameterInfo[] parameters = method.GetParameters();
+		object[] values = new object[parameters.Length];
+		for (int i = 0; i < parameters.Length; i++)
+		{
+			values[i] = i < args.Count ? parse(args[i], parameters[i].ParameterType) : parameters[i].DefaultValue;
+		}
+		object result = method.Invoke(target, values);
+		wait(FRAME_SECONDS);
+		return result == null ? "" : result + "\n";
+	}
+
+	static object parse(string text, Type type)
+	{
+		if (type.IsEnum)
+		{
+			return Enum.Parse(type, text);
+		}
+		return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+	}
+
+	static MethodInfo find_method(Type type, string name, int arg_count)
+	{
+		const BindingFlags ALL = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+		for (Type t = type; t != null; t = t.BaseType)
+		{
+			MethodInfo found = t.GetMethods(ALL).Where(m => m.Name == name && !m.IsGenericMethodDefinition)
+			                    .OrderBy(m => Math.Abs(m.GetParameters().Length - arg_count)).FirstOrDefault();
+			if (found != null)
+			{
+				return found;
+			}
+		}
+		throw new MissingMethodException(type.Name, name);
+	}
+
+	static Type find_type(string name)
+	{
+		Type found = typeof(Main).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType(name) ?? typeof(UILabel).Assembly.GetType(name);
+		if (found == null)
+		{
+			throw new TypeLoadException("no type " + name);
+		}
+		return found;
+	}
+
+	// What the screen shows: every active screen, popup, toast, tutorial and HUD, with the text of its active labels.
+	string show()
+	{
+		StringBuilder text = new StringBuilder();
+		foreach (Object o in Object.FindObjectsOfType(typeof(MonoBehaviour)))
+		{
+			MonoBehaviour ui = (MonoBehaviour)o;
+			if (!(ui is UIBase || ui is ToastBase) || !ui.gameObject.activeInHierarchy || has_ui_parent(ui.transform.parent))
+			{
+				continue;
+			}
+			text.Append('[').Append(ui.GetType().Name).Append("]\n");
+			foreach (UILabel label in ui.GetComponentsInChildren<UILabel>(false))
+			{
+				if (!string.IsNullOrEmpty(label.text))
+				{
+					text.Append("  ").Append(path(label.transform, ui.transform)).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
+				}
+			}
+		}
+		return text.ToString();
+	}
+
+	static bool has_ui_parent(Transform t)
+	{
+		for (; t != null; t = t.parent)
+		{
+			if (t.GetComponent<UIBase>() != null || t.GetComponent<ToastBase>() != null)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	static string path(Transform t, Transform root)
+	{
+		string result = t.name;
+		for (t = t.parent; t != null && t != root; t = t.parent)
+		{
+			result = t.name + "/" + result;
+		}
+		return result;
+	}
+}

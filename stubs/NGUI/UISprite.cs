@@ -1,0 +1,22 @@
+// Stands in for NGUI's UISprite: a widget showing a named sprite of an atlas (the name is kept, nothing drawn).
+using UnityEngine;
+
+public class UISprite : UIBasicSprite
+{
+	[SerializeField]
+	UIAtlas mAtlas;
+	[SerializeField]
+	string mSpriteName;
+
+	public UIAtlas atlas
+	{
+		get { return mAtlas; }
+		set { mAtlas = value; }
+	}
+
+	public string spriteName
+	{
+		get { return mSpriteName; }
+		set { mSpriteName = value; }
+	}
+}

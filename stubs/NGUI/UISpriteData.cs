@@ -1,0 +1,8 @@
+// Stands in for NGUI's UISpriteData: one named sprite of an atlas.
+[System.Serializable]
+public class UISpriteData
+{
+	public string name = "Sprite";
+	public int width = 0;
+	public int height = 0;
+}

@@ -1,0 +1,30 @@
+// Stands in for the engine's API: Mathf helpers.
+using System;
+
+namespace UnityEngine
+{
+	public static class Mathf
+	{
+		public const float Deg2Rad = (float)(Math.PI / 180.0);
+		public const float Rad2Deg = (float)(180.0 / Math.PI);
+
+		public static float Abs(float f) => Math.Abs(f);
+		public static int Abs(int value) => Math.Abs(value);
+		public static float Min(float a, float b) => a < b ? a : b;
+		public static int Min(int a, int b) => a < b ? a : b;
+		public static float Max(float a, float b) => a > b ? a : b;
+		public static int Max(int a, int b) => a > b ? a : b;
+		public static float Clamp(float value, float min, float max) => value < min ? min : (value > max ? max : value);
+		public static int Clamp(int value, int min, int max) => value < min ? min : (value > max ? max : value);
+		public static float Clamp01(float value) => Clamp(value, 0f, 1f);
+		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+		public static float Floor(float f) => (float)Math.Floor(f);
+		public static int FloorToInt(float f) => (int)Math.Floor(f);
+		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+		public static int RoundToInt(float f) => (int)Math.Round(f);
+		public static float Sign(float f) => f >= 0f ? 1f : -1f;
+		public static float Sin(float f) => (float)Math.Sin(f);
+		public static float Cos(float f) => (float)Math.Cos(f);
+		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+	}
+}

@@ -1,0 +1,37 @@
+// Stands in for the engine's API: Time, advanced by EngineLoop.tick (scaled and unscaled game time).
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time { get; private set; }
+		public static float deltaTime { get; private set; }
+		public static float unscaledTime { get; private set; }
+		public static float unscaledDeltaTime { get; private set; }
+		public static float realtimeSinceStartup { get; private set; }
+		public static int frameCount { get; private set; }
+		public static float timeScale { get; set; } = 1f;
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+
+		internal static void advance(float seconds)
+		{
+			frameCount++;
+			unscaledDeltaTime = seconds;
+			unscaledTime += seconds;
+			realtimeSinceStartup += seconds;
+			deltaTime = seconds * timeScale;
+			time += deltaTime;
+		}
+
+		internal static void reset()
+		{
+			time = 0f;
+			deltaTime = 0f;
+			unscaledTime = 0f;
+			unscaledDeltaTime = 0f;
+			realtimeSinceStartup = 0f;
+			frameCount = 0;
+			timeScale = 1f;
+			fixedDeltaTime = 0.02f;
+		}
+	}
+}

@@ -1,0 +1,78 @@
+// Starts the game through the host's code in a fresh load context, so each test has its own engine and game statics.
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
+
+public sealed class GameRun : IDisposable
+{
+	readonly AssemblyLoadContext m_context;
+	readonly object m_host;
+	readonly string m_data_dir;
+
+	public GameRun(string data_dir = null)
+	{
+		m_data_dir = data_dir ?? Path.Combine(Path.GetTempPath(), "tycoon-test-" + Guid.NewGuid().ToString("N"));
+		m_context = new GameContext();
+		Type host_type = m_context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "Host.dll")).GetType("GameHost");
+		m_host = Activator.CreateInstance(host_type, m_data_dir);
+		Started = (string)host_type.GetMethod("start").Invoke(m_host, null);
+	}
+
+	public string Started { get; }
+	public string DataDir { get { return m_data_dir; } }
+
+	public string run(params string[] lines)
+	{
+		string output = "";
+		foreach (string line in lines)
+		{
+			output += (string)m_host.GetType().GetMethod("command").Invoke(m_host, new object[] { line });
+		}
+		return output;
+	}
+
+	// A static of the game's or a stand-in's, as a test's own call sets it.
+	public void set_static(string assembly, string type, string member, object value)
+	{
+		Type t = load(assembly).GetType(type, true);
+		PropertyInfo property = t.GetProperty(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+		if (property != null)
+		{
+			property.SetValue(null, value);
+			return;
+		}
+		t.GetField(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+	}
+
+	public object get_static(string assembly, string type, string member)
+	{
+		Type t = load(assembly).GetType(type, true);
+		PropertyInfo property = t.GetProperty(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+		return property != null ? property.GetValue(null) : t.GetField(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+	}
+
+	Assembly load(string name)
+	{
+		return m_context.LoadFromAssemblyName(new AssemblyName(name));
+	}
+
+	public void Dispose()
+	{
+		run("quit");
+	}
+
+	sealed class GameContext : AssemblyLoadContext
+	{
+		public GameContext() : base(isCollectible: true)
+		{
+		}
+
+		protected override Assembly Load(AssemblyName name)
+		{
+			string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+			return File.Exists(path) && name.Name != "xunit.core" && !name.Name.StartsWith("System") && !name.Name.StartsWith("Microsoft")
+				? LoadFromAssemblyPath(path) : null;
+		}
+	}
+}
