@@ -303,10 +303,14 @@ public static class StringDefinitions
     }
 
     /// <summary>
-    /// Tier and sub tier, e.g. "Gold III".
+    /// Tier and sub tier, e.g. "Gold III"; empty while no league is reached (a new game's UI caches it at start).
     /// </summary>
     public static string build_string(TournamentLeauge tournament_league)
     {
+        if (tournament_league == null)
+        {
+            return string.Empty;
+        }
         return DISPLAY_NAMES_TIER_TYPE[tournament_league.TierType] + " " + DISPLAY_NAMES_SUB_TIER[tournament_league.SubTier];
     }
 

@@ -780,7 +780,7 @@ public class UIScrollableBase : MonoBehaviour
 
 	void setup_widgets()
 	{
-		m_widgets = GameHelper.get_sorted_components_in_direct_children<WidgetScrollable>(m_widget_grid_transform);
+		m_widgets = GameHelper.get_sorted_components_in_direct_children<WidgetScrollable>(m_widget_grid_transform, include_inactive: true);
 		NGUITools.SetActive(m_widgets);
 		GameHelper.reset_locals(m_scroll_view_transform);
 		m_panel.clipOffset = m_default_clip_offset;

@@ -43,8 +43,11 @@ namespace UnityEngine
 	{
 	}
 
+	// As in the engine, an operation finishes on a later frame than the one it was asked in.
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get; internal set; } = true;
+		readonly int m_frame = Time.frameCount;
+
+		public bool isDone => Time.frameCount > m_frame;
 	}
 }

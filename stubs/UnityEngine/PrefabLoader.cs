@@ -300,7 +300,7 @@ namespace UnityEngine
 					continue;
 				}
 				// A reference to a type that a scene root carries (a manager, a HUD) points at that object, as the scene wires it.
-				Component on_root = is_game_object ? null : scene_root_component(t);
+				Component on_root = is_game_object || t == typeof(Transform) ? null : scene_root_component(t);
 				if (on_root != null)
 				{
 					f.SetValue(c, on_root);
