@@ -17,6 +17,8 @@ using Object = UnityEngine.Object;
 public class GameHost
 {
 	public const string FIRST_SCENE = "Loading";
+	// The player settings' bundle version: the newest version the code knows (TutorialManager.TUTORIAL_REWORK_VERSION).
+	public const string APP_VERSION = "2.34";
 	const float FRAME_SECONDS = 1f / 30f;
 	const float START_TIMEOUT_SECONDS = 120f;
 
@@ -40,6 +42,7 @@ public class GameHost
 	public string start()
 	{
 		Application.persistentDataPath = m_data_dir;
+		Application.version = APP_VERSION;
 		SceneManager.scene_builder = build_scene;
 		build_scene(FIRST_SCENE);
 		double deadline = m_clock.Elapsed.TotalSeconds + START_TIMEOUT_SECONDS;
@@ -62,7 +65,9 @@ public class GameHost
 		{
 			switch (words[0])
 			{
-				case "click": return click(words.Skip(1).ToArray());
+				case "click": return click(words.Skip(1).ToArray(), null);
+				case "press": return click(words.Skip(1).ToArray(), true);
+				case "release": return click(words.Skip(1).ToArray(), false);
 				case "wait": return wait(float.Parse(words[1], CultureInfo.InvariantCulture));
 				case "show": return show();
 				case "pause": EngineLoop.pause(true); return "paused\n";
@@ -144,19 +149,21 @@ public class GameHost
 		}
 	}
 
+	// Runs frames until that much game time has passed: at least as much real time, more on a busy machine.
 	string wait(float seconds)
 	{
-		double end = m_clock.Elapsed.TotalSeconds + seconds;
+		double end = Time.unscaledTime + seconds;
 		do
 		{
 			frame();
 		}
-		while (m_clock.Elapsed.TotalSeconds < end && !IsQuit);
+		while (Time.unscaledTime < end && !IsQuit);
 		return "";
 	}
 
-	// `click Type.method [@object-name|#index] [argument ...]`: calls the handler a button's onClick would call.
-	string click(string[] words)
+	// `click Type.method [@object-name|@path/end|#index] [argument ...]`: calls the handler a button's onClick would call;
+	// `press`/`release` hold a finger down on (or lift it from) the object first, and call its press handler.
+	string click(string[] words, bool? pressed)
 	{
 		int dot = words[0].LastIndexOf('.');
 		Type type = find_type(words[0].Substring(0, dot));
@@ -171,7 +178,7 @@ public class GameHost
 			if (pick != null)
 			{
 				args.Remove(pick);
-				live = pick.StartsWith("@") ? live.Where(o => ((Component)o).gameObject.name == pick.Substring(1)).ToList()
+				live = pick.StartsWith("@") ? live.Where(o => ("/" + path(((Component)o).transform, null)).EndsWith("/" + pick.Substring(1))).ToList()
 				                            : live.Skip(int.Parse(pick.Substring(1))).Take(1).ToList();
 			}
 			if (live.Count == 0)
@@ -179,6 +186,10 @@ public class GameHost
 				return "no active " + type.Name + "\n";
 			}
 			target = live[0];
+		}
+		if (pressed.HasValue)
+		{
+			UICamera.deliver_press(target is Component component ? component.gameObject : null, pressed.Value);
 		}
 		ParameterInfo[] parameters = method.GetParameters();
 		object[] values = new object[parameters.Length];
@@ -232,14 +243,14 @@ public class GameHost
 		foreach (Object o in Object.FindObjectsOfType(typeof(MonoBehaviour)))
 		{
 			MonoBehaviour ui = (MonoBehaviour)o;
-			if (!(ui is UIBase || ui is ToastBase) || !ui.gameObject.activeInHierarchy || has_ui_parent(ui.transform.parent))
+			if (!is_section(ui) || !ui.gameObject.activeInHierarchy)
 			{
 				continue;
 			}
 			text.Append('[').Append(ui.GetType().Name).Append("]\n");
 			foreach (UILabel label in ui.GetComponentsInChildren<UILabel>(false))
 			{
-				if (!string.IsNullOrEmpty(label.text))
+				if (!string.IsNullOrEmpty(label.text) && section_of(label.transform) == ui)
 				{
 					text.Append("  ").Append(path(label.transform, ui.transform)).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
 				}
@@ -248,16 +259,23 @@ public class GameHost
 		return text.ToString();
 	}
 
-	static bool has_ui_parent(Transform t)
+	// A toast is shown as its own part, also where it sits in another part (the toaster).
+	static bool is_section(MonoBehaviour ui)
+	{
+		return ui is ToastBase || (ui is UIBase && section_of(ui.transform.parent) == null);
+	}
+
+	static MonoBehaviour section_of(Transform t)
 	{
 		for (; t != null; t = t.parent)
 		{
-			if (t.GetComponent<UIBase>() != null || t.GetComponent<ToastBase>() != null)
+			MonoBehaviour ui = (MonoBehaviour)t.GetComponent<ToastBase>() ?? t.GetComponent<UIBase>();
+			if (ui != null && (ui is ToastBase || section_of(t.parent) == null))
 			{
-				return true;
+				return ui;
 			}
 		}
-		return false;
+		return null;
 	}
 
 	static string path(Transform t, Transform root)

@@ -10,12 +10,14 @@ public sealed class GameRun : IDisposable
 	readonly object m_host;
 	readonly string m_data_dir;
 
-	public GameRun(string data_dir = null)
+	// before_start runs in the run's context before the start, as a test's own setup (e.g. a setting the command line would give).
+	public GameRun(string data_dir = null, Action<GameRun> before_start = null)
 	{
 		m_data_dir = data_dir ?? Path.Combine(Path.GetTempPath(), "tycoon-test-" + Guid.NewGuid().ToString("N"));
 		m_context = new GameContext();
 		Type host_type = m_context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "Host.dll")).GetType("GameHost");
 		m_host = Activator.CreateInstance(host_type, m_data_dir);
+		before_start?.Invoke(this);
 		Started = (string)host_type.GetMethod("start").Invoke(m_host, null);
 	}
 
@@ -50,6 +52,19 @@ public sealed class GameRun : IDisposable
 		Type t = load(assembly).GetType(type, true);
 		PropertyInfo property = t.GetProperty(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
 		return property != null ? property.GetValue(null) : t.GetField(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+	}
+
+	// A static method of the game's or a stand-in's (the overload with that many arguments), as a test's own call.
+	public object call_static(string assembly, string type, string method, params object[] args)
+	{
+		foreach (MethodInfo m in load(assembly).GetType(type, true).GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+		{
+			if (m.Name == method && m.GetParameters().Length == args.Length)
+			{
+				return m.Invoke(null, args);
+			}
+		}
+		throw new MissingMethodException(type, method);
 	}
 
 	Assembly load(string name)

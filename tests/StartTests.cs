@@ -10,7 +10,7 @@ public class StartTests
 			Assert.Equal("playable\n", game.Started);
 			string screen = game.run("show");
 			Assert.Contains("[ScreenMap]", screen);
-			Assert.Contains("CurrencySoft/m_label: $5", screen);
+			Assert.Contains("CurrencySoft/m_label: $0", screen);
 		}
 	}
 }

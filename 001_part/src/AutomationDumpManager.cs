@@ -871,8 +871,9 @@ public class AutomationDumpManager
 			// matches no branch and yields an empty list.
 			if (typeof(WidgetProductShopAdvisor) == typeof(T))
 			{
-				WidgetProductShopAdvisor[] widgets_advisor;
-				AutomationHelper.try_get_non_public_field(typeof(WidgetScrollableShop), widget_scrollable_shop, "m_widgets_advisor", out widgets_advisor);
+				WidgetProductShopAdvisor[] widgets_advisor = null;
+				if (widget_scrollable_shop is WidgetScrollableShopAdvisor)
+					AutomationHelper.try_get_non_public_field(typeof(WidgetScrollableShopAdvisor), widget_scrollable_shop, "m_widgets_advisor", out widgets_advisor);
 				if (widgets_advisor == null)
 				{
 					continue;
@@ -891,8 +892,9 @@ public class AutomationDumpManager
 			}
 			else if (typeof(WidgetProductIAP) == typeof(T))
 			{
-				WidgetProductIAP[] widgets_iap;
-				AutomationHelper.try_get_non_public_field(typeof(WidgetScrollableShop), widget_scrollable_shop, "m_widgets_iap", out widgets_iap);
+				WidgetProductIAP[] widgets_iap = null;
+				if (widget_scrollable_shop is WidgetScrollableShopIAP)
+					AutomationHelper.try_get_non_public_field(typeof(WidgetScrollableShopIAP), widget_scrollable_shop, "m_widgets_iap", out widgets_iap);
 				if (widgets_iap == null)
 				{
 					continue;
@@ -927,13 +929,12 @@ public class AutomationDumpManager
 			}
 			else if (typeof(WidgetProductPack) == typeof(T))
 			{
-				// Packs sit in two fixed slots and not in an array. A slot whose field read fails
-				// is left null and skipped.
-				WidgetProductPack widget_pack_02;
-				AutomationHelper.try_get_non_public_field(typeof(WidgetScrollableShop), widget_scrollable_shop, "m_widget_pack_02", out widget_pack_02);
+				// Each pack row holds one pack widget.
+				WidgetProductPack widget_pack_02 = null;
+				if (widget_scrollable_shop is WidgetScrollableShopPack)
+					AutomationHelper.try_get_non_public_field(typeof(WidgetScrollableShopPack), widget_scrollable_shop, "m_widget_pack", out widget_pack_02);
 
-				WidgetProductPack widget_pack_03;
-				AutomationHelper.try_get_non_public_field(typeof(WidgetScrollableShop), widget_scrollable_shop, "m_widget_pack_03", out widget_pack_03);
+				WidgetProductPack widget_pack_03 = null;
 
 				if (widget_pack_02 != null && widget_pack_02.Data != null)
 				{

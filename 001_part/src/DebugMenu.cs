@@ -157,26 +157,70 @@ public class DebugMenu : MonoBehaviour
     // Public functions.
     public void setup()
     {
+        m_current_menu = new FunctionMenu(populate_main);
+        m_current_menu.Populate();
+        foreach (string item_name in m_current_menu.FunctionDictionary.Keys)
+        {
+            m_popup_list.AddItem(item_name);
+        }
+        on_debug_click();
     }
 
     public void toggle_visibility()
     {
+        // UIManager.IsDebugMenuOpen may have made the menu without setting it up.
+        if (m_current_menu == null)
+        {
+            setup();
+            return;
+        }
+        NGUITools.SetActive(m_panel.gameObject, !m_panel.gameObject.activeSelf);
     }
 
     public void on_debug_click()
     {
+        m_popup_list.Show();
     }
 
 	public void on_up_click()
 	{
+		select(FunctionIndex - 1);
 	}
 
 	public void on_down_click()
 	{
+		select(FunctionIndex + 1);
 	}
 
+    /// <summary>
+    /// Runs the entry the popup list now shows (its onChange calls this).
+    /// </summary>
     public void on_menu_item_selected()
     {
+        Action action;
+        if (m_current_menu.FunctionDictionary.TryGetValue(m_popup_list.value, out action))
+        {
+            FunctionIndex = m_popup_list.items.IndexOf(m_popup_list.value);
+            action();
+        }
+    }
+
+    // Private functions.
+    private void select(int index)
+    {
+        FunctionIndex = Mathf.Clamp(index, 0, m_popup_list.items.Count - 1);
+        m_popup_list.value = m_popup_list.items[FunctionIndex];
+    }
+
+    private void populate_main()
+    {
+        m_current_menu.add("Add 1,000 Premium Currency", () => PlayerResourceManager.add_amount(PlayerResourceType.CurrencyPremium, 1000, PlayerResourceSource.Debug));
+        m_current_menu.add("Add 1 Million Soft Currency", () => PlayerResourceManager.add_amount(KingdomManager.ActiveCurrencySoft, 1000000, PlayerResourceSource.Debug));
+        m_current_menu.add(SEPARATOR);
+        m_current_menu.add("Add 1 Hour", () => Main.debug_set_date(Main.Date.AddHours(1)));
+        m_current_menu.add("Next Session", () => Main.debug_change_session(1));
+        m_current_menu.add(SEPARATOR);
+        m_current_menu.add("Data Wipe", () => new GameObject("DebugDataWipe").AddComponent<DebugDataWipe>());
     }
 
     /// <summary>

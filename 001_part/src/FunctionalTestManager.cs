@@ -418,7 +418,7 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
 
   private static string get_file_path(string filename)
   {
-    return string.Format("{0}/{1}", "/sdcard", filename);
+    return string.Format("{0}/{1}", DeviceUtilities.get_external_storage_path(), filename);
   }
 
   private static void on_advisor_count_changed_listener(AdvisorBase advisor, bool is_new_level, bool is_new_unlock, AdvisorSource source)

@@ -254,13 +254,6 @@ public class LuckyEventDefinition : DefinitionBase, IWeightedObject
     {
         get
         {
-            if (m_lucky_event_type == LuckyEventType.MaturationIncome)
-            {
-                // Maturation value is a multiplier on current income per second, floored, e.g.
-                // 12.7 per second times 30 gives 381.
-                return Math.Floor(BuildingManager.IncomePerSecond * m_value);
-            }
-
             return m_value;
         }
     }

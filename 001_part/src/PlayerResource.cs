@@ -225,7 +225,7 @@ public class PlayerResource : DefinitionBase {
     }
 	
     public bool has_amount(double quantity) {
-		return true;
+		return Amount >= quantity;
     }
 
 	

@@ -430,7 +430,7 @@ public class PlayerResourceManager : MonoBehaviourSingletonTycoon<PlayerResource
 
         if (player_resource.has_amount(delta))
         {
-            player_resource.change_amount(delta, source);
+            player_resource.change_amount(-delta, source);
             return true;
         }
 

@@ -45,6 +45,7 @@ public class ScreenMenu : ScreenBase {
     }
 
     public void on_debug_click() {
+        UIManager.debug_toggle_widget_debug();
     }
 
     /// <summary>

@@ -329,7 +329,7 @@ public class ScreenQuests : ScreenScrollable
         // rows.
         for (int i = 0; i < m_widgets_scrollable.Count; ++i)
         {
-            m_widgets_scrollable[i].return_to_pool();
+            m_widgets_scrollable[i].return_to_pool(true);
         }
 
         m_widgets_scrollable.Clear();

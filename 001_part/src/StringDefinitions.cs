@@ -287,6 +287,11 @@ public static class StringDefinitions
 
     public static string build_string(PlayerResourceDelta player_resource_delta, int sign = 0, int precision = 2, bool trim_zeros = true, bool put_colon = false)
     {
+        // Empty for no delta, e.g. a reward's festival currency while no festival runs (PopupReward).
+        if (player_resource_delta == null)
+        {
+            return string.Empty;
+        }
         return build_string(player_resource_delta.PlayerResourceType, player_resource_delta.Amount, sign, precision, trim_zeros, put_colon: put_colon);
     }
 

@@ -28,7 +28,7 @@ public class TimedEffect : TimedEffectBase
 	/// </summary>
 	public TimedEffect(string tag, double multiplier) : this(tag)
 	{
-		base.Multiplier = multiplier;
+		this.Multiplier = multiplier;
 	}
 
 	public override double TimeBegin

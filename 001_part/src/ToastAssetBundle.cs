@@ -44,20 +44,15 @@ public class ToastAssetBundle : ToastBase
             return false;
         }
 
-        // Throttles the festival and tournament bundle checks to at most one every five seconds.
-        // Inside that window the toast reads as not relevant, even if it was relevant a moment
-        // earlier.
-        if (Main.CurrentTime - m_time_queury < SECONDS_DELAY)
+        // Throttles the festival and tournament bundle checks to at most one every five seconds;
+        // inside that window the answer comes from the last check.
+        if (Main.CurrentTime - m_time_queury >= SECONDS_DELAY)
         {
-            return false;
+            m_time_queury = Main.CurrentTime;
+
+            FestivalManager.check_asset_bundle();
+            TournamentManager.check_asset_bundle();
         }
-
-        // The timestamp is taken before the checks run, so a throttled call in between cannot
-        // start them twice.
-        m_time_queury = Main.CurrentTime;
-
-        FestivalManager.check_asset_bundle();
-        TournamentManager.check_asset_bundle();
 
         return FestivalManager.IsWaitingForAssetBundle || TournamentManager.IsWaitingForAssetBundle;
     }

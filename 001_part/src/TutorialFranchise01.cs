@@ -96,7 +96,7 @@ public class TutorialFranchise01 : TutorialInteractionHighlight {
         // Old focus is cleared first so that index 0 refers to the franchise socket focused on the
         // next line.
         TutorialManager.clear_focus();
-        TutorialManager.focus_on_socket<TutorialFranchise01>(BuildingType.Franchise, KingdomType.DustValley, FranchiseType.Invalid);
+        TutorialManager.focus_on_socket<TutorialFranchise01>(BuildingType.Franchise, KingdomType.DustValley, FranchiseType.Invalid, false);
         // If focusing found no building info, the step is not shown, but the listener has already
         // been removed, so it will not try again.
         if (!TutorialManager.FocusBuildingInfo.is_index_valid(0)) {

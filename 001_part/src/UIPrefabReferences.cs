@@ -376,7 +376,7 @@ public class UIPrefabReferences : MonoBehaviourSingletonTycoon<UIPrefabReference
 	/// through GameHelper.instantiate_singleton. With singleton false it always makes a fresh
 	/// clone. It returns null if T is unmapped, the prefab fails to load, or the clone fails.
 	/// </summary>
-	public static T instantiate<T>(bool singleton = true) where T : UnityEngine.MonoBehaviour
+	public static T instantiate<T>(bool singleton = false) where T : UnityEngine.MonoBehaviour
 	{
 		ResourceID resource = null;
 		// Only exact types are matched. A subclass of a mapped type finds no entry, because the

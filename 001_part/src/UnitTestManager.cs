@@ -76,6 +76,17 @@ public class UnitTestManager : MonoBehaviourSingletonTycoon<UnitTestManager>
         typeof(RevenueChannelWeight),
     };
 
+    /// <summary>
+    /// The maker's framework tests (UnitTest.TestCase), run whole after the types above; each logs
+    /// every method's result.
+    /// </summary>
+    public static readonly List<UnitTest.TestCase> TEST_CASES = new List<UnitTest.TestCase>
+    {
+        new CryptoUtilities_UnitTest(),
+        new DeviceUtilities_UnitTest(),
+        new MessageAuth_UnitTest(),
+    };
+
     public static event Action on_unit_test_start_event = null;
 
     private static List<MethodInfo> s_cleanup_methods = null;
@@ -170,9 +181,9 @@ public class UnitTestManager : MonoBehaviourSingletonTycoon<UnitTestManager>
     static void build_tests()
     {
         NumTestsRan = NumTestsPassed = NumTestsFailed = NumMethodsTested = NumMethods = 0;
-        // Each timing check in TIMES counts as one test, so the found total starts at TIMES.Count
-        // before any methods are scanned.
-        NumTestsFound = TIMES.Count;
+        // Each timing check in TIMES and each entry of TEST_CASES counts as one test, so the found
+        // total starts at their counts before any methods are scanned.
+        NumTestsFound = TIMES.Count + TEST_CASES.Count;
         s_cleanup_methods = new List<MethodInfo>(TYPES.Count);
         s_test_queue = new Dictionary<Type, Queue<Test>>(TYPES.Count);
 
@@ -431,6 +442,17 @@ public class UnitTestManager : MonoBehaviourSingletonTycoon<UnitTestManager>
 
             if (Application.isEditor && NumTestsFailed > 0)
                 break;
+        }
+
+        for (int ii = 0; ii < TEST_CASES.Count; ++ii)
+        {
+            CurrentTestName = TEST_CASES[ii].GetType().Name;
+            ++NumTestsRan;
+            if (TEST_CASES[ii].run())
+                ++NumTestsPassed;
+            else
+                ++NumTestsFailed;
+            yield return null;
         }
 
         for (int ii = 0; ii < TIMES.Count; ++ii)

@@ -50,6 +50,7 @@ public static class AdSystem
     static IBanner s_banner;
     static string s_active_interstitial;
     static string s_active_incentivized;
+    static bool s_is_in_house_active;
     static bool s_is_quitting;
     #endregion
 
@@ -60,9 +61,10 @@ public static class AdSystem
     public static bool IsInitialized { get; private set; }
 
     /// <summary>
-    /// True from a show request until the ad is dismissed or has failed.
+    /// True from a show request until the ad is dismissed or has failed; an in-house interstitial
+    /// is a game popup, from which a video may start.
     /// </summary>
-    public static bool IsBusy { get { return s_active_interstitial != null || s_active_incentivized != null; } }
+    public static bool IsBusy { get { return (s_active_interstitial != null && !s_is_in_house_active) || s_active_incentivized != null; } }
 
     public static bool BannerVisible { get; private set; }
 
@@ -205,6 +207,7 @@ public static class AdSystem
     {
         s_requests.Remove(placement_alias);
         s_active_interstitial = placement_alias;
+        s_is_in_house_active = provider == InternalInterstitialAdapter.PROVIDER_NAME;
 
         if (OnInterstitialDisplayedEvent != null)
             OnInterstitialDisplayedEvent(provider, placement_alias);

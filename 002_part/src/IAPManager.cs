@@ -37,6 +37,9 @@ public class IAPManager : MonoBehaviour {
 	void Awake()
 	{
 		Instance = this;
+		// The offers' actions exist before the products read them in ProductManager.setup.
+		foreach (IAPOffer offer in m_offers)
+			offer.setup();
 	}
 
 	public void initialize()
@@ -47,7 +50,6 @@ public class IAPManager : MonoBehaviour {
 
 		Dictionary<string, string> usd_prices = new Dictionary<string, string>();
 		foreach (IAPOffer offer in m_offers) {
-			offer.setup();
 			usd_prices[offer.OfferID] = offer.USDPrice;
 		}
 

@@ -13,7 +13,7 @@ public sealed class InternalInterstitialAdapter : AdWrapperBase, IInterstitial
     public const string CALLBACK_DISMISSED = "on_interstitial_dismissed";
     const string CALLBACK_LOADED = "on_interstitial_loaded";
     const string CALLBACK_FAILED = "on_interstitial_failed";
-    const string PROVIDER_NAME = "InternalInterstitial";
+    public const string PROVIDER_NAME = "InternalInterstitial";
 
     static string s_callback_handler;
     static Dictionary<string, string[]> s_placements = new Dictionary<string, string[]>();

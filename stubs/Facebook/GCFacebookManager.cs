@@ -1,4 +1,4 @@
-// Stands in for the Facebook plug-in: login signs in a local user with a few local friends; requests sent are kept, those sent to the local user are its inbox.
+// Stands in for the Facebook plug-in: login signs in a local user with a few local friends; requests sent are kept, those sent to the local user (and the local friends' answers) are its inbox.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -117,7 +117,7 @@ public class GCFacebookManager
 	public void send_app_request(string message, string title, string request_type, string data, List<string> friend_ids)
 	{
 		List<string> sent_ids = new List<string>(friend_ids);
-		bool is_to_self = false;
+		bool is_inbox_changed = false;
 		foreach (string id in sent_ids)
 		{
 			var request = new GCFacebookRequest(CurrentUser, id, request_type, message);
@@ -125,7 +125,14 @@ public class GCFacebookManager
 			if (CurrentUser != null && id == CurrentUser.Id)
 			{
 				m_inbox.Add(request);
-				is_to_self = true;
+				is_inbox_changed = true;
+			}
+			// A local friend answers a request for something by sending its agreement back.
+			GCFacebookFriend friend = LocalFriends.Find(local => local.Id == id);
+			if (friend != null && CurrentUser != null && !request_type.StartsWith("Agreement"))
+			{
+				m_inbox.Add(new GCFacebookRequest(friend, CurrentUser.Id, "Agreement" + request_type, message));
+				is_inbox_changed = true;
 			}
 		}
 		ServiceCallbacks.later(() =>
@@ -134,7 +141,7 @@ public class GCFacebookManager
 			{
 				on_app_request_completed_event(sent_ids, request_type);
 			}
-			if (is_to_self)
+			if (is_inbox_changed)
 			{
 				requests_loaded();
 			}
@@ -143,11 +150,11 @@ public class GCFacebookManager
 
 	public void delete_app_request(List<GCFacebookRequest> requests, bool is_clean_up)
 	{
-		foreach (GCFacebookRequest request in requests)
+		// The inbox is told again only when something left it (the game cleans up with empty lists).
+		if (m_inbox.RemoveAll(requests.Contains) > 0)
 		{
-			m_inbox.Remove(request);
+			ServiceCallbacks.later(requests_loaded);
 		}
-		ServiceCallbacks.later(requests_loaded);
 	}
 
 	void sign_in()

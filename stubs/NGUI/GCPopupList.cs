@@ -8,6 +8,12 @@ public class GCPopupList : UIPopupList
 		get { return m_is_open; }
 	}
 
+	// Opens the item list, as NGUI's UIPopupList.Show does.
+	public void Show()
+	{
+		m_is_open = true;
+	}
+
 	void OnClick()
 	{
 		m_is_open = !m_is_open;

@@ -174,7 +174,10 @@ namespace UnityEngine
 					}
 				}
 			}
-			return found.ToArray();
+			// An array of the type asked for, as the engine makes it (so `as GameObject[]` works).
+			Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object

@@ -17,7 +17,7 @@ namespace UnityEngine
 {
 	public static class PrefabLoader
 	{
-		const int MAX_PLACEHOLDER_DEPTH = 4;
+		const int MAX_PLACEHOLDER_DEPTH = 8;
 		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 
 		// Where a {"ref":..} path starts: the prefab's root, or in a scene the root named by its first part.
@@ -505,7 +505,9 @@ namespace UnityEngine
 			{
 				return found;
 			}
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			// The game's assemblies as loaded beside this engine (a test may run several games, each in its own load context).
+			IEnumerable<Assembly> assemblies = System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(PrefabLoader).Assembly).Assemblies;
+			foreach (Assembly assembly in assemblies)
 			{
 				found = assembly.GetType(name);
 				if (found != null)
@@ -515,7 +517,7 @@ namespace UnityEngine
 			}
 			if (found == null)
 			{
-				foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+				foreach (Assembly assembly in assemblies)
 				{
 					Type[] types;
 					try

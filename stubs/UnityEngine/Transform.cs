@@ -85,6 +85,15 @@ namespace UnityEngine
 			{
 				return;
 			}
+			for (Transform t = p; t != null; t = t.m_parent)
+			{
+				if (t == this)
+				{
+					// As the engine refuses it: an object can't become the child of itself or of one of its own children.
+					Debug.LogError("Cannot set the parent of " + name + " to itself or one of its children");
+					return;
+				}
+			}
 			Vector3 world_position = position;
 			Quaternion world_rotation = rotation;
 			Vector3 world_scale = lossyScale;
