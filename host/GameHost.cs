@@ -71,7 +71,7 @@ public class GameHost
 				case "wait": return wait(float.Parse(words[1], CultureInfo.InvariantCulture));
 				case "show": return show();
 				case "pause": EngineLoop.pause(true); return "paused\n";
-				case "resume": EngineLoop.pause(false); return wait(FRAME_SECONDS);
+				case "resume": EngineLoop.pause(false); frame(); return "";
 				case "quit": EngineLoop.quit(); IsQuit = true; return "quit\n";
 			}
 			return "unknown command: " + words[0] + "\n";
@@ -198,7 +198,7 @@ public class GameHost
 			values[i] = i < args.Count ? parse(args[i], parameters[i].ParameterType) : parameters[i].DefaultValue;
 		}
 		object result = method.Invoke(target, values);
-		wait(FRAME_SECONDS);
+		frame();
 		return result == null ? "" : result + "\n";
 	}
 

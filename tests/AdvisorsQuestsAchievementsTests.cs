@@ -35,11 +35,6 @@ public class AdvisorsQuestsAchievementsTests
 		         "click WidgetMapBuildingInfo.on_for_sale_click #2", "click WidgetMapBuildingInfo.on_for_sale_click #3", "wait 0.5");
 	}
 
-	static string skip_and_claim(GameRun game)
-	{
-		return game.run("click WidgetScrollableQuest.on_skip_click @00", "wait 0.5", "click WidgetScrollableQuest.on_claim_click @00", "wait 3", "show");
-	}
-
 	[Fact]
 	public void an_advisor_spin_takes_its_price_reveals_the_advisor_and_its_perk_raises_income()
 	{
@@ -132,18 +127,23 @@ public class AdvisorsQuestsAchievementsTests
 			game.run("click HUDTop.on_menu_click", "wait 0.5", "click ScreenMenu.on_quests_click", "wait 1.5");
 
 			// Four quests completed now at 10 gems each: the three story quests, then the first standard one.
-			for (int i = 0; i < 3; i++)
+			string screen = "";
+			for (int i = 0; i < 4; i++)
 			{
-				skip_and_claim(game);
+				double before = double.Parse(gems(game));
+				game.run("click WidgetScrollableQuest.on_skip_click @00", "wait 0.5");
+				Assert.Equal(before - 10, double.Parse(gems(game)));
+				screen = game.run("click WidgetScrollableQuest.on_claim_click @00", "wait 3", "show");
 			}
-			Assert.Contains("m_label_quest_points: 30/30", skip_and_claim(game));
-			Assert.Equal("0", gems(game));
+			Assert.Contains("m_label_quest_points: 30/30", screen);
+			// A quest's reward may be gems (its tier's table is random): spend them, so the refresh finds too few.
+			game.run("click PlayerResourceManager.remove_amount CurrencyPremium " + gems(game) + " Debug");
 
 			// The emptied standard slot offers a refresh for 15 gems: refused without them, paid with them.
 			Assert.Contains("[PopupNotEnoughCurrencyPremium]", game.run("click WidgetScrollableQuestRefresh.on_skip_click", "wait 0.5", "show"));
 			game.run("click PopupNotEnoughCurrencyPremium.on_dismiss_click", "wait 0.5");
 			grant(game, "CurrencyPremium", 15);
-			string screen = game.run("click WidgetScrollableQuestRefresh.on_skip_click", "wait 1", "show");
+			screen = game.run("click WidgetScrollableQuestRefresh.on_skip_click", "wait 1", "show");
 			Assert.Equal("0", gems(game));
 			Assert.Contains("ScrollView/Grid/00/m_label_progress: 0/", screen);
 			Assert.DoesNotContain("ScrollView/Grid/01/", screen);
