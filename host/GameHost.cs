@@ -53,7 +53,7 @@ public class GameHost
 		return Main.IsGamePlayable ? "playable\n" : "not playable after " + START_TIMEOUT_SECONDS + " s\n";
 	}
 
-	// One command line: click, wait, show, pause, resume, quit; returns what it prints.
+	// One command line: click, press, release, wait, show, pause, resume, quit; returns what it prints.
 	public string command(string line)
 	{
 		string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
