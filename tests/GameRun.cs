@@ -4,6 +4,9 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Loader;
 
+// One game at a time: parallel games slow each other past what the tests' waits allow, and settings are the process's.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 public sealed class GameRun : IDisposable
 {
 	readonly AssemblyLoadContext m_context;
