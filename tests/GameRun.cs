@@ -32,7 +32,13 @@ public sealed class GameRun : IDisposable
 		string output = "";
 		foreach (string line in lines)
 		{
-			output += (string)m_host.GetType().GetMethod("command").Invoke(m_host, new object[] { line });
+			string printed = (string)m_host.GetType().GetMethod("command").Invoke(m_host, new object[] { line });
+			// A command the host answers with an error fails the test.
+			if (printed.StartsWith("error:"))
+			{
+				throw new InvalidOperationException(line + " -> " + printed);
+			}
+			output += printed;
 		}
 		return output;
 	}
