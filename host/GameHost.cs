@@ -21,6 +21,8 @@ public class GameHost
 	public const string APP_VERSION = "2.34";
 	const float FRAME_SECONDS = 1f / 30f;
 	const float START_TIMEOUT_SECONDS = 120f;
+	// What a touch calls on a widget of the NGUI stand-in: with the game's own methods, all a typed command reaches.
+	static readonly Dictionary<Type, string> TOUCH_HANDLERS = new Dictionary<Type, string> { { typeof(UIButton), "OnClick" }, { typeof(UIToggle), "OnClick" }, { typeof(UIInput), "set_value" } };
 
 	readonly string m_data_dir;
 	readonly Stopwatch m_clock = Stopwatch.StartNew();
@@ -38,9 +40,11 @@ public class GameHost
 		get { return Path.Combine(Path.GetDirectoryName(Resources.RootPath.TrimEnd('/')), "..", "host", "Scenes"); }
 	}
 
-	// Starts the game as the engine would and runs it until it is playable.
+	// Starts the game as the engine would and runs it until it is playable; TYCOON_DEBUG_BUILD (1 or true) makes it a development build.
 	public string start()
 	{
+		string debug_build = Environment.GetEnvironmentVariable("TYCOON_DEBUG_BUILD");
+		UnityEngine.Debug.isDebugBuild = debug_build == "1" || string.Equals(debug_build, "true", StringComparison.OrdinalIgnoreCase);
 		Application.persistentDataPath = m_data_dir;
 		Application.version = APP_VERSION;
 		SceneManager.scene_builder = build_scene;
@@ -161,8 +165,9 @@ public class GameHost
 		return "";
 	}
 
-	// `click Type.method [@object-name|@path/end|#index] [argument ...]`: calls the handler a button's onClick would call;
-	// `press`/`release` hold a finger down on (or lift it from) the object first, and call its press handler.
+	// `click Type.method [@object-name|@path/end|#index] [argument ...]`: calls the handler a button's onClick would call
+	// (a method of the game's own, or a widget's touch handler); `press`/`release` hold a finger down on (or lift it from)
+	// the object first, and call its press handler.
 	string click(string[] words, bool? pressed)
 	{
 		int dot = words[0].LastIndexOf('.');
@@ -216,7 +221,8 @@ public class GameHost
 		const BindingFlags ALL = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
 		for (Type t = type; t != null; t = t.BaseType)
 		{
-			MethodInfo found = t.GetMethods(ALL).Where(m => m.Name == name && !m.IsGenericMethodDefinition)
+			MethodInfo found = t.GetMethods(ALL).Where(m => m.Name == name && !m.IsGenericMethodDefinition
+			                    && (m.DeclaringType.Assembly == typeof(Main).Assembly || (TOUCH_HANDLERS.TryGetValue(m.DeclaringType, out string handler) && handler == name)))
 			                    .OrderBy(m => Math.Abs(m.GetParameters().Length - arg_count)).FirstOrDefault();
 			if (found != null)
 			{
@@ -228,7 +234,7 @@ public class GameHost
 
 	static Type find_type(string name)
 	{
-		Type found = typeof(Main).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType(name) ?? typeof(UILabel).Assembly.GetType(name);
+		Type found = typeof(Main).Assembly.GetType(name) ?? TOUCH_HANDLERS.Keys.FirstOrDefault(t => t.FullName == name);
 		if (found == null)
 		{
 			throw new TypeLoadException("no type " + name);

@@ -4,11 +4,25 @@ using Xunit;
 
 public class DeveloperToolsTests
 {
+	// A development build: the setting the start reads (TYCOON_DEBUG_BUILD), for this game only.
+	public static GameRun debug_build(string data_dir = null, Action<GameRun> before_start = null)
+	{
+		Environment.SetEnvironmentVariable("TYCOON_DEBUG_BUILD", "1");
+		try
+		{
+			return new GameRun(data_dir, before_start);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("TYCOON_DEBUG_BUILD", null);
+		}
+	}
+
 	[Fact]
 	public void the_debug_menu_opens_in_a_debug_build_and_its_actions_act()
 	{
 		string dir;
-		using (GameRun game = new GameRun())
+		using (GameRun game = debug_build())
 		{
 			dir = game.DataDir;
 			// Tutorials marked done (saving on), then a pause saves.
@@ -16,11 +30,8 @@ public class DeveloperToolsTests
 			// A game with progress refuses the unit test suite (each of its tests wipes the save).
 			game.run("click UnitTestManager.enter_test_suite");
 			Assert.False((bool)game.get_static("Tycoon", "UnitTestManager", "IsTestSuiteEnabled"));
-			// Not a debug build: the menu's debug button makes no debug menu.
-			game.run("click HUDTop.on_menu_click", "wait 1", "click ScreenMenu.on_debug_click");
-			Assert.Null(game.get_static("Tycoon", "UIManager", "s_debug_menu"));
-
-			game.set_static("Stubs", "UnityEngine.Debug", "isDebugBuild", true);
+			// A debug build shows the menu's debug button, which opens the debug menu.
+			Assert.Equal("", game.run("click HUDTop.on_menu_click", "wait 1", "click UIButton.OnClick @m_button_debug"));
 			Assert.Equal("True\n", game.run("click ScreenMenu.on_debug_click", "click DebugMenu.get_IsOpen"));
 			// Each step down or up selects the next entry and runs it: soft currency, then premium currency.
 			string screen = game.run("click DebugMenu.on_down_click", "click DebugMenu.on_up_click", "wait 1", "show");
@@ -40,13 +51,16 @@ public class DeveloperToolsTests
 		using (GameRun game = new GameRun(dir))
 		{
 			Assert.Contains("[TutorialFranchise00]", game.run("show"));
+			// Not a debug build: the menu hides its debug button, and no debug menu can be made.
+			Assert.Contains("[ScreenMenu]", game.run("click TutorialManager.debug_toggle_all_tutorials true", "click HUDTop.on_menu_click", "wait 1", "show"));
+			Assert.Equal("no active UIButton\n", game.run("click UIButton.OnClick @m_button_debug"));
+			Assert.Null(game.get_static("Tycoon", "UIManager", "DebugMenu"));
 		}
 	}
 
 	// A developer device (a debug build) with the functional tests switched on in the A/B override file starts them with the game.
 	static void functional_tests_on(GameRun game)
 	{
-		game.set_static("Stubs", "UnityEngine.Debug", "isDebugBuild", true);
 		Directory.CreateDirectory(game.DataDir);
 		File.WriteAllText(Path.Combine(game.DataDir, "ABVariableOverrides.txt"), "Debug.FunctionalTests=true\n");
 		// Test 2 fails on its first false check; 3 waits; the unknown event of 4 ends the import, so 5 never loads.
@@ -58,7 +72,7 @@ public class DeveloperToolsTests
 	[Fact]
 	public void functional_tests_start_with_a_developer_game_and_report_each_result()
 	{
-		using (GameRun game = new GameRun(null, functional_tests_on))
+		using (GameRun game = debug_build(null, functional_tests_on))
 		{
 			game.run("click HUDTop.on_menu_click", "wait 1", "click FunctionalTestManager.export");
 			Assert.Equal("1,Passed\n2,Failed\n3,Pending\n", File.ReadAllText(Path.Combine(game.DataDir, "TycoonFunctionalTestResults.csv")));
@@ -105,7 +119,7 @@ public class DeveloperToolsTests
 	public void gameplay_automation_runs_by_itself_until_a_fault()
 	{
 		// A developer device: errors reach the error manager, and any error stops the automation.
-		using (GameRun game = new GameRun(null, g => g.set_static("Stubs", "UnityEngine.Debug", "isDebugBuild", true)))
+		using (GameRun game = debug_build())
 		{
 			game.run("click GameplayAutomation.start", "wait 15");
 			Assert.True((bool)game.get_static("Tycoon", "GameplayAutomation", "IsActive"));

@@ -132,10 +132,9 @@ public class EventsFestivalsTournamentsTests
 			game.run("click TutorialManager.debug_toggle_all_tutorials true", "click AdvisorGacha.debug_award_random Earth Bronze 1", "click PlayerManager.debug_set_level 16",
 				"click PlayerManager.debug_prestige 1", "wait 2", "click PlayerManager.debug_prestige 1", "wait 2");
 		}
-		using (GameRun game = new GameRun(dir))
+		// A debug build emulates the tournament's contestants; its content comes as an asset bundle.
+		using (GameRun game = DeveloperToolsTests.debug_build(dir))
 		{
-			// A debug build emulates the tournament's contestants; its content comes as an asset bundle.
-			game.set_static("Stubs", "UnityEngine.Debug", "isDebugBuild", true);
 			game.run("click PopupDailyGift.on_collect_click", "wait 4", "click PopupReward.on_claim_click", "wait 1", "click TournamentManager.debug_toggle_emulation true", "wait 8",
 				"click ToastAssetBundle.on_click", "wait 1", "click PopupAssetBundle.on_confirm_click", "wait 3", "click TournamentManager.debug_set_seconds_remaining 1", "wait 3");
 			Assert.Equal("Active\n", game.run("click TournamentManager.get_FeatureState"));

@@ -118,9 +118,14 @@ public class TutorialsSettingsSavingTests
 		using (GameRun game = new GameRun())
 		{
 			game.run("click HUDTop.on_menu_click", "wait 1", "click ScreenMenu.on_settings_click", "wait 1");
-			game.run("click UnityEngine.Application.set_internetReachability NotReachable", "click ScreenSettings.on_feedback_click", "wait 1");
+			// The device loses its connection, then gets it back.
+			System.Type reachability = game.get_static("Stubs", "UnityEngine.Application", "internetReachability").GetType();
+			game.set_static("Stubs", "UnityEngine.Application", "internetReachability", System.Enum.Parse(reachability, "NotReachable"));
+			game.run("click ScreenSettings.on_feedback_click", "wait 1");
 			Assert.Contains("[PopupNoInternet]", game.run("show"));
-			game.run("click PopupNoInternet.on_dismiss_click", "wait 1", "click UnityEngine.Application.set_internetReachability ReachableViaLocalAreaNetwork", "click ScreenSettings.on_feedback_click", "wait 1");
+			game.run("click PopupNoInternet.on_dismiss_click", "wait 1");
+			game.set_static("Stubs", "UnityEngine.Application", "internetReachability", System.Enum.Parse(reachability, "ReachableViaLocalAreaNetwork"));
+			game.run("click ScreenSettings.on_feedback_click", "wait 1");
 			Assert.Equal("mailto:support@studio.example", game.get_static("Stubs", "UnityEngine.Application", "LastOpenedURL"));
 		}
 	}
