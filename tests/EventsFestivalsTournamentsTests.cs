@@ -65,14 +65,18 @@ public class EventsFestivalsTournamentsTests
 		{
 			game.run("click TutorialManager.debug_toggle_all_tutorials true", "click AdvisorGacha.debug_award_random Earth Bronze 1", "click Main.debug_set_session 2",
 				"click HUDTop.on_menu_click", "wait 1", "click ScreenMenu.on_fortune_wheel_click", "wait 2");
-			// No token, no spin.
-			Assert.Equal("-1\n", game.run("click ScreenFortuneWheel.on_spin_click", "click FortuneWheelManager.get_IndexOfReward"));
-			string wheel = game.run("click ScreenFortuneWheel.on_watch_video_click", "wait 3", "click PopupReward.on_claim_click", "wait 1", "show");
+			// No token, no spin; the info button shows the odds.
+			Assert.Equal("-1\n", game.run("click ScreenFortuneWheel.on_spin_click", "click FortuneWheelManager.get_IndexOfReward", "click ScreenFortuneWheel.on_probability_click"));
+			Assert.Contains("m_label_description: 1 Fortune Wheel Tokens", game.run("click ScreenFortuneWheel.on_watch_video_click", "wait 3", "show"));
+			string wheel = game.run("click PopupReward.on_claim_click", "wait 1", "show");
 			Assert.Contains("m_widget_player_resource_token/m_label: 1", wheel);
 			Assert.Contains("m_display_radial_layout/R04/m_widget/m_label_amount: 1 Gacha Bronze Token", wheel);
 			// The first spin lands on the preset reward's slot and pays it for the token.
 			Assert.Equal("4\n0\n1\n", game.run("click ScreenFortuneWheel.on_spin_click", "wait 8", "click FortuneWheelManager.get_IndexOfReward",
 				"click PlayerResourceManager.get_amount TokenFortuneWheel", "click PlayerResourceManager.get_amount TokenGachaBronze"));
+			// A second token spins again: the next preset reward's slot.
+			Assert.Equal("2\n0\n", game.run("click PlayerResourceManager.add_amount TokenFortuneWheel 1 Debug", "click ScreenFortuneWheel.on_spin_click", "wait 8",
+				"click FortuneWheelManager.get_IndexOfReward", "click PlayerResourceManager.get_amount TokenFortuneWheel"));
 		}
 	}
 
@@ -86,14 +90,15 @@ public class EventsFestivalsTournamentsTests
 			string screen = game.run("click PopupVideoVIP.on_watch_video_click", "wait 2", "click PopupVideoVIP.on_claim_click", "wait 4", "show");
 			Assert.Contains("[ScreenVIP]", screen);
 			Assert.Contains("m_label_points: 10/350", screen);
-			Assert.Equal("1\n", game.run("click VIPManager.get_Level"));
+			// 340 more points reach level 2.
+			Assert.Equal("1\n2\n", game.run("click VIPManager.get_Level", "click PlayerResourceManager.add_amount VIP 340 Debug", "click VIPManager.get_Level"));
 		}
 	}
 
 	[Fact]
 	public void a_festival_starts_its_objectives_progress_and_its_crates_open()
 	{
-		string dir = save_with("Festivals.Kingdom.FinalFestival=CapitalistHill\nLuckyEvents.LuckyEventsEnabled=false\n");
+		string dir = save_with("Festivals.Kingdom.FinalFestival=CapitalistHill\nFestivals.VideoProductsAvailable=true\nLuckyEvents.LuckyEventsEnabled=false\n");
 		// The kingdom festival of Moto City starts on the next session once its kingdom is open (the house of #4) and an Earth advisor is unlocked.
 		using (GameRun game = new GameRun(dir))
 		{
@@ -119,6 +124,9 @@ public class EventsFestivalsTournamentsTests
 			Assert.Contains("[PopupReward]", game.run("click ScreenFestivalObjectives.on_festival_launcher_click", "wait 2", "click ScreenFestivalLauncher.on_festival_crates_click", "wait 2",
 				"click WidgetProductFestivalCrate.on_purchase_click @W0", "wait 4", "show"));
 			Assert.Equal("10\n", game.run("click Statistics.get_num_spent CurrencyFestivalMotoCity"));
+			// The crates popup's currency video pays its 10.
+			string coins = game.run("click PopupReward.on_claim_click", "wait 2", "click PlayerResourceManager.get_amount CurrencyFestivalMotoCity");
+			Assert.Equal(double.Parse(coins) + 10 + "\n", game.run("click WidgetProductFestivalVideo.on_purchase_click @W3", "wait 3", "click PlayerResourceManager.get_amount CurrencyFestivalMotoCity"));
 		}
 	}
 

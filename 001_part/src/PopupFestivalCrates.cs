@@ -57,7 +57,7 @@ public class PopupFestivalCrates : PopupProducts
             return false;
         }
 
-        m_product_video.finalize_purchase(ProductSource.Festival, false, false);
+        m_product_video.finalize_purchase(ProductSource.Festival, false, true);
         m_product_video = null;
         // Flags the popup to reopen through show_if_pending after the reward.
         IsPending       = true;

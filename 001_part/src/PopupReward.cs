@@ -373,14 +373,14 @@ public class PopupReward : PopupBase
                 default:
                     {
                         // An amount above one is shown with its count; an amount of one or less
-                        // shows only the resource's plain description.
+                        // shows the resource's description with its amount.
                         if (m_reward.PlayerResourceDelta.Amount > 1.0d)
                         {
                             UIHelper.set_value(m_label_description, StringDefinitions.build_string(m_reward.PlayerResourceDelta));
                         }
                         else
                         {
-                            UIHelper.set_value(m_label_description, StringDefinitions.DESCRIPTIONS_PLAYER_RESOURCE[m_reward.PlayerResourceType]);
+                            UIHelper.set_value(m_label_description, string.Format(StringDefinitions.DESCRIPTIONS_PLAYER_RESOURCE[m_reward.PlayerResourceType], m_reward.PlayerResourceDelta.Amount));
                         }
 
                         break;
