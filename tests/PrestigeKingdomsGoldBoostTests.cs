@@ -53,6 +53,7 @@ public class PrestigeKingdomsGoldBoostTests
 				"click WidgetScrollablePerk.on_click @R00", "wait 3", "show");
 			Assert.Contains("m_widget_currency_prestige/m_label: 79", screen);
 			Assert.Contains("R00/m_label_name: Maturation Perk", screen);
+			Assert.Contains("m_label_tutorial_profits_a: Profit bonus 2x", screen);
 			Assert.Contains("m_label_income_per_second: $25.00/s", game.run("click ScreenPrestige.on_dismiss_click", "wait 1", "show"));
 		}
 	}

@@ -78,7 +78,8 @@ public class SocialCloudNotificationsTests
 			// A game behind the cloud copy does not overwrite it when it saves.
 			game.run("pause", "resume");
 			Assert.Equal(cloud_data, File.ReadAllText(cloud_file(game, FACEBOOK_ID, "CloudSaveTycoon")));
-			Assert.Contains("[PopupCloudSaveRestoreConfirmation]", game.run("click PopupCloudSaveRestore.on_cloud_click", "wait 1", "show"));
+			// The device's amount is named as the progress that is lost.
+			Assert.Contains("m_label_description_01: Your progress here ($0 earned) will be replaced.", game.run("click PopupCloudSaveRestore.on_cloud_click", "wait 1", "show"));
 			Assert.Contains("[PopupCloudSaveRestoreComplete]", game.run("click PopupCloudSaveRestoreConfirmation.on_confirm_click", "wait 1", "show"));
 			game.run("click PopupCloudSaveRestoreComplete.on_quit_click");
 		}
