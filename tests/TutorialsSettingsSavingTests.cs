@@ -99,6 +99,11 @@ public class TutorialsSettingsSavingTests
 		{
 			game.run("click HUDTop.on_menu_click", "wait 1", "click ScreenMenu.on_settings_click", "wait 1");
 			Assert.Contains("m_label_version_number: 2.34 (0)", game.run("show"));
+			foreach (var (link, url) in new[] { ("privacy", "privacy"), ("terms_of_service", "terms"), ("tips_hints", "tips") })
+			{
+				game.run("click ScreenSettings.on_" + link + "_click");
+				Assert.Equal("https://studio.example/" + url, game.get_static("Stubs", "UnityEngine.Application", "LastOpenedURL"));
+			}
 			game.run("click ScreenSettings.on_music_click", "click ScreenSettings.on_sfx_click", "click ScreenSettings.on_notifications_click");
 			Assert.Equal(true, game.get_static("Tycoon", "SoundManager", "MuteMusic"));
 			Assert.Equal(true, game.get_static("Tycoon", "SoundManager", "MuteSFX"));
