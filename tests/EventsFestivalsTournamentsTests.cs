@@ -155,5 +155,16 @@ public class EventsFestivalsTournamentsTests
 			game.run("click WidgetTournamentReward.on_claim_click @RewardCurrent", "wait 4");
 			Assert.Equal("True\n" + (double.Parse(gems) + 5) + "\n", game.run("click TournamentManager.get_IsRewardClaimed", "click PlayerResourceManager.get_amount CurrencyPremium"));
 		}
+		// Outside a debug build, the server's tournament of the day is joined; a later run finds the player on that server (its standing, TopOne of one, comes from there).
+		using (GameRun game = new GameRun(dir))
+		{
+			game.run("wait 1", "click ToastTournamentTimer.on_click", "wait 1", "click ScreenTournamentLauncher.on_enroll_click", "wait 1", "click PopupTournamentLogin.on_guest_click", "wait 1",
+				"click PopupTournamentUserName.on_confirm_click", "wait 1", "click PopupTournamentPrestige.on_confirm_click", "wait 1", "click PopupPrestigeConfirmation.on_claim_and_reset", "wait 6");
+			Assert.Equal("True\nTopHundred\n", game.run("click TournamentManager.get_IsEnrolled", "click TournamentManager.get_CurrentPercentile"));
+		}
+		using (GameRun game = new GameRun(dir))
+		{
+			Assert.Equal("True\nTopOne\n", game.run("wait 2", "click TournamentManager.get_IsEnrolled", "click TournamentManager.get_CurrentPercentile"));
+		}
 	}
 }

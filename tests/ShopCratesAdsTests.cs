@@ -139,14 +139,22 @@ public class ShopCratesAdsTests
 	[Fact]
 	public void an_external_interstitial_shows_on_leaving_the_shop_and_the_banner_shows()
 	{
+		// The engine's log (standard error) tells each ad shown and each banner hidden.
+		TextWriter error = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
 		using (GameRun game = start_with_overrides("Interstitials.UnlockLevel=0", "Banners.Variant=IAP"))
 		{
 			game.run("click TutorialManager.debug_toggle_all_tutorials true", "click Main.debug_set_session 2", "wait 6",
 			         "click HUDTop.on_add_currency_premium_click", "wait 1", "click ScreenShop.on_dismiss_click", "wait 4");
+			Console.SetError(error);
 			Assert.Equal(true, game.get_static("Tycoon", "AdSystem", "BannerVisible"));
 			object network = game.get_static("Stubs", "AdNetwork", "AppLovin");
 			IDictionary shown = (IDictionary)((IList)network.GetType().GetField("Shown").GetValue(network))[0];
 			Assert.Equal("ScreenShopDismiss_External", shown["GC_PLACEMENT_ALIAS"]);
+			Assert.Contains("AppLovin: interstitial shown, placement ScreenShopDismiss_External\n", log.ToString());
+			// The banner hid while the shop was open.
+			Assert.Contains("AdMob: banner hidden\nAdMob: banner shown\n", log.ToString());
 		}
 	}
 }

@@ -9,9 +9,9 @@ public class SocialCloudNotificationsTests
 	const string FACEBOOK_ID = "100000000000001";
 
 	// A player from before the tutorial rework: the first-time tutorials count as done, so the game saves and nothing covers the map.
-	static GameRun start_past_first_tutorials(string data_dir = null)
+	static GameRun start_past_first_tutorials(string data_dir = null, System.Action<GameRun> before_start = null)
 	{
-		GameRun game = new GameRun(data_dir);
+		GameRun game = new GameRun(data_dir, before_start);
 		game.set_static("Tycoon", "Main", "InstallVersion", 1f);
 		game.call_static("Tycoon", "TutorialManager", "patch_data");
 		game.run("click TutorialFranchise00.on_dismiss_click", "wait 1");
@@ -42,35 +42,41 @@ public class SocialCloudNotificationsTests
 			game.run("click ScreenMenu.on_dismiss_click", "wait 3");
 			Assert.Equal("no active ToastInbox\n", game.run("click ToastInbox.on_click"));
 			game.set_static("Tycoon", "PlayerManager", "Level", 4);
+			// Each friend also asked the player for a crate key: a row to send and a row to accept a friend.
 			string inbox = game.run("wait 3", "click ToastInbox.on_click", "wait 1", "show");
-			Assert.Contains("R02/m_lable_message: Accept", inbox);
+			Assert.Equal(3, inbox.Split("m_lable_message: Send").Length - 1);
+			Assert.Equal(3, inbox.Split("m_lable_message: Accept").Length - 1);
 			Assert.Contains("m_widget_crate_key/m_label: 0", inbox);
 			game.run("click UIToggle.OnClick @m_toggle_select_all", "click ScreenFacebookInbox.on_select_all_click",
 				"click ScreenFacebookInbox.on_accept_click", "wait 4");
 			inbox = game.run("click ScreenMap.on_facebook_inbox_click", "wait 1", "show");
 			Assert.Contains("m_widget_crate_key/m_label: 15", inbox);
 			Assert.DoesNotContain("R00/m_lable_message", inbox);
+			// The friends who asked are sent their crate keys.
+			object facebook = game.get_static("Stubs", "GCFacebookManager", "Instance");
+			IEnumerable<object> sent = ((IEnumerable)facebook.GetType().GetField("SentRequests").GetValue(facebook)).Cast<object>()
+				.Where(request => (string)request.GetType().GetProperty("RequestType").GetValue(request) == "AgreementCrateKey");
+			Assert.Equal(new[] { "100000000000002", "100000000000003", "100000000000004" }, sent.Select(request => (string)request.GetType().GetProperty("ToId").GetValue(request)).OrderBy(id => id));
 		}
 	}
 
 	[Fact]
 	public void a_cloud_save_is_restored_into_a_fresh_game()
 	{
-		string saved;
+		string servers;
 		using (GameRun game = start_past_first_tutorials())
 		{
 			game.run(Enumerable.Repeat("click WidgetMapSocket.on_click #0", 5).ToArray());
 			game.run("click WidgetMapBuildingInfo.on_for_sale_click", "click ScreenMap.on_facebook_connect_click", "wait 2",
 				"click HUDTop.on_menu_click", "wait 1", "click ScreenMenu.on_settings_click", "wait 1", "click ScreenSettings.on_cloud_save_click", "wait 3.2",
 				"click PopupCloudSaveConfirmation.on_confirm_click", "wait 1");
-			saved = cloud_file(game, FACEBOOK_ID, "CloudSaveTycoon");
-			Assert.True(File.Exists(saved));
+			Assert.True(File.Exists(cloud_file(game, FACEBOOK_ID, "CloudSaveTycoon")));
+			servers = (string)game.get_static("Stubs", "GameServer", "Folder");
 		}
+		// The player's second device: a fresh save folder reaching the same servers' folder (the TYCOON_SERVER_DIR setting).
 		string fresh = Path.Combine(Path.GetTempPath(), "tycoon-test-" + System.Guid.NewGuid().ToString("N"));
-		// The cloud stand-in is a folder under the save folder: the fresh game's device sees the same cloud.
-		Directory.CreateDirectory(Path.Combine(fresh, "cloud", FACEBOOK_ID));
-		File.Copy(saved, Path.Combine(fresh, "cloud", FACEBOOK_ID, "CloudSaveTycoon"));
-		using (GameRun game = start_past_first_tutorials(fresh))
+		System.Action<GameRun> same_servers = run => run.set_static("Stubs", "GameServer", "Folder", servers);
+		using (GameRun game = start_past_first_tutorials(fresh, same_servers))
 		{
 			Assert.Contains("K0/S1/m_widget_anchor/WidgetMapBuildingInfo/m_label_level: 0", game.run("show"));
 			string cloud_data = File.ReadAllText(cloud_file(game, FACEBOOK_ID, "CloudSaveTycoon"));
@@ -82,7 +88,7 @@ public class SocialCloudNotificationsTests
 			Assert.Contains("[PopupCloudSaveRestoreComplete]", game.run("click PopupCloudSaveRestoreConfirmation.on_confirm_click", "wait 1", "show"));
 			game.run("click PopupCloudSaveRestoreComplete.on_quit_click");
 		}
-		using (GameRun game = new GameRun(fresh))
+		using (GameRun game = new GameRun(fresh, same_servers))
 		{
 			Assert.Contains("K0/S1/m_widget_anchor/WidgetMapBuildingInfo/m_label_level: 1", game.run("show"));
 		}

@@ -1,4 +1,4 @@
-// Stands in for an ad network's native side: every request fills and every shown ad is watched to the end, told to the callback object.
+// Stands in for an ad network's native side: every request fills and every shown ad is watched to the end, told to the callback object; each interstitial, rewarded video and banner shown, and each banner hidden, is a line in the engine's log.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -71,6 +71,7 @@ public class AdNetwork
 	public void show_banner(bool visible)
 	{
 		BannerVisible = visible;
+		Debug.Log(ProviderName + (visible ? ": banner shown" : ": banner hidden"));
 		if (visible)
 		{
 			send("on_banner_loaded", table(string.Empty, string.Empty), null);
@@ -90,6 +91,7 @@ public class AdNetwork
 			return;
 		}
 		Shown.Add(payload);
+		Debug.Log(ProviderName + (is_rewarded ? ": rewarded video shown, placement " : ": interstitial shown, placement ") + payload.GetValueOrDefault(PLACEMENT_ALIAS));
 		send(prefix + "displayed", payload, () =>
 		{
 			if (is_rewarded)

@@ -1,8 +1,7 @@
-// Stands in for the plug-in's cloud save service: each user's saved states are files in a folder on this machine (cloud/ under the save folder).
+// Stands in for the plug-in's cloud save service: each user's saved states are files in a folder on this machine (cloud/ in the servers' folder, GameServer.Folder, which every save folder of the player reaches).
 using System;
 using System.Collections.Generic;
 using System.IO;
-using UnityEngine;
 
 public class GCCloudSaveManager
 {
@@ -18,7 +17,7 @@ public class GCCloudSaveManager
 
 	public static string Folder
 	{
-		get { return Path.Combine(Application.persistentDataPath, "cloud"); }
+		get { return Path.Combine(GameServer.Folder, "cloud"); }
 	}
 
 	// A state file holds the post time (seconds since 1970) on its first line, then the data.

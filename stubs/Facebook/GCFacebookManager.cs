@@ -1,4 +1,4 @@
-// Stands in for the Facebook plug-in: login signs in a local user with a few local friends; requests sent are kept, those sent to the local user (and the local friends' answers) are its inbox.
+// Stands in for the Facebook plug-in: login signs in a local user with a few local friends; requests sent are kept, those sent to the local user (and the local friends' answers) are its inbox; each local friend asks the local user for a crate key until it is answered that day.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -6,6 +6,8 @@ using UnityEngine;
 public class GCFacebookManager
 {
 	const string SAVE_KEY_LOGGED_IN = "GCFacebookManager::LoggedIn";
+	const string SAVE_KEY_ANSWERED = "GCFacebookManager::Answered::";
+	const string REQUEST_TYPE_FRIEND = "CrateKey";
 
 	public static event Action on_login_attempt_event;
 	public static event Action on_login_complete_event;
@@ -150,6 +152,13 @@ public class GCFacebookManager
 
 	public void delete_app_request(List<GCFacebookRequest> requests, bool is_clean_up)
 	{
+		foreach (GCFacebookRequest request in requests)
+		{
+			if (request.RequestType == REQUEST_TYPE_FRIEND && LocalFriends.Contains(request.Friend))
+			{
+				PlayerPrefs.SetString(SAVE_KEY_ANSWERED + request.Friend.Id, today());
+			}
+		}
 		// The inbox is told again only when something left it (the game cleans up with empty lists).
 		if (m_inbox.RemoveAll(requests.Contains) > 0)
 		{
@@ -168,6 +177,13 @@ public class GCFacebookManager
 		Friends = new List<GCFacebookFriend>(LocalFriends);
 		FriendIds = Friends.ConvertAll(friend => friend.Id);
 		PlayerPrefs.SetInt(SAVE_KEY_LOGGED_IN, 1);
+		foreach (GCFacebookFriend friend in LocalFriends)
+		{
+			if (PlayerPrefs.GetString(SAVE_KEY_ANSWERED + friend.Id, string.Empty) != today() && !m_inbox.Exists(request => request.Friend == friend && request.RequestType == REQUEST_TYPE_FRIEND))
+			{
+				m_inbox.Add(new GCFacebookRequest(friend, LocalUser.Id, REQUEST_TYPE_FRIEND, friend.FirstName + " asks you for a crate key"));
+			}
+		}
 		if (on_login_complete_event != null)
 		{
 			on_login_complete_event();
@@ -177,6 +193,11 @@ public class GCFacebookManager
 			on_friends_loaded_event();
 		}
 		requests_loaded();
+	}
+
+	static string today()
+	{
+		return DateTime.UtcNow.ToString("yyyy-MM-dd");
 	}
 
 	void requests_loaded()

@@ -1,6 +1,8 @@
-// Stands in for the game's servers on this machine: the TYCOON_SERVER_HOST setting names the host every connection goes to (default localhost); calls to it are answered by the receipt validation and tournament stand-ins.
+// Stands in for the game's servers on this machine: the TYCOON_SERVER_HOST setting names the host every connection goes to (default localhost); calls to it are answered by the receipt validation and tournament stand-ins. The TYCOON_SERVER_DIR setting names the folder the servers keep what they hold in (default beside the save folder: <save folder>-servers).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
 
 public static class GameServer
 {
@@ -8,6 +10,7 @@ public static class GameServer
 	const string PATH_TOURNAMENTS = "/t2rtournaments.php";
 
 	static string s_host;
+	static string s_folder;
 
 	// Calls made, for tests to read: the url and the parameters sent.
 	public static readonly List<KeyValuePair<string, Dictionary<string, object>>> Calls = new List<KeyValuePair<string, Dictionary<string, object>>>();
@@ -24,6 +27,21 @@ public static class GameServer
 			return s_host;
 		}
 		set { s_host = value; }
+	}
+
+	public static string Folder
+	{
+		get
+		{
+			if (s_folder == null)
+			{
+				string dir = Environment.GetEnvironmentVariable("TYCOON_SERVER_DIR");
+				s_folder = Path.GetFullPath(string.IsNullOrEmpty(dir) ? Path.TrimEndingDirectorySeparator(Application.persistentDataPath) + "-servers" : dir);
+			}
+			Directory.CreateDirectory(s_folder);
+			return s_folder;
+		}
+		set { s_folder = value; }
 	}
 
 	// Answers on the next frame, as a network reply comes: {"success": true, "data": {...}} or {"errorstr": text, "code": int}.

@@ -1,32 +1,28 @@
-// Stands in for the tournament server: one tournament a day (active from midnight UTC for a day), the players who enrolled on this machine as its only contestants, ranked by the income they post.
+// Stands in for the tournament server: one tournament a day (active from midnight UTC for a day), the players who enrolled on this machine as its only contestants, ranked by the income they post. Each tournament's contestants are a file in the servers' folder (GameServer.Folder), so a later run finds them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Text.Json;
 
 public static class TournamentServer
 {
 	const string DATE_FORMAT = "yyyy-MM-dd HH:mm:ss";
 
-	// Contestants by tournament token, then by user id.
-	static readonly Dictionary<string, Dictionary<string, Contestant>> s_tournaments = new Dictionary<string, Dictionary<string, Contestant>>();
-
 	class Contestant
 	{
-		public string UserID;
-		public string DisplayName;
-		public double IncomePerSecond;
+		public string UserID { get; set; }
+		public string DisplayName { get; set; }
+		public double IncomePerSecond { get; set; }
 	}
 
 	public static Dictionary<string, object> answer(Dictionary<string, object> parameters)
 	{
 		DateTime date_active = DateTime.UtcNow.Date;
 		string token = "tournament_" + date_active.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
-		Dictionary<string, Contestant> contestants;
-		if (!s_tournaments.TryGetValue(token, out contestants))
-		{
-			contestants = new Dictionary<string, Contestant>();
-			s_tournaments[token] = contestants;
-		}
+		// Contestants by user id.
+		string file = Path.Combine(GameServer.Folder, token + ".json");
+		Dictionary<string, Contestant> contestants = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, Contestant>>(File.ReadAllText(file)) : new Dictionary<string, Contestant>();
 
 		string action = get(parameters, "action");
 		string user_id = get(parameters, "user_id");
@@ -98,6 +94,7 @@ public static class TournamentServer
 				}
 				break;
 		}
+		File.WriteAllText(file, JsonSerializer.Serialize(contestants));
 		return GameServer.success(data);
 	}
 
