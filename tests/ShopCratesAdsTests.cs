@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class ShopCratesAdsTests
@@ -97,9 +98,13 @@ public class ShopCratesAdsTests
 			         "click ScreenRewardCrates.on_add_keys_click ScreenRewardCratesButtonCrateKey", "wait 2", "click WidgetProductShop.on_purchase_click @001/P2", "wait 1",
 			         "click ScreenShop.on_dismiss_click", "wait 2", "click HUDTop.on_menu_click", "wait 2", "click ScreenMenu.on_reward_crates_click", "wait 2");
 			Assert.Contains("m_widget_crate_key/m_label: 50", game.run("show"));
+			// The crate's reward type, as the debug tools' override fixes it (the table's draw could pay keys too).
+			game.set_static("Tycoon", "RewardManager", "DebugPlayerResourceType", game.call_static("Tycoon", "PlayerResourceManager", "get_player_resource_type", "CurrencyPremium"));
+			int before = int.Parse(game.run("click PlayerResourceManager.get_amount CurrencyPremium"));
 			string screen = game.run("click WidgetProductRewardCrate.on_purchase_click @ScreenRewardCrates/P0", "wait 2", "show");
 			Assert.Contains("m_widget_crate_key/m_label: 41", screen);
-			Assert.Matches(@"\[Popup(Reward|AdvisorReveal)\]", screen);
+			string paid = Regex.Match(screen, @"\[PopupReward\]\n  m_label_description: You got (\d+) Gems!\n").Groups[1].Value;
+			Assert.Equal(before + int.Parse(paid) + "\n", game.run("click PlayerResourceManager.get_amount CurrencyPremium"));
 		}
 	}
 
