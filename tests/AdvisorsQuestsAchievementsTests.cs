@@ -148,7 +148,9 @@ public class AdvisorsQuestsAchievementsTests
 			Assert.Contains("ScrollView/Grid/00/m_label_progress: 0/", screen);
 			Assert.DoesNotContain("ScrollView/Grid/01/", screen);
 
-			// 30 quest points open the crate; the first daily reward is ready at once and adds 100 points.
+			// 30 quest points open the crate (its reward type fixed by the debug tools' override: the draw may be an advisor);
+			// the first daily reward is ready at once and adds 100 points.
+			game.set_static("Tycoon", "RewardManager", "DebugPlayerResourceType", game.call_static("Tycoon", "PlayerResourceManager", "get_player_resource_type", "CrateKey"));
 			screen = game.run("click ScreenQuests.on_collect_click", "wait 1", "show");
 			Assert.Contains("[PopupReward]", screen);
 			game.run("click PopupReward.on_claim_click", "wait 1");
