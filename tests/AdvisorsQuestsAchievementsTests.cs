@@ -148,6 +148,8 @@ public class AdvisorsQuestsAchievementsTests
 			Assert.Contains("ScrollView/Grid/00/m_label_progress: 0/", screen);
 			Assert.DoesNotContain("ScrollView/Grid/01/", screen);
 
+			// The crate's info lists the chances of its rewards.
+			Assert.Contains("m_widget_probability/L0: ", game.run("click ScreenQuests.on_probability_click", "show"));
 			// 30 quest points open the crate (its reward type fixed by the debug tools' override: the draw may be an advisor);
 			// the first daily reward is ready at once and adds 100 points.
 			game.set_static("Tycoon", "RewardManager", "DebugPlayerResourceType", game.call_static("Tycoon", "PlayerResourceManager", "get_player_resource_type", "CrateKey"));
