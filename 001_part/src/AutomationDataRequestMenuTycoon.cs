@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using UI.Menu3.Cards;
 using UnityEngine;
 using TapjoyUnity;
 
@@ -853,7 +854,7 @@ public class AutomationDataRequestMenuTycoon : AutomationDataRequestMenu
     {
         data.Add("NumOfferWallsCompleted", Statistics.NumOfferWallsCompleted);
         data.Add("OfferWallCurrencyPremium", Statistics.OfferWallCurrencyPremium);
-        data.Add("OfferWallShowInMenu", ABVariables.OFFER_WALL_SHOW_IN_MENU.Value);               
+        data.Add("OfferWallShowInMenu", ABVariables.TAPJOY_SHOW_IN_MENU.Value);               
     }
 
     private void add_menu_notifications_data(IDictionary<string, object> data)

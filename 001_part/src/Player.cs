@@ -19,7 +19,7 @@ public class Player : MonoBehaviourSingletonVersioned<Player>
     [SerializeField] int m_prestige_event_delay;
 
     private Dictionary<LineageType, PlayerResourceChangeData> m_prestige_premium_currency_cost = new Dictionary<LineageType, PlayerResourceChangeData>();
-    private PlayerResourceChangeData m_prestige_without_reset = new PlayerResourceChangeData(PlayerResourceType.TokenPrestige, 1);
+    private PlayerResourceChangeData m_prestige_without_reset = new PlayerResourceChangeData(PlayerResourceType.PrestigeWithoutReset, 1);
     private Dictionary<LineageType, double> m_prestige_income_coefficients = new Dictionary<LineageType, double>();
 
 
@@ -60,7 +60,7 @@ public class Player : MonoBehaviourSingletonVersioned<Player>
         {
             // While the player holds the prestige-without-reset resource, that item is the cost
             // instead of premium currency.
-            if (PlayerResourceManager.has_amount(m_prestige_without_reset))
+            if (MonoBehaviourSingleton<PlayerResourceManager>.Instance.has_amount(m_prestige_without_reset))
                 return m_prestige_without_reset;
             LineageType lineage_type = KingdomManager.ActiveLineage;
             // The premium cost is read once per lineage and cached, so later changes to the A/B
@@ -89,8 +89,8 @@ public class Player : MonoBehaviourSingletonVersioned<Player>
         if (lineage_type == LineageType.Invalid)
             lineage_type = KingdomManager.ActiveLineage;
 
-        double soft_currency_amount          = (double) PlayerResourceManager.get_amount_since_prestige(KingdomManager.CURRENCY_SOFT[lineage_type]);
-        double prestige_currency_amount      = (double) PlayerResourceManager.get_amount(KingdomManager.CURRENCY_PRESTIGE[lineage_type]);
+        double soft_currency_amount          = (double) MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount_since_prestige(KingdomManager.CURRENCY_SOFT[lineage_type]);
+        double prestige_currency_amount      = (double) MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(KingdomManager.CURRENCY_PRESTIGE[lineage_type]);
         // Formula: coefficient * (soft / 10^exponent)^(1/root), less held prestige times the
         // reduction coefficient. For example coefficient 1, exponent 6, root 2, soft 4e12 and no
         // held prestige gives 1 * (4e6)^0.5 = 2000.
@@ -102,18 +102,18 @@ public class Player : MonoBehaviourSingletonVersioned<Player>
         if (potential_prestige_unrounded <= 0f)
             return 0.0;
         
-        double second_chance_coefficient = PerkManager.get_total_value(PerkType.PrestigePotency, lineage_type, KingdomType.Invalid, null);
+        double second_chance_coefficient = MonoBehaviourSingleton<PerkManager>.Instance.get_total_value(PerkType.PrestigePotency, lineage_type, KingdomType.Invalid, null);
         // Perk and advisor factors apply only when positive, so a zero total leaves the amount
         // unchanged instead of zeroing it.
         if (second_chance_coefficient > Double.Epsilon)
             potential_prestige_unrounded *= second_chance_coefficient;
         
-        double advisor_coefficient = AdvisorManager.get_total_value(PerkType.PrestigePotency, lineage_type, KingdomType.Invalid, null);
+        double advisor_coefficient = MonoBehaviourSingleton<AdvisorManager>.Instance.get_total_value(PerkType.PrestigePotency, lineage_type, KingdomType.Invalid, null);
         if (advisor_coefficient > Double.Epsilon)
             potential_prestige_unrounded *= (advisor_coefficient + 1f);
 
         // Adds the VIP bonus as a fraction of the amount, so a coefficient of 0.1 gives 10% more.
-        potential_prestige_unrounded += potential_prestige_unrounded * VIPManager.CoefficientCurrencyPrestige;
+        potential_prestige_unrounded += potential_prestige_unrounded * MonoBehaviourSingleton<VIPManager>.Instance.CoefficientCurrencyPrestige;
 
         // Keeps the result within double range; at the cap the held prestige is subtracted so that
         // adding it back stays at the cap.
@@ -126,7 +126,7 @@ public class Player : MonoBehaviourSingletonVersioned<Player>
     {
         PlayerResourceType currency_prestige_type = KingdomManager.CURRENCY_PRESTIGE[lineage_type];
         // Held prestige currency is rounded up before the bonus is computed.
-        double prestige_currency_amount = Math.Ceiling(PlayerResourceManager.get_amount(currency_prestige_type));
+        double prestige_currency_amount = Math.Ceiling(MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(currency_prestige_type));
         return get_prestige_income_bonus(lineage_type, prestige_currency_amount);
     }
 
@@ -143,8 +143,8 @@ public class Player : MonoBehaviourSingletonVersioned<Player>
     /// </summary>
     public double get_required_currency_soft_for_prestige(double desired_prestige, LineageType lineage_type)
     {
-        double soft_currency_amount     = (double) PlayerResourceManager.get_amount_since_prestige(KingdomManager.CURRENCY_SOFT[lineage_type]);
-        double prestige_currency_amount = (double) PlayerResourceManager.get_amount(KingdomManager.CURRENCY_PRESTIGE[lineage_type]);
+        double soft_currency_amount     = (double) MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount_since_prestige(KingdomManager.CURRENCY_SOFT[lineage_type]);
+        double prestige_currency_amount = (double) MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(KingdomManager.CURRENCY_PRESTIGE[lineage_type]);
         double exponent                 = Math.Pow(10f, ABVariables.PRESTIGE_EARNED_EXPONENT[(int)lineage_type].Value);
         double root                     = 1f / ABVariables.PRESTIGE_EARNED_ROOT[(int)lineage_type].Value;
         double soft_currency_amount_desired = exponent * Math.Pow((desired_prestige + (prestige_currency_amount * ABVariables.PRESTIGE_EARNED_REDUCTION_COEFFICIENT[(int)lineage_type].Value)) / ABVariables.PRESTIGE_EARNED_COEFFICIENT[(int)lineage_type].Value, (1f / root));
@@ -160,7 +160,7 @@ public class Player : MonoBehaviourSingletonVersioned<Player>
         bool prestige_premature = false;
         bool perks_preserved = false;
 
-        double prestige_currency_amount = (double)PlayerResourceManager.get_amount(KingdomManager.CURRENCY_PRESTIGE[lineage_type]);
+        double prestige_currency_amount = (double)MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(KingdomManager.CURRENCY_PRESTIGE[lineage_type]);
         double potential_prestige = get_potential_currency_prestige(lineage_type);
 
         prestige_premature = potential_prestige < prestige_currency_amount * ABVariables.PRESTIGE_SUGGESTED_AMOUNT.Value * suggested_coefficient || potential_prestige < get_min_currency_prestige(lineage_type);
@@ -169,7 +169,7 @@ public class Player : MonoBehaviourSingletonVersioned<Player>
         if (Statistics.get_num_prestiges(LineageType.Earth) == 0 || ABVariables.PRESTIGE_PRESERVE_PERKS.Value)
             perks_preserved = false;
         else
-            perks_preserved = PerkManager.calculate_cost_purchase_all_plus_one(KingdomManager.CURRENCY_PRESTIGE[lineage_type], prestige_currency_amount) > potential_prestige;
+            perks_preserved = MonoBehaviourSingleton<PerkManager>.Instance.calculate_cost_purchase_all_plus_one(KingdomManager.CURRENCY_PRESTIGE[lineage_type], prestige_currency_amount) > potential_prestige;
         return prestige_premature || perks_preserved;
     }
 
@@ -178,11 +178,11 @@ public class Player : MonoBehaviourSingletonVersioned<Player>
         if (lineage_type == LineageType.Invalid)
             lineage_type = KingdomManager.ActiveLineage;
 
-        double prestige_currency_amount = (double) PlayerResourceManager.get_amount(KingdomManager.CURRENCY_PRESTIGE[lineage_type]);
+        double prestige_currency_amount = (double) MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(KingdomManager.CURRENCY_PRESTIGE[lineage_type]);
 
         double suggested_prestige = Math.Max(prestige_currency_amount * ABVariables.PRESTIGE_SUGGESTED_AMOUNT.Value * suggested_coefficient, get_min_currency_prestige(lineage_type));
         if (!ABVariables.PRESTIGE_PRESERVE_PERKS.Value)
-            suggested_prestige = Math.Max(suggested_prestige, PerkManager.calculate_cost_purchase_all_plus_one(KingdomManager.CURRENCY_PRESTIGE[lineage_type], prestige_currency_amount));
+            suggested_prestige = Math.Max(suggested_prestige, MonoBehaviourSingleton<PerkManager>.Instance.calculate_cost_purchase_all_plus_one(KingdomManager.CURRENCY_PRESTIGE[lineage_type], prestige_currency_amount));
         
         return suggested_prestige;
     }
@@ -218,8 +218,8 @@ public class Player : MonoBehaviourSingletonVersioned<Player>
 
     private double calculate_soft_currency_amount_start_after_prestige(LineageType lineage_type)
     {
-        double prestige_currency_amount = (double) PlayerResourceManager.get_amount(KingdomManager.CURRENCY_PRESTIGE[lineage_type]);
-        double soft_currency_amount = PlayerResourceManager.get_amount_start(KingdomManager.CURRENCY_SOFT[lineage_type]);
+        double prestige_currency_amount = (double) MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(KingdomManager.CURRENCY_PRESTIGE[lineage_type]);
+        double soft_currency_amount = MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount_start(KingdomManager.CURRENCY_SOFT[lineage_type]);
         // The starting soft currency grows linearly with held prestige currency, which already
         // includes the amount just granted. Earth also gets a flat bonus.
         soft_currency_amount += soft_currency_amount * prestige_currency_amount * ABVariables.PRESTIGE_CURRENCY_SOFT_COEFFICIENT[(int)lineage_type].Value;
@@ -237,23 +237,23 @@ public class Player : MonoBehaviourSingletonVersioned<Player>
         // order matters.
         double potential_prestige_currency_amount = get_potential_currency_prestige();
 
-        PlayerResourceManager.add_amount(currency_prestige, potential_prestige_currency_amount, PlayerResourceSource.Prestige);
+        MonoBehaviourSingleton<PlayerResourceManager>.Instance.add_amount(currency_prestige, potential_prestige_currency_amount, PlayerResourceSource.Prestige);
         if (!reset)
             return;
 
         PlayerResourceType currency_soft = KingdomManager.CURRENCY_SOFT[lineage];
         double soft_currency_amount = this.calculate_soft_currency_amount_start_after_prestige(lineage);
-        PlayerResourceManager.set_amount(currency_soft, soft_currency_amount, PlayerResourceSource.Prestige);
+        MonoBehaviourSingleton<PlayerResourceManager>.Instance.set_amount(currency_soft, soft_currency_amount, PlayerResourceSource.Prestige);
     }
 
     private void update_prestige_income_coefficients()
     {
-        for (int index = 0; index < KingdomManager.LineageDefinitions.Count; ++index)
+        for (int index = 0; index < MonoBehaviourSingleton<KingdomManager>.Instance.LineageDefinitions.Count; ++index)
         {
-            LineageType lineage_type = KingdomManager.LineageDefinitions[index].LineageType;
+            LineageType lineage_type = MonoBehaviourSingleton<KingdomManager>.Instance.LineageDefinitions[index].LineageType;
 
-            double coefficient_advisor = AdvisorManager.get_total_value(PerkType.CurrencyPrestigePotency, lineage_type, KingdomType.Invalid, null);
-            double coefficient_perk    = PerkManager.get_total_value(PerkType.CurrencyPrestigePotency, lineage_type, KingdomType.Invalid, null);
+            double coefficient_advisor = MonoBehaviourSingleton<AdvisorManager>.Instance.get_total_value(PerkType.CurrencyPrestigePotency, lineage_type, KingdomType.Invalid, null);
+            double coefficient_perk    = MonoBehaviourSingleton<PerkManager>.Instance.get_total_value(PerkType.CurrencyPrestigePotency, lineage_type, KingdomType.Invalid, null);
 
             double coefficient_prestige = ABVariables.PRESTIGE_INCOME_COEFFICIENT[(int)lineage_type].Value + coefficient_advisor + coefficient_perk;
             // The change event fires only when a coefficient is new or differs from the stored
@@ -273,27 +273,27 @@ public class Player : MonoBehaviourSingletonVersioned<Player>
             on_player_prestige_start_event(reset);
 
         this.IsPrestigeOccuring = true;
-        SoundManager.play_sound(SoundType.EventActivateBizbots, 0f);
+        MonoBehaviourSingleton<SoundManager>.Instance.play_sound(SoundType.EventActivateBizbots, 0f);
         // A reset first scrolls back to the start and waits for that scroll to finish.
         if (reset)
-            yield return StartCoroutine(UIManager.scroll_to_beginning(m_prestige_event_delay));
+            yield return StartCoroutine(MonoBehaviourSingleton<UIManager>.Instance.scroll_to_beginning(m_prestige_event_delay));
 
         PlayerResourceType currency_prestige_type = KingdomManager.ActiveCurrencyPrestige;
-        double currency_prestige_previous = PlayerResourceManager.get_amount(currency_prestige_type);
+        double currency_prestige_previous = MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(currency_prestige_type);
 
         this.exchange_currencies_for_prestige(reset);
 
         // The reported delta is taken after the exchange, so it is the prestige currency actually
         // gained.
-        PlayerResourceChangeData currency_prestige_delta = new PlayerResourceChangeData(currency_prestige_type, PlayerResourceManager.get_amount(currency_prestige_type) - currency_prestige_previous);
+        PlayerResourceChangeData currency_prestige_delta = new PlayerResourceChangeData(currency_prestige_type, MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(currency_prestige_type) - currency_prestige_previous);
 
         if (reset)
         {
-            BuildingManager.clear_buildings(KingdomManager.ActiveLineage);
+            MonoBehaviourSingleton<BuildingManager>.Instance.clear_buildings(KingdomManager.ActiveLineage);
             if (!ABVariables.PRESTIGE_PRESERVE_PERKS.Value)
-                PerkManager.deactivate_all_perks(currency_prestige_type);
+                MonoBehaviourSingleton<PerkManager>.Instance.deactivate_all_perks(currency_prestige_type);
             yield return new WaitForSeconds(0.1f);
-            SoundManager.play_sound(SoundType.EventPrestigeChoir, 0f);
+            MonoBehaviourSingleton<SoundManager>.Instance.play_sound(SoundType.EventPrestigeChoir, 0f);
             yield return new WaitForSeconds(m_prestige_event_delay);
         }
 

@@ -29,20 +29,20 @@ public class Reward : DefinitionBase, IWeightedObject
     public int Weight {
         get {
             // HACK: Exclude Boost Refills if boosts not unlocked
-            if (m_player_resource_type == PlayerResourceType.TokenProfitBoost && KingdomManager.get_max_kingdom_unlocked(LineageType.Earth) == StaticWorldDataStructures.KingdomId.NONE) { return 0; }
+            if (m_player_resource_type == PlayerResourceType.ProfitBoostRefill && MonoBehaviourSingleton<KingdomManager>.Instance.get_max_kingdom_unlocked(LineageType.Earth) == StaticWorldDataStructures.KingdomId.NONE) { return 0; }
             // HACK: Exclude Ascension Token Drops if player hasn't ascended yet
-            if (m_player_resource_type == PlayerResourceType.TokenPrestige && Statistics.get_num_prestiges() == 0) { return 0; }
+            if (m_player_resource_type == PlayerResourceType.PrestigeWithoutReset && Statistics.get_num_prestiges() == 0) { return 0; }
             // Quest completion rewards only apply once the player has earned at least one quest
             // reward.
-            if (m_player_resource_type == PlayerResourceType.TokenQuest && Statistics.NumQuestRewards == 0) { return 0; }
+            if (m_player_resource_type == PlayerResourceType.QuestCompletion && Statistics.NumQuestRewards == 0) { return 0; }
             // HACK: Exclude VIP Time if VIP is not activated
             if (m_player_resource_type == PlayerResourceType.VIPTime)
-                if (VIPManager.Level == 0 || VIPManager.SecondsRemaining > 0) { return 0; }
+                if (MonoBehaviourSingleton<VIPManager>.Instance.Level == 0 || MonoBehaviourSingleton<VIPManager>.Instance.SecondsRemaining > 0) { return 0; }
             // HACK: Exclude Gold Empire rewards
-            if (m_player_resource_type == PlayerResourceType.CurrencyGoldEmpire && GoldEmpireManager.IsAvailable == false) { return 0; }
+            if (m_player_resource_type == PlayerResourceType.CurrencyGoldEmpire && MonoBehaviourSingleton<GoldEmpireManager>.Instance.IsAvailable == false) { return 0; }
 
             // HACK: Exclude rewards whose advisors are all at max level
-            if (AdvisorManager.is_every_advisor_maxed(m_player_resource_type)) return 0;
+            if (MonoBehaviourSingleton<AdvisorManager>.Instance.is_every_advisor_maxed(m_player_resource_type)) return 0;
 
             // Rewards tied to a lineage other than the active one never get picked; Invalid means
             // the resource has no lineage and always passes.
@@ -78,7 +78,7 @@ public class Reward : DefinitionBase, IWeightedObject
         if (PlayerResourceManager.is_currency_soft(m_player_resource_type))
         {
             LineageType type = KingdomManager.get_lineage_type(m_player_resource_type); 
-            amount *= BuildingManager.LineageIncomeInfo[type].MaxIncomePerSecond;
+            amount *= MonoBehaviourSingleton<BuildingManager>.Instance.LineageIncomeInfo[type].MaxIncomePerSecond;
         }
         // Rounds up so a fractional roll never grants less than its value, e.g. 374.2 becomes 375.
         amount = System.Math.Ceiling(amount);
@@ -94,7 +94,7 @@ public class Reward : DefinitionBase, IWeightedObject
 
         // Set before granting so a listener or re-entrant call cannot claim the same reward twice.
         Claimed = true;
-        PlayerResourceManager.add_amount(PlayerResourceChangeData, Source);
+        MonoBehaviourSingleton<PlayerResourceManager>.Instance.add_amount(PlayerResourceChangeData, Source);
 
         // Fires only after the resource has been added, so listeners see the updated balance.
         if (on_reward_claim_event != null) on_reward_claim_event(this);

@@ -24,18 +24,18 @@ public class ToastOfferWall : ToastBase
 
         // A click counts as a dismissal and restarts the cooldown.
         DateDismissed = Main.Date;
-        PopupManager.web_redirect(UIManager.Toaster, WebRedirectDestination.OfferWall, WebRedirectSource.FreeCurrencyPremium);
+        MonoBehaviourSingleton<PopupManager>.Instance.web_redirect(UIManager.Toaster, WebRedirectDestination.OfferWall, WebRedirectSource.FreeCurrencyPremium);
     }
 
     /*---------------------------------------------------------------------------------------*/
     public override bool is_relevant()
     {
         // Shown only to players below the low-currency threshold.
-        if (PlayerResourceManager.has_amount(PlayerResourceType.CurrencyPremium,
+        if (MonoBehaviourSingleton<PlayerResourceManager>.Instance.has_amount(PlayerResourceType.CurrencyPremium,
             ABVariables.OFFER_WALL_TOAST_LOW_GEMS_TRIGGER.Value)) return false;
         if (MonoBehaviourSingleton<Player>.Instance.Level < ABVariables.OFFER_WALL_TOAST_MIN_LEVEL.Value) return false;
 
-        ProductIAPCurrencyPremium last_product = ProductManager.get_last_product_purchased<ProductIAPCurrencyPremium>();
+        ProductIAPCurrencyPremium last_product = MonoBehaviourSingleton<ProductManager>.Instance.get_last_product_purchased<ProductIAPCurrencyPremium>();
 
         // A premium currency purchase made after the last dismissal switches to the IAP cooldown;
         // otherwise the standard cooldown applies.

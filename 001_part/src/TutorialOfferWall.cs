@@ -7,9 +7,9 @@ public class TutorialOfferWall : TutorialInteractionHighlight
     /*---------------------------------------------------------------------------------------*/
     public static void register()
     {
-        if (TutorialManager.is_complete<TutorialOfferWall>()) return;
+        if (MonoBehaviourSingleton<TutorialManager>.Instance.has_completed_tutorial<TutorialOfferWall>()) return;
         // Gated by a remote variable; when it is off, nothing registers.
-        if (!ABVariables.OFFER_WALL_TUTORIAL_00.Value) return;
+        if (!ABVariables.OFFER_WALL_TUTORIAL.Value) return;
 
         TutorialManager.on_tutorial_heartbeat_event += on_tutorial_heartbeat_listener;
     }
@@ -42,7 +42,7 @@ public class TutorialOfferWall : TutorialInteractionHighlight
     }
 
     /*---------------------------------------------------------------------------------------*/
-    protected override Transform fetch_widget_transform(int index)
+    protected override Transform fetch_widget_transform()
     {
         ToastOfferWall toast = UIManager.Toaster.get<ToastOfferWall>();
         // Buttons on the toast are restored before it is used as the highlight target.
@@ -62,9 +62,9 @@ public class TutorialOfferWall : TutorialInteractionHighlight
     /*---------------------------------------------------------------------------------------*/
     private static void unsubscribe_and_show()
     {
-        if (TutorialManager.is_ui_busy(true)) return;
-        if (!ScreenManager.is_active<ScreenMap>()) return;
-        if (TutorialManager.is_on_cooldown()) return;
+        if (MonoBehaviourSingleton<TutorialManager>.Instance.is_ui_busy(true)) return;
+        if (!MonoBehaviourSingleton<ScreenManager>.Instance.is_active<ScreenMap>()) return;
+        if (MonoBehaviourSingleton<TutorialManager>.Instance.is_on_cooldown()) return;
         // Waits until the offer wall toast is actually on screen, because the tutorial highlights
         // it.
         if (!UIManager.Toaster.is_active<ToastOfferWall>()) return;
@@ -72,12 +72,12 @@ public class TutorialOfferWall : TutorialInteractionHighlight
         TutorialManager.on_tutorial_heartbeat_event -= on_tutorial_heartbeat_listener;
 
         // Players who already have offer wall rewards skip the tutorial rather than see it.
-        if (PlayerResourceManager.OfferWallRewards.Count > 0)
+        if (MonoBehaviourSingleton<PlayerResourceManager>.Instance.OfferWallRewards.Count > 0)
         {
-            TutorialManager.skip<TutorialOfferWall>();
+            MonoBehaviourSingleton<TutorialManager>.Instance.skip_tutorial<TutorialOfferWall>();
             return;
         }
 
-        TutorialManager.show<TutorialOfferWall>();
+        MonoBehaviourSingleton<TutorialManager>.Instance.show_tutorial<TutorialOfferWall>();
     }
 }
