@@ -1,11 +1,7 @@
-// Stands in for the I2 Localization plugin: term lookups, handed on to the game's Localization table.
+// Stands in for the I2 Localization plugin: its namespace, named by `using` lines only.
 namespace I2.Loc
 {
 	public static class LocalizationManager
 	{
-		public static string GetTranslation(string Term)
-		{
-			return Localization.Get(Term);
-		}
 	}
 }

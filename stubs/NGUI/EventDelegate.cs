@@ -1,4 +1,4 @@
-// Stands in for NGUI's EventDelegate: a call to a named method of a script, or to a plain callback.
+// Stands in for NGUI's EventDelegate: a call to a named method of a script.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -7,43 +7,10 @@ using UnityEngine;
 [Serializable]
 public class EventDelegate
 {
-	public delegate void Callback();
-
 	[SerializeField]
 	MonoBehaviour mTarget;
 	[SerializeField]
 	string mMethodName;
-
-	Callback m_callback;
-
-	public EventDelegate()
-	{
-	}
-
-	// A callback on a script is kept as that script and method name, as NGUI does, so it can be found by name.
-	public EventDelegate(Callback call)
-	{
-		mTarget = call.Target as MonoBehaviour;
-		if (mTarget != null)
-		{
-			mMethodName = call.Method.Name;
-		}
-		else
-		{
-			m_callback = call;
-		}
-	}
-
-	public EventDelegate(MonoBehaviour target, string methodName)
-	{
-		mTarget = target;
-		mMethodName = methodName;
-	}
-
-	public MonoBehaviour target
-	{
-		get { return mTarget; }
-	}
 
 	public string methodName
 	{
@@ -52,16 +19,11 @@ public class EventDelegate
 
 	public bool isValid
 	{
-		get { return m_callback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
+		get { return mTarget != null && !string.IsNullOrEmpty(mMethodName); }
 	}
 
 	public bool Execute()
 	{
-		if (m_callback != null)
-		{
-			m_callback();
-			return true;
-		}
 		if (mTarget == null || string.IsNullOrEmpty(mMethodName))
 		{
 			return false;
@@ -81,7 +43,7 @@ public class EventDelegate
 
 	public override string ToString()
 	{
-		return (mTarget != null) ? mTarget.GetType() + "." + mMethodName : (m_callback != null ? "[delegate]" : null);
+		return (mTarget != null) ? mTarget.GetType() + "." + mMethodName : null;
 	}
 
 	public static void Execute(List<EventDelegate> list)
@@ -103,12 +65,5 @@ public class EventDelegate
 	public static bool IsValid(List<EventDelegate> list)
 	{
 		return list != null && list.Exists(x => x != null && x.isValid);
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-	{
-		EventDelegate del = new EventDelegate(callback);
-		list.Add(del);
-		return del;
 	}
 }

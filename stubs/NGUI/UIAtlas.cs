@@ -7,12 +7,6 @@ public class UIAtlas : MonoBehaviour
 	[SerializeField]
 	List<UISpriteData> mSprites = new List<UISpriteData>();
 
-	public List<UISpriteData> spriteList
-	{
-		get { return mSprites; }
-		set { mSprites = value; }
-	}
-
 	// An atlas given no sprite list is a blank placeholder for missing art: it has every name.
 	public UISpriteData GetSprite(string name)
 	{

@@ -1,4 +1,4 @@
-// Stands in for NGUI's UICamera: delivers the player's presses and clicks to objects (OnPress/OnClick messages) as the engine's input would.
+// Stands in for NGUI's UICamera: delivers the player's presses to objects (OnPress messages) as the engine's input would.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -28,18 +28,6 @@ public class UICamera : MonoBehaviour
 	public static int CountInputSources()
 	{
 		return s_presses;
-	}
-
-	// The host's click on an object: press, release, then OnClick, as a tap would.
-	public static void deliver_click(GameObject go)
-	{
-		press(go, true);
-		press(go, false);
-		if (go != null)
-		{
-			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		}
-		currentTouchID = -100;
 	}
 
 	// The host's press (true) or release (false) of an object, for holds.

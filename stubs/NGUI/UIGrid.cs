@@ -18,21 +18,6 @@ public class UIGrid : UIWidgetContainer
 	public bool hideInactive = false;
 	public string m_child_prefix = "";
 
-	bool m_reposition;
-
-	// Setting it lays the children out on the next update.
-	public bool repositionNow
-	{
-		set
-		{
-			if (value)
-			{
-				m_reposition = true;
-				enabled = true;
-			}
-		}
-	}
-
 	public List<Transform> GetChildList()
 	{
 		List<Transform> list = new List<Transform>();
@@ -50,7 +35,6 @@ public class UIGrid : UIWidgetContainer
 	// Row by row (or column by column), top-left first, then shifted so the pivot sits at the grid's origin.
 	public virtual void Reposition()
 	{
-		m_reposition = false;
 		List<Transform> list = GetChildList();
 		int x = 0;
 		int y = 0;
@@ -96,10 +80,6 @@ public class UIGrid : UIWidgetContainer
 
 	protected virtual void Update()
 	{
-		if (m_reposition)
-		{
-			Reposition();
-		}
 		enabled = false;
 	}
 }

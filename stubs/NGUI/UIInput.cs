@@ -7,24 +7,13 @@ public class UIInput : MonoBehaviour
 	public enum Validation
 	{
 		None,
-		Integer,
-		Float,
-		Alphanumeric,
 		Username,
-		Name,
-		Filename,
 	}
 
 	public enum KeyboardType
 	{
 		Default,
-		ASCIICapable,
-		NumbersAndPunctuation,
-		URL,
 		NumberPad,
-		PhonePad,
-		NamePhonePad,
-		EmailAddress,
 	}
 
 	public UILabel label;

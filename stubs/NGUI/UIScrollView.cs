@@ -1,4 +1,4 @@
-// Stands in for NGUI's UIScrollView: content that scrolls inside a clipped panel, moved within a y range.
+// Stands in for NGUI's UIScrollView: content inside a clipped panel; nothing drags it here.
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
@@ -10,14 +10,9 @@ public class UIScrollView : MonoBehaviour
 	public OnDragNotification onDragStarted;
 	public OnDragNotification onStoppedMoving;
 
-	bool m_is_dragging;
-	bool m_has_y_clamp;
-	float m_y_min;
-	float m_y_max;
-
 	public bool isDragging
 	{
-		get { return m_is_dragging; }
+		get { return false; }
 	}
 
 	// Bounds are not measured here, so there is nothing to recompute.
@@ -25,41 +20,8 @@ public class UIScrollView : MonoBehaviour
 	{
 	}
 
+	// Nothing drags the content, so there is nothing to keep within the range.
 	public void set_y_clamp(float y_min, float y_max)
 	{
-		m_has_y_clamp = true;
-		m_y_min = y_min;
-		m_y_max = y_max;
-	}
-
-	// A whole drag by dy: the content moves (kept within the y range) and the panel's clip follows, as a finger would move it.
-	public void scroll(float dy)
-	{
-		if (!enabled)
-		{
-			return;
-		}
-		m_is_dragging = true;
-		if (onDragStarted != null)
-		{
-			onDragStarted();
-		}
-		Vector3 before = transform.localPosition;
-		Vector3 after = before + new Vector3(0f, dy, 0f);
-		if (m_has_y_clamp)
-		{
-			after.y = Mathf.Clamp(after.y, m_y_min, m_y_max);
-		}
-		transform.localPosition = after;
-		UIPanel panel = GetComponent<UIPanel>();
-		if (panel != null)
-		{
-			panel.clipOffset -= new Vector2(0f, after.y - before.y);
-		}
-		m_is_dragging = false;
-		if (onStoppedMoving != null)
-		{
-			onStoppedMoving();
-		}
 	}
 }

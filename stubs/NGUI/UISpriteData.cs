@@ -3,6 +3,4 @@
 public class UISpriteData
 {
 	public string name = "Sprite";
-	public int width = 0;
-	public int height = 0;
 }

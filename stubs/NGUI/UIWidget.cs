@@ -1,4 +1,4 @@
-// Stands in for NGUI's UIWidget: a widget's colour, alpha, depth, size and pivot held as plain state (no rendering).
+// Stands in for NGUI's UIWidget: a widget's colour, alpha, size and pivot held as plain state (no rendering).
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -19,8 +19,6 @@ public class UIWidget : MonoBehaviour
 	public enum AspectRatioSource
 	{
 		Free,
-		BasedOnWidth,
-		BasedOnHeight,
 	}
 
 	[SerializeField]
@@ -31,8 +29,6 @@ public class UIWidget : MonoBehaviour
 	protected int mWidth = 100;
 	[SerializeField]
 	protected int mHeight = 100;
-	[SerializeField]
-	protected int mDepth = 0;
 
 	public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
 
@@ -46,18 +42,6 @@ public class UIWidget : MonoBehaviour
 	{
 		get { return mColor.a; }
 		set { mColor.a = value; }
-	}
-
-	public virtual int depth
-	{
-		get { return mDepth; }
-		set { mDepth = value; }
-	}
-
-	public virtual Pivot pivot
-	{
-		get { return mPivot; }
-		set { mPivot = value; }
 	}
 
 	public int width

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		Default = 0,
 		Once = 1,
-		Clamp = 1,
 		Loop = 2,
 		PingPong = 4,
 		ClampForever = 8,
@@ -18,7 +17,6 @@ namespace UnityEngine
 	public enum QueueMode
 	{
 		CompleteOthers = 0,
-		PlayNow = 2,
 	}
 
 	public enum PlayMode
@@ -223,20 +221,9 @@ namespace UnityEngine
 			}
 		}
 
-		public bool IsPlaying(string name)
-		{
-			AnimationState state = this[name];
-			return state != null && state.enabled;
-		}
-
 		public bool Play()
 		{
 			return m_Animation != null && Play(m_Animation.name);
-		}
-
-		public bool Play(PlayMode mode)
-		{
-			return m_Animation != null && Play(m_Animation.name, mode);
 		}
 
 		public bool Play(string animation)
@@ -272,11 +259,6 @@ namespace UnityEngine
 		public void CrossFade(string animation, float fadeLength)
 		{
 			Play(animation);
-		}
-
-		public void CrossFade(string animation, float fadeLength, PlayMode mode)
-		{
-			Play(animation, mode);
 		}
 
 		// The queued clip starts at once: nothing is drawn, so waiting for the others changes nothing seen.
@@ -350,50 +332,12 @@ namespace UnityEngine
 		public float value;
 		public float inTangent;
 		public float outTangent;
-
-		public Keyframe(float time, float value)
-		{
-			this.time = time;
-			this.value = value;
-			inTangent = 0f;
-			outTangent = 0f;
-		}
-
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time;
-			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
-		}
 	}
 
 	[Serializable]
 	public class AnimationCurve
 	{
 		public Keyframe[] keys = new Keyframe[0];
-
-		public AnimationCurve(params Keyframe[] keys)
-		{
-			this.keys = keys;
-		}
-
-		public AnimationCurve()
-		{
-		}
-
-		public int length => keys.Length;
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
 
 		// Hermite interpolation between the keys around t; clamped outside them.
 		public float Evaluate(float time)

@@ -6,12 +6,6 @@ namespace UnityEngine
 		[SerializeField]
 		float m_OrthographicSize = 5f;
 
-		public float orthographicSize
-		{
-			get { return m_OrthographicSize; }
-			set { m_OrthographicSize = value; }
-		}
-
 		public TransparencySortMode transparencySortMode { get; set; }
 
 		public float aspect => (float)Screen.width / Screen.height;

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	internal static class Cloner
 	{
-		internal static Object instantiate(Object original, Transform parent, bool world_space, Vector3? position, Quaternion? rotation)
+		internal static Object instantiate(Object original)
 		{
 			if (!Object.is_alive(original))
 			{
@@ -30,23 +30,7 @@ namespace UnityEngine
 					SerializedFields.copy(c, pair.Value, map, 0);
 				}
 			}
-			Transform t = copy.transform;
-			if (parent != null)
-			{
-				t.m_parent = parent;
-				parent.m_children.Add(t);
-				if (world_space && !position.HasValue)
-				{
-					t.position = source.transform.position;
-					t.rotation = source.transform.rotation;
-				}
-			}
-			if (position.HasValue)
-			{
-				t.position = position.Value;
-				t.rotation = rotation.Value;
-			}
-			EngineLoop.set_in_scene(copy, parent == null || parent.gameObject.m_in_scene);
+			EngineLoop.set_in_scene(copy, true);
 			EngineLoop.refresh(copy);
 			return original is Component ? (Object)map[original] : copy;
 		}

@@ -23,19 +23,9 @@ namespace UnityEngine
 			set { m_game_object.name = value; }
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return m_game_object.GetComponent(type);
-		}
-
 		public T GetComponent<T>()
 		{
 			return m_game_object.GetComponent<T>();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return m_game_object.GetComponents(type);
 		}
 
 		public T[] GetComponents<T>()
@@ -43,19 +33,9 @@ namespace UnityEngine
 			return m_game_object.GetComponents<T>();
 		}
 
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			return m_game_object.GetComponentInChildren(type, includeInactive);
-		}
-
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			return m_game_object.GetComponentInChildren<T>(includeInactive);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return m_game_object.GetComponentsInChildren(type, includeInactive);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -68,16 +48,6 @@ namespace UnityEngine
 			return m_game_object.GetComponentInParent(type);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			return m_game_object.GetComponentInParent<T>();
-		}
-
-		public void SendMessage(string methodName)
-		{
-			m_game_object.SendMessage(methodName);
-		}
-
 		public void SendMessage(string methodName, object value)
 		{
 			m_game_object.SendMessage(methodName, value);
@@ -88,29 +58,9 @@ namespace UnityEngine
 			m_game_object.SendMessage(methodName, options);
 		}
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_game_object.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			m_game_object.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			m_game_object.BroadcastMessage(methodName, parameter);
-		}
-
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
 			m_game_object.BroadcastMessage(methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			m_game_object.BroadcastMessage(methodName, parameter, options);
 		}
 
 	}

@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_owner;
 		internal IEnumerator m_routine;
-		internal string m_method_name;
 		internal bool m_done;
 		internal object m_wait;
 		internal float m_wait_until;

@@ -7,19 +7,12 @@ namespace UnityEngine
 {
 	public enum DeviceType
 	{
-		Unknown = 0,
-		Handheld = 1,
-		Console = 2,
 		Desktop = 3,
 	}
 
 	public enum AndroidActivityIndicatorStyle
 	{
-		DontShow = -1,
 		Large = 0,
-		InversedLarge = 1,
-		Small = 2,
-		InversedSmall = 3,
 	}
 
 	public static class SystemInfo

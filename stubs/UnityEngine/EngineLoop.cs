@@ -29,7 +29,7 @@ namespace UnityEngine
 					b.m_started = true;
 					if (invoke(b, "Start", null) is IEnumerator routine)
 					{
-						start_coroutine(b, routine, null);
+						start_coroutine(b, routine);
 					}
 				}
 			}
@@ -95,36 +95,6 @@ namespace UnityEngine
 			Application.QuitRequested = true;
 			send_all("OnApplicationQuit", null);
 			PlayerPrefs.Save();
-		}
-
-		// Destroys every object and resets the engine's statics (for tests).
-		public static void reset()
-		{
-			for (int pass = 0; pass < 3 && s_objects.Count > 0; pass++)
-			{
-				foreach (GameObject go in s_objects.ToArray())
-				{
-					if (Object.is_alive(go) && go.transform.parent == null)
-					{
-						destroy_now(go);
-					}
-				}
-				s_objects.RemoveAll(go => go.m_destroyed);
-			}
-			foreach (GameObject go in s_objects)
-			{
-				go.m_destroyed = true;
-			}
-			s_objects.Clear();
-			s_behaviours.Clear();
-			s_coroutines.Clear();
-			s_pending_destroy.Clear();
-			Time.reset();
-			Input.reset();
-			Application.reset();
-			PlayerPrefs.reset();
-			Resources.reset();
-			SceneManagement.SceneManager.reset();
 		}
 
 		static void send_all(string method_name, object value)
@@ -375,15 +345,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static object call_method(object target, string name, object value)
-		{
-			MethodInfo m = find_method(target.GetType(), name, value == null ? 0 : 1) ?? find_method(target.GetType(), name, value == null ? 1 : 0);
-			return m == null ? null : invoke(m, target, m.GetParameters().Length == 0 ? null : new object[] { value });
-		}
-
 		// --- coroutines ---
 
-		internal static Coroutine start_coroutine(MonoBehaviour owner, IEnumerator routine, string method_name)
+		internal static Coroutine start_coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null)
 			{
@@ -395,7 +359,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { m_owner = owner, m_routine = routine, m_method_name = method_name };
+			Coroutine c = new Coroutine { m_owner = owner, m_routine = routine };
 			s_coroutines.Add(c);
 			step(c);
 			return c;

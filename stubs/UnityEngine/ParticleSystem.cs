@@ -20,7 +20,6 @@ namespace UnityEngine
 			public MinMaxCurve startDelay = new MinMaxCurve(0f);
 			public MinMaxCurve startLifetime = new MinMaxCurve(5f);
 			public MinMaxCurve startSize = new MinMaxCurve(1f);
-			public MinMaxCurve startSpeed = new MinMaxCurve(5f);
 			public float simulationSpeed = 1f;
 		}
 
@@ -32,11 +31,6 @@ namespace UnityEngine
 			public MinMaxCurve(float constant)
 			{
 				this.constant = constant;
-			}
-
-			public static implicit operator MinMaxCurve(float constant)
-			{
-				return new MinMaxCurve(constant);
 			}
 		}
 

@@ -80,11 +80,5 @@ namespace UnityEngine
 		{
 			File.WriteAllText(file_path, JsonSerializer.Serialize(values));
 		}
-
-		// Drops what is held in memory (unsaved changes too); the file is read again on next use.
-		internal static void reset()
-		{
-			s_values = null;
-		}
 	}
 }

@@ -97,32 +97,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Builds one object into the running scene.
-		public static GameObject build(string json)
-		{
-			GameObject[] roots = build_scene(json);
-			return roots.Length > 0 ? roots[0] : null;
-		}
-
-		// Sets a component's fields from a JSON object (refs are scene paths), then fills what the engine never leaves null.
-		public static void apply_fields(Component c, string json_object)
-		{
-			using (JsonDocument doc = JsonDocument.Parse(json_object))
-			{
-				List<GameObject> roots = new List<GameObject>();
-				foreach (GameObject go in EngineLoop.scene_objects())
-				{
-					if (go.transform.parent == null)
-					{
-						roots.Add(go);
-					}
-				}
-				Context ctx = new Context { m_roots = roots.ToArray(), m_scene = true };
-				set_fields(c, doc.RootElement, ctx);
-				SerializedFields.fill_defaults(c, 0);
-			}
-		}
-
 		// Gives every still-empty serialized reference to an object or component a blank child object named after the field.
 		public static void fill_placeholders(GameObject root)
 		{

@@ -5,8 +5,6 @@ namespace UnityEngine
 {
 	public enum TransparencySortMode
 	{
-		Default = 0,
-		Perspective = 1,
 		Orthographic = 2,
 	}
 
@@ -34,26 +32,13 @@ namespace UnityEngine
 		{
 			m_floats[name] = value;
 		}
-
-		public float GetFloat(string name)
-		{
-			return m_floats.TryGetValue(name, out float value) ? value : 0f;
-		}
 	}
 
 	public class Renderer : Component
 	{
 		[SerializeField]
 		Material m_Material;
-		[SerializeField]
-		bool m_Enabled = true;
 		Material m_instance;
-
-		public bool enabled
-		{
-			get { return m_Enabled; }
-			set { m_Enabled = value; }
-		}
 
 		public int sortingOrder { get; set; }
 
@@ -99,19 +84,11 @@ namespace UnityEngine
 	{
 		[SerializeField]
 		Sprite m_Sprite;
-		[SerializeField]
-		Color m_Color = Color.white;
 
 		public Sprite sprite
 		{
 			get { return m_Sprite; }
 			set { m_Sprite = value; }
-		}
-
-		public Color color
-		{
-			get { return m_Color; }
-			set { m_Color = value; }
 		}
 	}
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
 		}
 
 		public string text => System.Text.Encoding.UTF8.GetString(m_bytes);
-		public byte[] bytes => m_bytes;
 
 		public override string ToString()
 		{
@@ -165,11 +164,6 @@ namespace UnityEngine
 			return Path.GetFullPath(Path.Combine("001_part", "Resources"));
 		}
 
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
-		}
-
 		public static T Load<T>(string path) where T : Object
 		{
 			return Load(path, typeof(T)) as T;
@@ -178,11 +172,6 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			return load_from(RootPath, path, systemTypeInstance, s_cache);
-		}
-
-		public static ResourceRequest LoadAsync(string path)
-		{
-			return LoadAsync(path, typeof(Object));
 		}
 
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object
@@ -204,11 +193,6 @@ namespace UnityEngine
 					s_cache.Remove(pair.Key);
 				}
 			}
-		}
-
-		internal static void reset()
-		{
-			s_cache.Clear();
 		}
 
 		// <path>.prefab.json is a prefab (an inactive template), <path>.asset.json a ScriptableObject, a text file a TextAsset.

@@ -50,11 +50,5 @@ namespace UnityEngine.SceneManagement
 			s_active = name;
 			scene_builder?.Invoke(name);
 		}
-
-		internal static void reset()
-		{
-			s_active = "";
-			s_pending = null;
-		}
 	}
 }

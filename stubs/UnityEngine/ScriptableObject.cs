@@ -13,11 +13,6 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)CreateInstance(typeof(T));
-		}
-
 		internal static void awaken(ScriptableObject o)
 		{
 			EngineLoop.invoke(o, "Awake", null);

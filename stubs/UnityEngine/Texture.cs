@@ -37,6 +37,5 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; set; }
 	}
 }

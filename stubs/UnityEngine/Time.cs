@@ -21,17 +21,5 @@ namespace UnityEngine
 			deltaTime = seconds * timeScale;
 			time += deltaTime;
 		}
-
-		internal static void reset()
-		{
-			time = 0f;
-			deltaTime = 0f;
-			unscaledTime = 0f;
-			unscaledDeltaTime = 0f;
-			realtimeSinceStartup = 0f;
-			frameCount = 0;
-			timeScale = 1f;
-			fixedDeltaTime = 0.02f;
-		}
 	}
 }

@@ -74,11 +74,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public void SetParent(Transform p)
-		{
-			SetParent(p, true);
-		}
-
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == m_parent)
@@ -159,12 +154,6 @@ namespace UnityEngine
 			set { m_local_rotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 forward
 		{
 			get { return rotation * Vector3.forward; }
@@ -182,11 +171,6 @@ namespace UnityEngine
 			return new Vector3(div(local.x, s.x), div(local.y, s.y), div(local.z, s.z));
 		}
 
-		public void Translate(Vector3 translation)
-		{
-			position += rotation * translation;
-		}
-
 		public void Rotate(Vector3 eulers)
 		{
 			m_local_rotation = m_local_rotation * Quaternion.Euler(eulers);
@@ -195,11 +179,6 @@ namespace UnityEngine
 		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
 			Rotate(new Vector3(xAngle, yAngle, zAngle));
-		}
-
-		public void Rotate(Vector3 axis, float angle)
-		{
-			m_local_rotation = m_local_rotation * Quaternion.AngleAxis(angle, axis);
 		}
 	}
 }
