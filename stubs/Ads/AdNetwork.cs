@@ -24,7 +24,6 @@ public class AdNetwork
 
 	public string ProviderName { get; private set; }
 	public string CallbackObject { get; set; }
-	public bool BannerVisible { get; private set; }
 
 	public AdNetwork(string provider_name)
 	{
@@ -70,7 +69,6 @@ public class AdNetwork
 
 	public void show_banner(bool visible)
 	{
-		BannerVisible = visible;
 		Debug.Log(ProviderName + (visible ? ": banner shown" : ": banner hidden"));
 		if (visible)
 		{

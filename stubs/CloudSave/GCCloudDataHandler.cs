@@ -1,8 +1,6 @@
-// Stands in for the plug-in's cloud data handler: it is told the player's id and never has a post in progress.
+// Stands in for the plug-in's cloud data handler: it never has a post in progress.
 public class GCCloudDataHandler
 {
-	public static string UserId { get; private set; }
-
 	public static bool IsPostProcessBusy
 	{
 		get { return false; }
@@ -10,6 +8,5 @@ public class GCCloudDataHandler
 
 	public static void initialize(string user_id)
 	{
-		UserId = user_id;
 	}
 }

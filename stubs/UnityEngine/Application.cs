@@ -6,20 +6,12 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
 		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
 	}
 
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
 		ReachableViaLocalAreaNetwork = 2,
 	}
 
@@ -78,15 +70,6 @@ namespace UnityEngine
 		internal static void raise_log(string condition, string stack_trace, LogType type)
 		{
 			logMessageReceived?.Invoke(condition, stack_trace, type);
-		}
-
-		internal static void reset()
-		{
-			QuitRequested = false;
-			LastOpenedURL = null;
-			targetFrameRate = -1;
-			systemLanguage = SystemLanguage.English;
-			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
 	}
 }

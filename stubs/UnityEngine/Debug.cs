@@ -6,7 +6,6 @@ namespace UnityEngine
 	public enum LogType
 	{
 		Error = 0,
-		Assert = 1,
 		Warning = 2,
 		Log = 3,
 		Exception = 4,
@@ -21,17 +20,7 @@ namespace UnityEngine
 			write(LogType.Log, message);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			write(LogType.Log, message);
-		}
-
 		public static void LogWarning(object message)
-		{
-			write(LogType.Warning, message);
-		}
-
-		public static void LogWarning(object message, Object context)
 		{
 			write(LogType.Warning, message);
 		}
@@ -41,20 +30,10 @@ namespace UnityEngine
 			write(LogType.Error, message);
 		}
 
-		public static void LogError(object message, Object context)
-		{
-			write(LogType.Error, message);
-		}
-
 		public static void LogException(Exception exception)
 		{
 			Console.Error.WriteLine("Exception: " + exception);
 			Application.raise_log(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
-		}
-
-		public static void LogException(Exception exception, Object context)
-		{
-			LogException(exception);
 		}
 
 		// The editor's pause button; a player build does nothing.
