@@ -122,7 +122,7 @@ public class GCFacebookManager
 		bool is_inbox_changed = false;
 		foreach (string id in sent_ids)
 		{
-			var request = new GCFacebookRequest(CurrentUser, request_type);
+			var request = new GCFacebookRequest(CurrentUser, id, request_type);
 			SentRequests.Add(request);
 			if (CurrentUser != null && id == CurrentUser.Id)
 			{
@@ -133,7 +133,7 @@ public class GCFacebookManager
 			GCFacebookFriend friend = LocalFriends.Find(local => local.Id == id);
 			if (friend != null && CurrentUser != null && !request_type.StartsWith("Agreement"))
 			{
-				m_inbox.Add(new GCFacebookRequest(friend, "Agreement" + request_type));
+				m_inbox.Add(new GCFacebookRequest(friend, CurrentUser.Id, "Agreement" + request_type));
 				is_inbox_changed = true;
 			}
 		}
@@ -181,7 +181,7 @@ public class GCFacebookManager
 		{
 			if (PlayerPrefs.GetString(SAVE_KEY_ANSWERED + friend.Id, string.Empty) != today() && !m_inbox.Exists(request => request.Friend == friend && request.RequestType == REQUEST_TYPE_FRIEND))
 			{
-				m_inbox.Add(new GCFacebookRequest(friend, REQUEST_TYPE_FRIEND));
+				m_inbox.Add(new GCFacebookRequest(friend, LocalUser.Id, REQUEST_TYPE_FRIEND));
 			}
 		}
 		if (on_login_complete_event != null)
