@@ -90,6 +90,7 @@ public class EventsFestivalsTournamentsTests
 			string screen = game.run("click PopupVideoVIP.on_watch_video_click", "wait 2", "click PopupVideoVIP.on_claim_click", "wait 4", "show");
 			Assert.Contains("[ScreenVIP]", screen);
 			Assert.Contains("m_label_points: 10/350", screen);
+			Assert.Contains("1 Crate Key a day / Offline income x150% / Each lucky event lasts 10 seconds longer\n", screen);
 			// 340 more points reach level 2.
 			Assert.Equal("1\n2\n", game.run("click VIPManager.get_Level", "click PlayerResourceManager.add_amount VIP 340 Debug", "click VIPManager.get_Level"));
 		}
@@ -105,6 +106,10 @@ public class EventsFestivalsTournamentsTests
 			game.run(FIVE_FRANCHISES);
 			game.run("click AdvisorGacha.debug_award_random Earth Bronze 1", "wait 1");
 		}
+		// The engine's log (standard error) would tell a counter pulled forward under itself.
+		TextWriter error = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
 		using (GameRun game = new GameRun(dir))
 		{
 			game.run("click PopupOfflineIncome.on_collect_click", "wait 2", "click PopupNewContent.on_dismiss_click", "wait 2", "click PopupDailyGift.on_collect_click", "wait 4",
@@ -127,6 +132,8 @@ public class EventsFestivalsTournamentsTests
 			// The crates popup's currency video pays its 10.
 			string coins = game.run("click PopupReward.on_claim_click", "wait 2", "click PlayerResourceManager.get_amount CurrencyFestivalMotoCity");
 			Assert.Equal(double.Parse(coins) + 10 + "\n", game.run("click WidgetProductFestivalVideo.on_purchase_click @W3", "wait 3", "click PlayerResourceManager.get_amount CurrencyFestivalMotoCity"));
+			Console.SetError(error);
+			Assert.DoesNotContain("Cannot set the parent", log.ToString());
 		}
 	}
 

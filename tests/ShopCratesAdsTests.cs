@@ -88,6 +88,26 @@ public class ShopCratesAdsTests
 	}
 
 	[Fact]
+	public void a_paid_fortune_wheel_pack_adds_the_tokens_its_offer_names_and_they_fly_to_the_wheel()
+	{
+		// The engine's log (standard error) would tell a counter pulled forward under itself.
+		TextWriter error = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
+		using (GameRun game = new GameRun())
+		{
+			string screen = game.run("click TutorialManager.debug_toggle_all_tutorials true", "click AdvisorGacha.debug_award_random Earth Bronze 1", "click Main.debug_set_session 2",
+				"wait 2", "click HUDTop.on_menu_click", "wait 1", "click ScreenMenu.on_fortune_wheel_click", "wait 2", "show");
+			Assert.Contains("m_label_product: Get 10 Fortune Wheel Tokens\n", screen);
+			pay_next_purchase(game, true);
+			game.run("click WidgetProductIAP.on_purchase_click @m_widget_product_iap", "wait 4");
+			Console.SetError(error);
+			Assert.Equal("10\n", game.run("click PlayerResourceManager.get_amount TokenFortuneWheel"));
+			Assert.DoesNotContain("Cannot set the parent", log.ToString());
+		}
+	}
+
+	[Fact]
 	public void a_reward_crate_opens_with_crate_keys_and_pays_a_reward()
 	{
 		using (GameRun game = start_with_overrides("Social.CrateKeyProductAvailable=true", "Shop.CrateKey.PriceOne=10"))
@@ -133,7 +153,7 @@ public class ShopCratesAdsTests
 		                                           "Video.GemInterstitial.EnableVideo=true", "Video.GemInterstitial.UnlockLevel=0"))
 		{
 			game.run("click TutorialManager.debug_toggle_all_tutorials true", "wait 6", "click HUDTop.on_add_currency_premium_click", "wait 1", "click ScreenShop.on_dismiss_click", "wait 3");
-			Assert.Contains("[PopupVideoIncent]", game.run("show"));
+			Assert.Contains("[PopupVideoIncent]\n  m_label_description: Watch a video for 3 Gems\n", game.run("show"));
 			Assert.Contains("You got 3 Gems!", game.run("click PopupVideoIncent.on_watch_video_click", "wait 3", "show"));
 			object network = game.get_static("Stubs", "AdNetwork", "AppLovin");
 			Assert.Single((IList)network.GetType().GetField("Shown").GetValue(network));
