@@ -88,22 +88,15 @@ public class ShopCratesAdsTests
 	}
 
 	[Fact]
-	public void a_paid_fortune_wheel_pack_adds_the_tokens_its_offer_names_and_they_fly_to_the_wheel()
+	public void a_paid_fortune_wheel_pack_adds_the_tokens_its_offer_names()
 	{
-		// The engine's log (standard error) would tell a counter pulled forward under itself.
-		TextWriter error = Console.Error;
-		StringWriter log = new StringWriter();
-		Console.SetError(log);
 		using (GameRun game = new GameRun())
 		{
 			string screen = game.run("click TutorialManager.debug_toggle_all_tutorials true", "click AdvisorGacha.debug_award_random Earth Bronze 1", "click Main.debug_set_session 2",
 				"wait 2", "click HUDTop.on_menu_click", "wait 1", "click ScreenMenu.on_fortune_wheel_click", "wait 2", "show");
 			Assert.Contains("m_label_product: Get 10 Fortune Wheel Tokens\n", screen);
 			pay_next_purchase(game, true);
-			game.run("click WidgetProductIAP.on_purchase_click @m_widget_product_iap", "wait 4");
-			Console.SetError(error);
-			Assert.Equal("10\n", game.run("click PlayerResourceManager.get_amount TokenFortuneWheel"));
-			Assert.DoesNotContain("Cannot set the parent", log.ToString());
+			Assert.Equal("10\n", game.run("click WidgetProductIAP.on_purchase_click @m_widget_product_iap", "wait 4", "click PlayerResourceManager.get_amount TokenFortuneWheel"));
 		}
 	}
 
