@@ -138,6 +138,16 @@ public class EventsFestivalsTournamentsTests
 	}
 
 	[Fact]
+	public void tournament_emulation_starts_on_a_game_whose_tournament_is_not_set_up()
+	{
+		// A new player's tournament is locked: the emulator still takes the definition of its lineage.
+		using (GameRun game = DeveloperToolsTests.debug_build())
+		{
+			Assert.Equal("Earth\n", game.run("click TournamentManager.debug_toggle_emulation true", "click TournamentManager.get_ActiveLineage"));
+		}
+	}
+
+	[Fact]
 	public void a_tournament_is_joined_its_contestants_ranked_and_its_reward_claimed()
 	{
 		string dir = save_with("Tournaments.Days=Sunday|Monday|Tuesday|Wednesday|Thursday|Friday|Saturday\nLuckyEvents.LuckyEventsEnabled=false\n");

@@ -1357,8 +1357,8 @@ public class TournamentManager : MonoBehaviourSingletonTycoon<TournamentManager>
 			s_definition = TournamentManager.Data.m_tournament_definitions[0];
 		}
 		
-		CurrentLeague = s_definition.get_league(CurrentTierType, CurrentSubTier);
 		ActiveLineage = s_definition.LineageType;
+		CurrentLeague = s_definition.get_league(CurrentTierType, CurrentSubTier);
 		set_emulator_dates();
 
 		update_state();
