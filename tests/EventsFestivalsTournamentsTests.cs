@@ -113,31 +113,37 @@ public class EventsFestivalsTournamentsTests
 		TextWriter error = Console.Error;
 		StringWriter log = new StringWriter();
 		Console.SetError(log);
-		using (GameRun game = new GameRun(dir))
+		try
 		{
-			game.run("click PopupOfflineIncome.on_collect_click", "wait 2", "click PopupNewContent.on_dismiss_click", "wait 2", "click PopupDailyGift.on_collect_click", "wait 4",
-				"click PopupReward.on_claim_click", "wait 2", "click PopupFestivalState.on_dismiss_click", "wait 4");
-			Assert.Equal("Active\nMotoCity\n", game.run("click FestivalManager.get_FeatureState", "click FestivalManager.get_ActiveFestival"));
-			Assert.Contains("[ScreenFestivalLauncher]", game.run("click ToastFestivalTimer.on_click", "wait 2", "show"));
-			string objectives = game.run("click ScreenFestivalLauncher.on_festival_objectives_click", "wait 3", "show");
-			Assert.Contains("ScrollView/Grid/R00/Subs/Sub/m_label_progress: 10/25", objectives);
-			// The festival video pays festival currency: the first sub-objective and then its objective are complete and pay.
-			game.run("click ScreenFestivalObjectives.on_watch_video_click", "wait 3", "click PopupReward.on_claim_click", "wait 2");
-			Assert.Equal("1\n", game.run("click WidgetFestivalSubObjective.on_claim_click @R00/Subs/Sub", "wait 3", "click PlayerResourceManager.get_amount CrateKey"));
-			Assert.Contains("ScrollView/Grid/R00/m_label_progress: 1/1", game.run("show"));
-			string gems = game.run("click PlayerResourceManager.get_amount CurrencyPremium");
-			game.run("click WidgetScrollableFestivalObjective.on_claim_click @R00", "wait 3", "click PopupReward.on_claim_click", "wait 2");
-			Assert.Equal(double.Parse(gems) + 10 + "\n", game.run("click PlayerResourceManager.get_amount CurrencyPremium"));
-			// A crate is bought with festival currency and opens into its reward.
-			Assert.Contains("[PopupReward]", game.run("click ScreenFestivalObjectives.on_festival_launcher_click", "wait 2", "click ScreenFestivalLauncher.on_festival_crates_click", "wait 2",
-				"click WidgetProductFestivalCrate.on_purchase_click @W0", "wait 4", "show"));
-			Assert.Equal("10\n", game.run("click Statistics.get_num_spent CurrencyFestivalMotoCity"));
-			// The crates popup's currency video pays its 10.
-			string coins = game.run("click PopupReward.on_claim_click", "wait 2", "click PlayerResourceManager.get_amount CurrencyFestivalMotoCity");
-			Assert.Equal(double.Parse(coins) + 10 + "\n", game.run("click WidgetProductFestivalVideo.on_purchase_click @W3", "wait 3", "click PlayerResourceManager.get_amount CurrencyFestivalMotoCity"));
-			Console.SetError(error);
-			Assert.DoesNotContain("Cannot set the parent", log.ToString());
+			using (GameRun game = new GameRun(dir))
+			{
+				game.run("click PopupOfflineIncome.on_collect_click", "wait 2", "click PopupNewContent.on_dismiss_click", "wait 2", "click PopupDailyGift.on_collect_click", "wait 4",
+					"click PopupReward.on_claim_click", "wait 2", "click PopupFestivalState.on_dismiss_click", "wait 4");
+				Assert.Equal("Active\nMotoCity\n", game.run("click FestivalManager.get_FeatureState", "click FestivalManager.get_ActiveFestival"));
+				Assert.Contains("[ScreenFestivalLauncher]", game.run("click ToastFestivalTimer.on_click", "wait 2", "show"));
+				string objectives = game.run("click ScreenFestivalLauncher.on_festival_objectives_click", "wait 3", "show");
+				Assert.Contains("ScrollView/Grid/R00/Subs/Sub/m_label_progress: 10/25", objectives);
+				// The festival video pays festival currency: the first sub-objective and then its objective are complete and pay.
+				game.run("click ScreenFestivalObjectives.on_watch_video_click", "wait 3", "click PopupReward.on_claim_click", "wait 2");
+				Assert.Equal("1\n", game.run("click WidgetFestivalSubObjective.on_claim_click @R00/Subs/Sub", "wait 3", "click PlayerResourceManager.get_amount CrateKey"));
+				Assert.Contains("ScrollView/Grid/R00/m_label_progress: 1/1", game.run("show"));
+				string gems = game.run("click PlayerResourceManager.get_amount CurrencyPremium");
+				game.run("click WidgetScrollableFestivalObjective.on_claim_click @R00", "wait 3", "click PopupReward.on_claim_click", "wait 2");
+				Assert.Equal(double.Parse(gems) + 10 + "\n", game.run("click PlayerResourceManager.get_amount CurrencyPremium"));
+				// A crate is bought with festival currency and opens into its reward.
+				Assert.Contains("[PopupReward]", game.run("click ScreenFestivalObjectives.on_festival_launcher_click", "wait 2", "click ScreenFestivalLauncher.on_festival_crates_click", "wait 2",
+					"click WidgetProductFestivalCrate.on_purchase_click @W0", "wait 4", "show"));
+				Assert.Equal("10\n", game.run("click Statistics.get_num_spent CurrencyFestivalMotoCity"));
+				// The crates popup's currency video pays its 10.
+				string coins = game.run("click PopupReward.on_claim_click", "wait 2", "click PlayerResourceManager.get_amount CurrencyFestivalMotoCity");
+				Assert.Equal(double.Parse(coins) + 10 + "\n", game.run("click WidgetProductFestivalVideo.on_purchase_click @W3", "wait 3", "click PlayerResourceManager.get_amount CurrencyFestivalMotoCity"));
+			}
 		}
+		finally
+		{
+			Console.SetError(error);
+		}
+		Assert.DoesNotContain("Cannot set the parent", log.ToString());
 	}
 
 	[Fact]
