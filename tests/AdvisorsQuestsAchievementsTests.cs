@@ -51,7 +51,7 @@ public class AdvisorsQuestsAchievementsTests
 
 			// Bronze is the free timed spin: the wheel turns, stops on the pick and reveals it into the collection.
 			game.run("click PopupNotEnoughCurrencyPremium.on_dismiss_click", "wait 0.5");
-			pick_next(game, "advisor_005");
+			pick_next(game, "proto_advisor_005");
 			string screen = game.run("click WidgetProductAdvisorGachaSpin.on_purchase_click @W0", "wait 8", "show");
 			Assert.Contains("[ScreenAdvisorGachaSpin]", screen);
 			Assert.Contains("m_widget_advisor_reveal/m_label_name: Advisor 5", screen);
@@ -66,12 +66,29 @@ public class AdvisorsQuestsAchievementsTests
 	}
 
 	[Fact]
+	public void a_new_players_first_bronze_spins_give_the_gachas_first_listed_advisors_in_order()
+	{
+		using (GameRun game = start())
+		{
+			// Nothing cached: the free timed spin (its dollar is handed back), then one paid with a bronze token.
+			grant(game, "CurrencySoftA", 1);
+			foreach (string id in new[] { "proto_advisor_062", "proto_advisor_031" })
+			{
+				game.run("click HUDTop.on_menu_click", "wait 0.5", "click ScreenMenu.on_advisors_click", "wait 0.5",
+				         "click WidgetProductAdvisorGachaSpin.on_purchase_click @W0", "wait 8", "click ScreenAdvisorGachaSpin.on_dismiss_click", "wait 1");
+				Assert.Same(game.call_static("Tycoon", "AdvisorManager", "get_advisor", id), game.get_static("Tycoon", "AdvisorGacha", "SelectedAdvisor"));
+				grant(game, "TokenGachaBronze", 1);
+			}
+		}
+	}
+
+	[Fact]
 	public void a_duplicate_levels_its_advisor_up_a_listed_advisor_swaps_into_a_slot_and_presets_keep_their_own()
 	{
 		using (GameRun game = start())
 		{
 			// Three advisors fill the three slots, the fourth waits in the list; a second copy of it levels it up.
-			foreach (string id in new[] { "advisor_001", "advisor_002", "advisor_003", "advisor_004", "advisor_004" })
+			foreach (string id in new[] { "proto_advisor_062", "proto_advisor_031", "proto_advisor_098", "proto_advisor_010", "proto_advisor_010" })
 			{
 				pick_next(game, id);
 				game.run("click AdvisorGacha.debug_award_random Earth Bronze 1");
