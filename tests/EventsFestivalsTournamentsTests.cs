@@ -92,7 +92,9 @@ public class EventsFestivalsTournamentsTests
 			string screen = game.run("click PopupVideoVIP.on_watch_video_click", "wait 2", "click PopupVideoVIP.on_claim_click", "wait 4", "show");
 			Assert.Contains("[ScreenVIP]", screen);
 			Assert.Contains("m_label_points: 10/350", screen);
-			Assert.Contains("1 Crate Key a day / Offline income x150% / Each lucky event lasts 10 seconds longer\n", screen);
+			Assert.Contains("Gems +10% / Gold Bars +10% / 1 Crate Key a day / Offline income +50% / Each lucky event lasts 10 seconds longer\n", screen);
+			// With VIP time running (in hours), the $0.99 pack of 100 gems gives level 1's 10% more.
+			Assert.Contains("002/P0/m_label_amount_vip: 110 Gems\n", game.run("click PlayerResourceManager.add_amount VIPTime 1 Debug", "click ScreenVIP.on_currency_premium_click", "wait 1", "show"));
 			// 340 more points reach level 2.
 			Assert.Equal("1\n2\n", game.run("click VIPManager.get_Level", "click PlayerResourceManager.add_amount VIP 340 Debug", "click VIPManager.get_Level"));
 		}
