@@ -42,8 +42,10 @@ public class ShopCratesAdsTests
 	{
 		using (GameRun game = start_with_overrides(ALL_PACKS))
 		{
+			game.run("click PlayerResourceManager.add_amount VIP 10 Debug");
 			open_shop(game);
 			string screen = game.run("click WidgetProductPack.on_purchase_click @000/m_widget_pack", "click WidgetProductIAP.on_purchase_click @004/P0", "wait 1", "show");
+			Assert.Contains("m_widget_vip/m_label: 10\n", screen);
 			IList asked = (IList)game.get_static("Stubs", "InAppStore", "Purchases");
 			Assert.True(asked.Contains("currency_premium_starterpackonepricea") && asked.Contains("currency_premium_one"));
 			Assert.DoesNotContain("[PopupPurchaseSuccessful]", screen);
@@ -71,6 +73,7 @@ public class ShopCratesAdsTests
 			screen = game.run("click PopupConfirmationPremium.on_confirm_click", "wait 1", "show");
 			Assert.Contains(GEMS + "210\n", screen);
 			Assert.Contains("m_label_timed_income_multiplier: 2x", screen);
+			Assert.Contains("m_widget_income_multiplier/m_label: 2x\n", screen);
 		}
 	}
 
