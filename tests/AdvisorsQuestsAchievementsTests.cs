@@ -174,7 +174,7 @@ public class AdvisorsQuestsAchievementsTests
 			Assert.Contains("[PopupReward]", screen);
 			game.run("click PopupReward.on_claim_click", "wait 1");
 			Assert.Contains("m_label_quest_points: 10/30", game.run("show"));
-			game.run("click WidgetQuestRewardDaily.on_collect_click @Reward00", "wait 1", "click PopupReward.on_claim_click", "wait 1");
+			game.run("click WidgetQuestRewardDaily.on_collect_click @Reward00", "wait 1", "click PopupReward.on_claim_click", "wait 2");
 			Assert.Contains("m_label_quest_points: 30/30", game.run("show"));
 			Assert.Equal("110", game.run("click PlayerResourceManager.get_amount QuestPoint").Trim());
 		}

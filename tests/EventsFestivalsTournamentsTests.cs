@@ -76,6 +76,7 @@ public class EventsFestivalsTournamentsTests
 			// The first spin lands on the preset reward's slot and pays it for the token.
 			Assert.Equal("4\n0\n1\n", game.run("click ScreenFortuneWheel.on_spin_click", "wait 8", "click FortuneWheelManager.get_IndexOfReward",
 				"click PlayerResourceManager.get_amount TokenFortuneWheel", "click PlayerResourceManager.get_amount TokenGachaBronze"));
+			Assert.Contains("m_widget_player_resource/m_label: 1\n", game.run("show"));
 			// A second token spins again: the next preset reward's slot.
 			Assert.Equal("2\n0\n", game.run("click PlayerResourceManager.add_amount TokenFortuneWheel 1 Debug", "click ScreenFortuneWheel.on_spin_click", "wait 8",
 				"click FortuneWheelManager.get_IndexOfReward", "click PlayerResourceManager.get_amount TokenFortuneWheel"));
