@@ -22,7 +22,7 @@ public class AdvisorsQuestsAchievementsTests
 	}
 
 	// The gacha's next pick, as AdvisorGacha caches it, so a test knows which advisor a spin lands on.
-	internal static void pick_next(GameRun game, string advisor_id)
+	static void pick_next(GameRun game, string advisor_id)
 	{
 		game.set_static("Tycoon", "AdvisorGacha", "CachedNextAdvisor", game.call_static("Tycoon", "AdvisorManager", "get_advisor", advisor_id));
 	}

@@ -45,7 +45,6 @@ public class EventsFestivalsTournamentsTests
 		string dir;
 		using (GameRun game = new GameRun())
 		{
-			AdvisorsQuestsAchievementsTests.pick_next(game, "proto_advisor_062");
 			game.run("click TutorialManager.debug_toggle_all_tutorials true", "click AdvisorGacha.debug_award_random Earth Bronze 1", "wait 1");
 			dir = game.DataDir;
 		}
@@ -64,7 +63,6 @@ public class EventsFestivalsTournamentsTests
 	{
 		using (GameRun game = new GameRun())
 		{
-			AdvisorsQuestsAchievementsTests.pick_next(game, "proto_advisor_062");
 			game.run("click TutorialManager.debug_toggle_all_tutorials true", "click AdvisorGacha.debug_award_random Earth Bronze 1", "click Main.debug_set_session 2",
 				"click HUDTop.on_menu_click", "wait 1", "click ScreenMenu.on_fortune_wheel_click", "wait 2");
 			// No token, no spin; the info button shows the odds.
@@ -109,7 +107,6 @@ public class EventsFestivalsTournamentsTests
 		using (GameRun game = new GameRun(dir))
 		{
 			game.run(FIVE_FRANCHISES);
-			AdvisorsQuestsAchievementsTests.pick_next(game, "proto_advisor_062");
 			game.run("click AdvisorGacha.debug_award_random Earth Bronze 1", "wait 1");
 		}
 		// The engine's log (standard error) would tell a counter pulled forward under itself.
@@ -166,7 +163,6 @@ public class EventsFestivalsTournamentsTests
 		// Tournaments open from level 16, two prestiges and an Earth advisor, on a later session.
 		using (GameRun game = new GameRun(dir))
 		{
-			AdvisorsQuestsAchievementsTests.pick_next(game, "proto_advisor_062");
 			game.run("click TutorialManager.debug_toggle_all_tutorials true", "click AdvisorGacha.debug_award_random Earth Bronze 1", "click PlayerManager.debug_set_level 16",
 				"click PlayerManager.debug_prestige 1", "wait 2", "click PlayerManager.debug_prestige 1", "wait 2");
 		}

@@ -95,7 +95,6 @@ public class ShopCratesAdsTests
 	{
 		using (GameRun game = new GameRun())
 		{
-			AdvisorsQuestsAchievementsTests.pick_next(game, "proto_advisor_062");
 			string screen = game.run("click TutorialManager.debug_toggle_all_tutorials true", "click AdvisorGacha.debug_award_random Earth Bronze 1", "click Main.debug_set_session 2",
 				"wait 2", "click HUDTop.on_menu_click", "wait 1", "click ScreenMenu.on_fortune_wheel_click", "wait 2", "show");
 			Assert.Contains("m_label_product: Get 10 Fortune Wheel Tokens\n", screen);
@@ -131,7 +130,6 @@ public class ShopCratesAdsTests
 		string dir;
 		using (GameRun game = start_with_overrides("VideoEvents.Type=FortuneWheel", "VideoEvents.DateActive=" + DateTime.UtcNow.ToString("yyyy-MM-dd")))
 		{
-			AdvisorsQuestsAchievementsTests.pick_next(game, "proto_advisor_062");
 			game.run("click TutorialManager.debug_toggle_all_tutorials true", "click AdvisorGacha.debug_award_random Earth Bronze 1", "wait 1");
 			dir = game.DataDir;
 		}
