@@ -87,6 +87,9 @@ public class AdvisorsQuestsAchievementsTests
 	{
 		using (GameRun game = start())
 		{
+			buy_franchises(game);
+			Assert.Contains("K0/S4/m_widget_anchor/WidgetMapBuildingInfo/m_labels_upgrade_cost: Upgrade for $68,470", game.run("show"));
+
 			// Three advisors fill the three slots, the fourth waits in the list; a second copy of it levels it up.
 			foreach (string id in new[] { "proto_advisor_062", "proto_advisor_031", "proto_advisor_098", "proto_advisor_010", "proto_advisor_010" })
 			{
@@ -97,7 +100,12 @@ public class AdvisorsQuestsAchievementsTests
 
 			// The HUD bottom (its swap button) is back once a screen has come and gone over the map.
 			game.run("click HUDTop.on_menu_click", "wait 0.5", "click ScreenMenu.on_dismiss_click", "wait 0.5");
-			string screen = game.run("click HUDBottom.on_swap_click", "wait 1", "show");
+			// Advisor 3's Upgrade Cost perk takes 20% off Earth's upgrade costs.
+			string screen = game.run("show");
+			Assert.Contains("K0/S4/m_widget_anchor/WidgetMapBuildingInfo/m_labels_advisor_perk2: Upgrade Cost -20%", screen);
+			Assert.Contains("K0/S4/m_widget_anchor/WidgetMapBuildingInfo/m_labels_upgrade_cost: Upgrade for $54,776", screen);
+
+			screen = game.run("click HUDBottom.on_swap_click", "wait 1", "show");
 			Assert.Contains("m_widget_advisor_selected/m_label_name: Advisor 1", screen);
 			Assert.Contains("ScrollView/Grid/R00/m_label_name: Advisor 4", screen);
 			Assert.Contains("ScrollView/Grid/R00/m_widget_info/m_labels_passive: +2%", screen);
