@@ -206,6 +206,8 @@ public class AchievementManager : MonoBehaviourSingletonTycoon<AchievementManage
     if(s_social_achievments_added)
       return;
 
+    int reached_count = 0;
+
     for(int i = 0; i < ACHIEVEMENTS_SOCIAL.Length; i++) {
       AchievementSocial ach = ACHIEVEMENTS_SOCIAL[i];
 
@@ -220,6 +222,9 @@ public class AchievementManager : MonoBehaviourSingletonTycoon<AchievementManage
 
       bool is_reached = (count >= ach.GoalValue);
 
+      if(is_reached)
+        ++reached_count;
+
       // Only want to add achievements that are complete on start to ensure they don't get dispatched locally
       #if UNITY_ANDROID || UNITY_IOS
       AchievementsManager.Instance.add_achievement(ach.Id, 1f, is_reached ? 1f : 0f, string.Empty, true);
@@ -227,7 +232,7 @@ public class AchievementManager : MonoBehaviourSingletonTycoon<AchievementManage
     }
 
     #if UNITY_ANDROID || UNITY_IOS
-    AchievementsManager.Instance.add_achievement(ACHIEVEMENT_MASTER_OF_THE_UNIVERSE, 1f, string.Empty, true);
+    AchievementsManager.Instance.add_achievement(ACHIEVEMENT_MASTER_OF_THE_UNIVERSE, 1f, reached_count >= ACHIEVEMENTS_SOCIAL.Length ? 1f : 0f, string.Empty, true);
     #endif
 
     s_social_achievments_added = true;

@@ -29,11 +29,6 @@ public class AchievementsManager
 		Progress[id] = goal > 0f ? progress / goal : 0f;
 	}
 
-	public void add_achievement(string id, float goal, string platform_id, bool is_hidden)
-	{
-		add_achievement(id, goal, 0f, platform_id, is_hidden);
-	}
-
 	public void complete_achievement(string id)
 	{
 		Progress[id] = 1f;
