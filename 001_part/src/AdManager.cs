@@ -526,6 +526,7 @@ public class AdManager : MonoBehaviourSingletonTycoon<AdManager>
 		// Counted before the prompt, so an unanswered prompt still uses one of the two. The flag
 		// blocks interstitials until a result arrives.
 		NumCourseLocationRequests++;
+		LastCourseLocationRequestTime = Main.CurrentTime;
 		s_is_requesting_permission = true;
 		
 		DeviceUtilities.check_and_request_permission(CoreTech.NativeUtilities.AndroidDangerousPermissions.AccessCoarseLocation);
