@@ -885,6 +885,7 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
 		double @double = SaveSystem.get_double(this.m_save_key_seconds_activated, 0.0);
 		double value = @double + Math.Max(0.0, Main.CurrentTime - this.TimeActivated);
 		SaveSystem.set_double(this.m_save_key_seconds_activated, value);
+		this.TimeActivated = -1.0;
 		this.TimeDeactivated = Main.CurrentTime;
 	}
 
@@ -911,7 +912,7 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
 		this.Level = AdvisorManager.get_level(this.UnlockType, this.CurrentCount);
 		this.update_requirements();
 		// Only the first copy stamps the unlock time.
-		if (this.CurrentCount == 1)
+		if (this.CurrentCount == delta)
 		{
 			this.TimeUnlocked = Main.CurrentTime;
 		}
