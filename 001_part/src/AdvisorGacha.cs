@@ -681,7 +681,10 @@ public static class AdvisorGacha
                     break;
             }
         }
-        AdvisorGacha.FiveStartCooldown = (Statistics.get_num_gacha_spins(AdvisorGacha.s_lineage_type) + num_spins);
+        if (AdvisorGacha.SelectedAdvisor.Rarity == AdvisorRarity.FiveStar)
+        {
+            AdvisorGacha.FiveStartCooldown = (Statistics.get_num_gacha_spins(AdvisorGacha.s_lineage_type) + num_spins);
+        }
 
         // cooldowns
         num_spins = 0;
