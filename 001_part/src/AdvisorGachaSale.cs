@@ -196,9 +196,9 @@ public static class AdvisorGachaSale
             AreRequirementsMet = ((ABVariable<bool>)ABVariables.ADVISOR_GACHA_SALE_TARGETING_SPIN_HEAVY).Value;
         }
 
-        // Every check that passes restarts the last-sale delay, including checks fired by
-        // level-ups.
-        if (AreRequirementsMet)
+        // A check that passes while a sale is running restarts the last-sale delay, including
+        // checks fired by level-ups.
+        if (IsAvailable)
         {
             TimeLastSale = Main.CurrentTime;
         }
