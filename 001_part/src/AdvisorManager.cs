@@ -812,10 +812,13 @@ public class AdvisorManager : MonoBehaviourSingletonTycoon<AdvisorManager>
 		i = 0;
 		while (i < SLOT_COUNT && advisors.Count > 0)
 		{
-			AdvisorBase advisor = advisors.pop();
-			// Overwrites slots 0..n-1 even if they already hold advisors. Because this is a bulk
-			// call, no bonus update or event fires here.
-			activate_advisor(lineage_type, advisor, i, true);
+			// Only empty slots are filled. Because this is a bulk call, no bonus update or event
+			// fires here.
+			if (s_active_advisors[lineage_type][i] == null)
+			{
+				AdvisorBase advisor = advisors.pop();
+				activate_advisor(lineage_type, advisor, i, true);
+			}
 			i++;
 		}
 	}
@@ -1025,7 +1028,7 @@ public class AdvisorManager : MonoBehaviourSingletonTycoon<AdvisorManager>
 		bool is_additive = PerkBase.is_additive(perk_type);
 		double value = (is_additive) ? 0 : 1;
 
-		int index = (lineage_type == LineageType.Invalid) ? 0 : ((int)lineage_type + 1);
+		int index = (lineage_type == LineageType.Invalid) ? 1 : ((int)lineage_type + 1);
 		int count = (lineage_type == LineageType.Invalid) ? EnumList.LINEAGE_TYPE.Length - 1 : 1;
 
 		int end_index = index + count;
