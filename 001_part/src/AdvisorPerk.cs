@@ -359,7 +359,7 @@ public class AdvisorPerk : PerkBase
 
 		} else if (PerkType == PerkType.SocialCrateCurrencySoft || PerkType == PerkType.QuestCrateCurrencySoft) {
 			return Localization.Format(key, 
-				value_string, StringDefinitions.DISPLAY_NAMES_PLAYER_RESOURCE_PLURAL [KingdomManager.CURRENCY_SOFT [LineageType]], tier_string);
+				value_string, StringDefinitions.DISPLAY_NAMES_PLAYER_RESOURCE_PLURAL [KingdomManager.CURRENCY_SOFT [(m_lineage_type == LineageType.Invalid) ? KingdomManager.ActiveLineage : m_lineage_type]], tier_string);
 
 		} else if (!string.IsNullOrEmpty(tier_string)) {
 			return Localization.Format(key, 
