@@ -23,6 +23,7 @@ public class AdvisorResourceLoader
 				return;
 			}
 
+			value = Mathf.Max(0, value);
 			int diff = value - m_resource_load_counter;
 			m_resource_load_counter = Mathf.Max(0, value);
 			UIManager.ResourceLoadCounter += diff;
