@@ -56,8 +56,9 @@ public class AnimationRandom : MonoBehaviour
         if (m_animation == null) return; //no animation!
         if (m_current_branch != null && m_current_branch.LoopsRemaining > 0)
         {
-            // A repeat just reschedules; the clip is not re-queued here.
+            // A repeat queues the same clip again and reschedules.
             --m_current_branch.LoopsRemaining; //continue looping current branch
+            m_animation.CrossFadeQueued(m_current_branch.AnimationClip.name, m_current_branch.CrossFade);
         }
         else
         {
