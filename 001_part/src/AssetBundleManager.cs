@@ -460,7 +460,14 @@ public static class AssetBundleManager
     {
         if( s_pending_asset_bundle_type != AssetBundleType.Invalid )
         {
-            force_download_asset_bundle( s_pending_asset_bundle_type );
+            AssetBundleType pending_asset_bundle_type = s_pending_asset_bundle_type;
+            s_pending_asset_bundle_type = AssetBundleType.Invalid;
+            // A bundle that the fresh manifest still lacks is not asked for again, which would
+            // fetch the manifest every frame.
+            if( DownloadManager.Instance.available_bundle_ids.Contains( ASSET_BUNDLE_ID[pending_asset_bundle_type] ) )
+            {
+                force_download_asset_bundle( pending_asset_bundle_type );
+            }
         }
     }
 
