@@ -61,7 +61,7 @@ public class AutomationDumpManager
 
 	private static void on_popup_show_listener(PopupBase popup)
 	{
-		// The lists only grow, and dismiss does not remove entries. Polls skip entries that are
+		// Dismiss does not remove entries. Polls skip entries that are
 		// not active in the hierarchy, which is what keeps closed popups out of the report.
 		s_popups.add_unique(popup);
 		log_popup_data(popup, DumpEventType.Show);
@@ -101,11 +101,12 @@ public class AutomationDumpManager
 	public static Dictionary<string, object> poll_popups()
 	{
 		List<Dictionary<string, object>> popups = new List<Dictionary<string, object>>();
+		s_popups.RemoveAll(p => p == null);
 		for (int i = 0; i < s_popups.Count; ++i)
 		{
 			PopupBase popup = s_popups[i];
 			// Reading gameObject on an entry whose object has been destroyed raises Unity's
-			// missing-reference error, and nothing in this class removes such entries.
+			// missing-reference error, so such entries are removed before the loop.
 			if (popup.gameObject.activeInHierarchy)
 			{
 				popups.Add(get_popup_data(popup, DumpEventType.Poll));
@@ -119,6 +120,7 @@ public class AutomationDumpManager
 	public static Dictionary<string, object> poll_toasts()
 	{
 		List<Dictionary<string, object>> toasts = new List<Dictionary<string, object>>();
+		s_toasts.RemoveAll(t => t == null);
 		for (int i = 0; i < s_toasts.Count; ++i)
 		{
 			ToastBase toast = s_toasts[i];
@@ -135,6 +137,7 @@ public class AutomationDumpManager
 	public static Dictionary<string, object> poll_screens()
 	{
 		List<Dictionary<string, object>> screens = new List<Dictionary<string, object>>();
+		s_screens.RemoveAll(s => s == null);
 		for (int i = 0; i < s_screens.Count; ++i)
 		{
 			ScreenBase screen = s_screens[i];
