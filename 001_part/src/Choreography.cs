@@ -209,11 +209,13 @@ public class Choreography : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Delay plus show, land and path durations. Reads the stored options, not the argument.
+	/// Delay plus show, land and path durations. Reads the delay from the given options, or from
+	/// the stored ones when none are given.
 	/// </summary>
 	public float calculate_duration(Options options)
 	{
-		float duration = m_options.ShowDelay > 0.0f ? m_options.ShowDelay : m_show_delay;
+		Options delay_options = options ?? m_options;
+		float duration = delay_options.ShowDelay > 0.0f ? delay_options.ShowDelay : m_show_delay;
 		duration += UIHelper.get_duration(m_tweens_show);
 		duration +=  UIHelper.get_duration(m_tweens_land);
 		duration +=  m_bezier.Duration;
