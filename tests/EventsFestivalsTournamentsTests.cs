@@ -56,6 +56,12 @@ public class EventsFestivalsTournamentsTests
 			Assert.Equal("1\n1\nFalse\n", game.run("click PopupReward.on_claim_click", "click PlayerResourceManager.get_amount TokenGachaBronze",
 				"click DailyGiftManager.get_CurrentDay", "click DailyGiftManager.get_IsAvailable"));
 		}
+		// A player whose clock is flagged gets the gift too once its timer has run out.
+		using (GameRun game = new GameRun(save_with("Time.CheatCount=0\n")))
+		{
+			Assert.Equal("True\nTrue\n", game.run("click TutorialManager.debug_toggle_all_tutorials true", "click AdvisorGacha.debug_award_random Earth Bronze 1",
+				"click Main.debug_set_session 2", "click Main.get_IsTimeCheater", "click DailyGiftManager.get_IsAvailable"));
+		}
 	}
 
 	[Fact]
