@@ -312,15 +312,16 @@ public class FunctionalQuery
         if (!data.TryGetValue(m_object_key, out data_value))
             return null;
 
-        if (data_value is string)
-            return (string)data_value;
+        if (data_value is string || data_value is Enum)
+            return data_value.ToString();
 
         if (m_property_info == null)
             return null;
 
         // Enum properties become their names through ToString. This lets them match enum
         // constants, which parse_enum stores as names.
-        return m_property_info.GetValue(data_value, null).ToString();
+        object property_value = m_property_info.GetValue(data_value, null);
+        return property_value == null ? null : property_value.ToString();
     }
     #endregion
 
