@@ -32,6 +32,9 @@ public class FunctionalTest
         m_expression = parse(raw_expression);
         // An empty requirement string parses to null, which means there is no requirement.
         m_requirement = parse(raw_requirements);
+        // A requirement that is given but does not parse leaves the test Invalid.
+        if (m_requirement == null && raw_requirements.Trim().Length > 0)
+            return;
 
         if (m_expression == null || m_expression.TestState == TestState.Invalid)
             return;
@@ -160,6 +163,8 @@ public class FunctionalTest
                 // Without a leading '(' the whole rest becomes one leaf. Joining leaves therefore
                 // needs parentheses, e.g. "(a == 1) && (b == 2)".
                 string expression_string = extract_expression(raw, out raw);
+                if (expression_string == null)
+                    return null;
                 if (expression_string.StartsWith("("))
                     expression_temp = parse(expression_string);
                 else
@@ -168,10 +173,14 @@ public class FunctionalTest
             else if (operator_type == OperatorType.Invalid)
             {
                 operator_type = extract_operator(raw, out raw);
+                if (operator_type == OperatorType.Invalid)
+                    return null;
             }
             else
             {
                 string expression_string = extract_expression(raw, out raw);
+                if (expression_string == null)
+                    return null;
                 if (expression_string.StartsWith("("))
                     expression_right = parse(expression_string);
                 else
