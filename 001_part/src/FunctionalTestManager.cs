@@ -58,6 +58,10 @@ public class FunctionalTestManager: MonoBehaviourSingletonTycoon<FunctionalTestM
 
     s_tests_failed.Clear();
     s_tests_passed.Clear();
+    foreach (var kvp in s_tests_pending)
+    {
+      kvp.Value.Clear();
+    }
     int num_rows = 0;
     int num_cols = System.Enum.GetValues(typeof(Column)).Length;
 
