@@ -100,7 +100,7 @@ public static class GameHelperTycoon
     {
         int length = list.Count;
         for (int i = 0; i < length; i++)
-            if (list[i] == value)
+            if (object.Equals(list[i], value))
                 return true;
         return false;
     }
@@ -1428,10 +1428,12 @@ public static class GameHelperTycoon
         for (int n = 0; n < length_assets; n++)
         {
             string path = AssetDatabase.GUIDToAssetPath(assets[n]);
+            if (AssetDatabase.IsValidFolder(path)) continue;
             StreamReader reader = new StreamReader(path);
             string text = reader.ReadToEnd();
-            text = text.Replace(text_a, text_b);
             reader.Close();
+            if (text.IndexOf('\0') >= 0 || !text.Contains(text_a)) continue;
+            text = text.Replace(text_a, text_b);
             StreamWriter writer = new StreamWriter(path);
             writer.Write(text);
             writer.Close();
