@@ -782,6 +782,7 @@ public class GameMetrics : MonoBehaviourSingletonTycoon<GameMetrics>
 			// into the next period.
 			HeartbeatSecondsRemaining = HEARTBEAT_RATE;
 
+			data.Clear();
 			append_progression_data(data);
 
 			track_event(new MetricEventData(DATA_KEY_HEARTBEAT, SUBTYPE_GAMEPLAY, SUBTYPE_PROGRESSION, data));
