@@ -203,7 +203,7 @@ public class GameNotificationManager : MonoBehaviourSingletonTycoon<GameNotifica
 
                 if (count > ABVariables.NOTIFICATIONS_MAX_PER_DAY.Value)
                 {
-                    for (int k = notifs.Count - 1; (k >= 1) && (notifs.Count > ABVariables.NOTIFICATIONS_MAX_PER_DAY.Value); k--)
+                    for (int k = notifs.Count - 1; (k >= 1) && (count > ABVariables.NOTIFICATIONS_MAX_PER_DAY.Value); k--)
                     {
                         if (notifs[k].IgnoreDailyLimit)
                         {
@@ -223,6 +223,7 @@ public class GameNotificationManager : MonoBehaviourSingletonTycoon<GameNotifica
 
                         notifications_per_day[day_index].Add(notifs[k]);
                         notifs.RemoveAt(k);
+                        count--;
 
                         notifications_per_day[days[j]] = notifs;
                     }
