@@ -34,7 +34,7 @@ public class InputHandler : MonoBehaviourSingletonTycoon<InputHandler>
         else if (Input.GetMouseButton(0))
         {
             // This compares against last frame's stored WorldPoint. On editor mouse input,
-            // get_world_point reads touch 0, which needs a touch to exist.
+            // get_world_point reads the mouse position when no touch exists.
             Vector2 delta = (Vector2)get_world_point() - WorldPoint;
             return delta.magnitude >= DRAG_THRESHOLD ? InputState.Drag : InputState.Hold;
         }
@@ -63,7 +63,7 @@ public class InputHandler : MonoBehaviourSingletonTycoon<InputHandler>
 
     private Vector3 get_world_point()
     {
-        return Main.Camera.ScreenToWorldPoint(Input.GetTouch(0).position);
+        return Main.Camera.ScreenToWorldPoint(Input.touchCount > 0 ? Input.GetTouch(0).position : (Vector2)Input.mousePosition);
     }
 
     private void Update()
@@ -139,6 +139,9 @@ public class InputHandler : MonoBehaviourSingletonTycoon<InputHandler>
             IdleTime += Time.deltaTime;
         else
             IdleTime = 0.0f;
+
+        if (InputState != InputState.None)
+            WorldPoint = get_world_point();
 
         // Check for state transition event
         if (s_previous_state == InputState)
