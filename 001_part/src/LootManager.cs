@@ -30,7 +30,7 @@ public class LootManager : MonoBehaviourSingleton<LootManager>
     {
         List<LootTable.Entry> random_loot_table_entry = new List<LootTable.Entry>(10);
         // Only the first table with this variant is searched, even if several share it.
-        LootTable random_loot_table = m_loot_tables.Find(x => (x.LootTableVariant == loot_table_variant));
+        LootTable random_loot_table = LootTables.Find(x => (x.LootTableVariant == loot_table_variant));
         if (random_loot_table == null)
             return random_loot_table_entry;
 
@@ -77,7 +77,7 @@ public class LootManager : MonoBehaviourSingleton<LootManager>
         if (loot_table_variant == LootTableVariant.Invalid)
             return get_random_entry();
 
-        LootTable random_loot_table = WeightedObjectHelper.get_random_weighted_entry(m_loot_tables.FindAll(x => (x.LootTableVariant == loot_table_variant)));
+        LootTable random_loot_table = WeightedObjectHelper.get_random_weighted_entry(LootTables.FindAll(x => (x.LootTableVariant == loot_table_variant)));
         if (random_loot_table == null)
             return null;
         return WeightedObjectHelper.get_random_weighted_entry(random_loot_table.Entries);
@@ -85,7 +85,7 @@ public class LootManager : MonoBehaviourSingleton<LootManager>
 
     private LootTable.Entry get_random_entry()
     {
-        LootTable random_loot_table = WeightedObjectHelper.get_random_weighted_entry(m_loot_tables);
+        LootTable random_loot_table = WeightedObjectHelper.get_random_weighted_entry(LootTables);
         if (random_loot_table == null)
             return null;
         return WeightedObjectHelper.get_random_weighted_entry(random_loot_table.Entries);
@@ -94,7 +94,7 @@ public class LootManager : MonoBehaviourSingleton<LootManager>
     private List<LootTable> get_tables(PlayerResourceType player_resource_type, LootTableVariant loot_table_variant)
     {
         // Invalid as the variant means every table is a candidate.
-        List<LootTable> loot_table_stage = (loot_table_variant == LootTableVariant.Invalid) ? m_loot_tables : m_loot_tables.FindAll(x => (x.LootTableVariant == loot_table_variant));
+        List<LootTable> loot_table_stage = (loot_table_variant == LootTableVariant.Invalid) ? LootTables : LootTables.FindAll(x => (x.LootTableVariant == loot_table_variant));
         List<LootTable> loot_tables = new List<LootTable>();
         foreach (LootTable loot_table in loot_table_stage)
             if (loot_table.get_entries(player_resource_type).Count > 0)
