@@ -1179,6 +1179,9 @@ public class Main : MonoBehaviourSingletonTycoon<Main>
     SecondsInGame = SaveSystem.get_double(SAVE_KEY_PLAY_TIME_SECONDS);
     set_time();
     save();
+    SessionManager.OnApplicationResumeEvent -= on_application_resume_listener;
+    SessionManager.OnApplicationResumeEvent += on_application_resume_listener;
+    s_is_unpause_requested = true;
   }
 
   private static void on_advertiser_id_obtained_listener(string id)
