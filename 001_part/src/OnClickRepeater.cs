@@ -23,6 +23,8 @@ public class OnClickRepeater : MonoBehaviour
     private YieldInstruction m_wait_for_delay;
     private YieldInstruction m_wait_for_click;
 
+    private bool m_sending_press;
+
     public string Message
     {
         get { return m_message; }
@@ -43,6 +45,10 @@ public class OnClickRepeater : MonoBehaviour
 
     void OnPress(bool is_pressed)
     {
+        // Presses sent by the repeat loop itself must not restart it.
+        if (m_sending_press)
+            return;
+
         // Stopping first means a release ends the repeat, and a repeated press never runs two
         // loops at once.
         StopAllCoroutines();
@@ -69,7 +75,17 @@ public class OnClickRepeater : MonoBehaviour
         while (true)
         {
             if (m_message == OnClickRepeater.ON_PRESS)
-                SendMessage(OnClickRepeater.ON_PRESS, true);
+            {
+                m_sending_press = true;
+                try
+                {
+                    SendMessage(OnClickRepeater.ON_PRESS, true);
+                }
+                finally
+                {
+                    m_sending_press = false;
+                }
+            }
             else
                 SendMessage(m_message, SendMessageOptions.DontRequireReceiver);
 
