@@ -121,6 +121,10 @@ public class PathBaseSimple
     {
         // Scales t across segments, e.g. 5 points and t of 0.6 gives 2.4, so segment 2 at 0.4;
         // clamping the index to Count - 2 keeps t of 1 on the last segment at its end.
+        if (Points.Count == 1)
+        {
+            return Points[0];
+        }
         raw_t *= (Points.Count - 1);
         int index = Mathf.Clamp(Mathf.FloorToInt(raw_t), 0, Points.Count - 2);
         float t = raw_t - index;
@@ -160,8 +164,11 @@ public class PathBaseSimple
     {
         // Splits t into Count pieces; first and last pieces are straight half-segments, the others
         // curve between neighbouring midpoints using the point as control.
+        if (Points.Count == 1)
+        {
+            return Points[0];
+        }
         raw_t *= Points.Count;
-        // Needs at least two points; a single point reaches Points[1] and throws.
         int start_index = Mathf.Clamp(Mathf.FloorToInt(raw_t), 0, Points.Count - 1);
         float lerp_t = raw_t - start_index;
 
@@ -222,9 +229,9 @@ public class PathBaseSimple
         {
             if (m_current_time >= m_duration)
             {
-                // Time is never reset here, so after the first pass the flag only flips back when
-                // time is set to zero or below.
-                m_is_pinging = true;
+                // Each pass end turns direction and carries the overshoot into the next pass.
+                m_is_pinging = !m_is_pinging;
+                m_current_time -= m_duration;
 
                 evaluate(1);
             }
