@@ -168,9 +168,15 @@ public class PerkManager : MonoBehaviourSingletonTycoon<PerkManager>
         for (int i = 0; i < perk_types.Length; ++i)
         {
             double throwaway = get_total_value(perk_types[i], lineage_type, kingdom_type, franchise_definition, tier_type);
-            // 0 and 1 are the neutral results. An active perk whose combined result happens to be
-            // exactly 1 reads as inactive.
+            // 0 and 1 are the neutral results. A combined result of exactly 1 is checked against
+            // the perks themselves.
             if (throwaway != 0 && throwaway != 1) return true;
+            if (throwaway == 1)
+            {
+                var perks = s_lineage_perks[lineage_type];
+                for (int j = 0; j < perks.Count; ++j)
+                    if (perks[j].IsActive && perks[j].is_relevant(perk_types[i], kingdom_type, franchise_definition, tier_type)) return true;
+            }
         }
 
         return false;
