@@ -132,7 +132,7 @@ public class PerkPrestige : PerkBase
         var coefficient = AdvisorManager.get_total_value(PerkType.PerkRequirement, LineageType, KingdomType);
         if (coefficient > 0 && coefficient < 1) amount *= coefficient;
 
-        return new PlayerResourceDelta(PlayerResourceType, Math.Ceiling(amount));
+        return new PlayerResourceDelta(m_requirement.PlayerResourceType, Math.Ceiling(amount));
     }
 
     public void patch()
