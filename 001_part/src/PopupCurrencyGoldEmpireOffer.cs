@@ -64,9 +64,12 @@ public class PopupCurrencyGoldEmpireOffer : PopupProducts
   {
     base.refresh_widgets_product();
 
-    // Throws if no pack was found, because m_product_pack is used without a null check.
-    m_product_pack.refresh();
-    m_widget_product_pack.refresh();
+    // The pack is only refreshed when one was found.
+    if (m_product_pack != null)
+    {
+      m_product_pack.refresh();
+      m_widget_product_pack.refresh();
+    }
   }
 
   #endregion
