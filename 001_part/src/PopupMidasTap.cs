@@ -129,8 +129,8 @@ public class PopupMidasTap : PopupBase
 			UIHelper.set_loc(m_label_multiplier, "LABEL_MIDAS_TAP_COEFFICIENT", StringDefinitions.double_to_string(multipler_current, 2, true));
 
 			double delta					= TapManager.MidasTapCoefficientNext - TapManager.MidasTapCoefficient;
-            // The delta is cut to a whole number, e.g. 2.7 shows as "+2".
-            UIHelper.set_value(m_label_multiplier_delta, $"+{(int)delta}");
+            // The delta is shown with up to one decimal place, e.g. "+2.5".
+            UIHelper.set_value(m_label_multiplier_delta, "+" + StringDefinitions.double_to_string(delta, 1, true));
         }
 	}
 	
@@ -144,10 +144,10 @@ public class PopupMidasTap : PopupBase
 		NGUITools.SetActive(m_display_tier_new, true);
 		UIHelper.set_loc(m_label_tier_new, "LABEL_LVL", TapManager.MidasTierCurrent + 1);
 		
-		if(TapManager.MidasTierCurrent >= TapManager.MidasTierMax)
+		if(TapManager.MidasTierCurrent < TapManager.MidasTierMax)
 		{
 			double delta				= TapManager.MidasTapCoefficientNext - TapManager.MidasTapCoefficient;
-			UIHelper.set_value(m_label_multiplier_delta, delta, 1, true);
+			UIHelper.set_value(m_label_multiplier_delta, "+" + StringDefinitions.double_to_string(delta, 1, true));
 		}
 
 		// setup sequence.
