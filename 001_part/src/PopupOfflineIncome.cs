@@ -272,12 +272,14 @@ public class PopupOfflineIncome : PopupBase
         if (s_is_incent_successful)
         {
             ActiveVariant = Variant.Incent;
+            refresh();
             return;
         }
 
         // Keeps a variant that was already chosen; only an Invalid variant is reassigned.
         if (ActiveVariant != Variant.Invalid)
         {
+            refresh();
             return;
         }
 
