@@ -49,7 +49,7 @@ public class PopupQuitGame : PopupBase
 		}
 		else
 		{
-			on_quit_cancelled();
+			quit();
 		}
 	}
 
