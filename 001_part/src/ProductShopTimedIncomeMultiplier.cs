@@ -53,9 +53,7 @@ public class ProductShopTimedIncomeMultiplier : ProductShop
             var timed_effect = new TimedEffectShop(timed_effect_key, m_amount, this);
 
             m_timed_effects[lineage_type] = timed_effect;
-            // Each lineage's effect is registered under the income multiplier of the lineage
-            // active during setup.
-            BuildingManager.add_timed_effect_coefficient(KingdomManager.ActiveIncomeMultipler, timed_effect);
+            BuildingManager.add_timed_effect_coefficient(KingdomManager.INCOME_MULTIPLIER[lineage_type], timed_effect);
         }
     }
 

@@ -71,7 +71,7 @@ public class ProductShopTimedTapMultiplier :
       string save_key = SaveKeyBase + EnumCache.LINEAGE_TYPE[lin] + "TimedEffect";
       TimedEffectShop timed_effect =  new TimedEffectShop(save_key, m_amount, this);
       m_timed_effects[lin] = timed_effect;
-      TapManager.add_tap_effect_coefficient(KingdomManager.ActiveLineage, timed_effect);
+      TapManager.add_tap_effect_coefficient(lin, timed_effect);
       }
     }
 
