@@ -118,11 +118,13 @@ public class PrestigeKingdomsGoldBoostTests
 				"click ToastProfitBoost.on_click", "wait 1", "click PopupProfitBoost.on_purchase_click", "wait 2", "show");
 			Assert.Contains("m_label_income_per_second: $25.00/s", screen);
 			Assert.Contains("m_label_timer_profit_boost: 59:5", screen);
-			screen = game.run("click PopupProfitBoost.on_upgrades_click", "wait 1", "click PopupProfitBoostUpgrades.on_upgrade_multiplier_click", "wait 2",
-				"click PopupProfitBoostUpgrades.on_upgrade_duration_click", "wait 2", "show");
+			// A duration upgrade 3 seconds before the boost runs out adds to its time: it is still running 5 seconds later.
+			screen = game.run("click ProfitBoostManager.debug_set_seconds_remaining Earth 4", "click PopupProfitBoost.on_upgrades_click", "wait 1",
+				"click PopupProfitBoostUpgrades.on_upgrade_multiplier_click", "wait 2", "click PopupProfitBoostUpgrades.on_upgrade_duration_click", "wait 2", "show");
 			Assert.Contains("m_label_multiplier_current: 2.5x", screen);
 			Assert.Contains("m_label_duration_current: 1:30:00", screen);
 			Assert.Contains("CurrencyPremium/m_label: 70", screen);
+			Assert.Equal("Active\n", game.run("click ProfitBoostManager.get_bonus_state Earth"));
 		}
 	}
 }

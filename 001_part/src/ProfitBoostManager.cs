@@ -759,6 +759,7 @@ public class ProfitBoostManager : MonoBehaviourSingletonTycoon<ProfitBoostManage
         if (income_multiplier_effect != null && income_multiplier_effect.SecondsRemaining > 0)
         {
             income_multiplier_effect.add_time(ABVariables.PROFIT_BOOST_UPGRADE_DURATION_INCREMENT.Value);
+            start_coroutine(boost_expiration_coroutine(), ref s_coroutine_boost_expiration);
         }
 
         if (on_profit_boost_upgraded_event != null)
