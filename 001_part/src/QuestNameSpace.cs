@@ -83,10 +83,12 @@ public class QuestDefinitionCategory : DefinitionBase, IWeightedObject
             case QuestCategory.RarePlatinum:
                 if (num_rares == 3) return;  //Unlocked
                 break;
+
+            default:
+                return;  //Not a rare category
         }
         
-        // Reached by a rare tier that is out of turn, and by any non-rare category only when fewer
-        // than four rares are done; a non-rare category ending up here gets weight 0.
+        // Reached only by a rare tier that is out of turn.
         Weight = 0;  //Locked
     }
 
