@@ -121,7 +121,7 @@ public class RESTfulServerCall : GCServerRelay
 		try
 		{
 			// A connection failure is swallowed and leaves s_dispatch null; send then finishes
-			// with an empty callback.
+			// with an error code in its callback.
 			s_dispatch = Dispatch.connect(url, string.Empty);
 		}
 		catch (System.Exception)
@@ -146,10 +146,13 @@ public class RESTfulServerCall : GCServerRelay
 			connect_dispatch();
 		}
 
-		// If dispatch is still null, just do an empty callback
+		// If dispatch is still null, just do a callback with an error
 		if (s_dispatch == null)
 		{
-			// Callers still receive their callback, with null ResponseData and no error code.
+			// Callers still receive their callback, with null ResponseData and an error code.
+			ResponseErrorCode = ErrorCode.UnknownError;
+			ResponseErrorMessage = "Unable to connect";
+			ResponseData = null;
 			invoke_on_call_finished_event();
 			return;
 		}
