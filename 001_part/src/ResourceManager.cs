@@ -14,6 +14,9 @@ public class ResourceManager : MonoBehaviourSingletonTycoon<ResourceManager>
 	// Async load requests
 	private static Dictionary<string, ResourceRequest> s_requests = new Dictionary<string, ResourceRequest>();
 
+	// Async asset bundle load requests
+	private static Dictionary<string, AssetBundleRequest> s_bundle_requests = new Dictionary<string, AssetBundleRequest>();
+
 	public static void flush()
 	{
 		// Go through all of the pool objects and destroy them
@@ -437,7 +440,7 @@ public class ResourceManager : MonoBehaviourSingletonTycoon<ResourceManager>
 		}
 
 		// Request is done, nuke it and return the asset
-		s_requests[resource_id.FilePath] = null;
+		s_requests.Remove(resource_id.FilePath);
 		return request.asset as T;
 	}
 
@@ -461,7 +464,17 @@ public class ResourceManager : MonoBehaviourSingletonTycoon<ResourceManager>
 		string path_modified = path + resource_id.FileExtension;
 		if (resource_id.IsLoadedAsync)
 		{
-			asset = load_async<T>(resource_id, path_modified);
+			AssetBundleRequest bundle_request = null;
+			if (!s_bundle_requests.TryGetValue(path_modified, out bundle_request))
+			{
+				bundle_request = asset_bundle.LoadAssetAsync<T>(path_modified);
+				s_bundle_requests[path_modified] = bundle_request;
+			}
+			if (bundle_request != null && bundle_request.isDone)
+			{
+				s_bundle_requests.Remove(path_modified);
+				asset = bundle_request.asset as T;
+			}
 		}
 		else
 		{

@@ -35,6 +35,13 @@ namespace UnityEngine
 		public Object asset => m_asset;
 	}
 
+	public class AssetBundleRequest : AsyncOperation
+	{
+		internal Object m_asset;
+
+		public Object asset => m_asset;
+	}
+
 	public class AssetBundleCreateRequest : AsyncOperation
 	{
 		public AssetBundle assetBundle { get; internal set; }
@@ -81,6 +88,11 @@ namespace UnityEngine
 		public T LoadAsset<T>(string name) where T : Object
 		{
 			return LoadAsset(name, typeof(T)) as T;
+		}
+
+		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
+		{
+			return new AssetBundleRequest { m_asset = LoadAsset(name, typeof(T)) };
 		}
 
 		public Object LoadAsset(string name, Type type)
