@@ -338,7 +338,7 @@ public static class RetentionDecisionTreeManager
 			}
 			else
 			{
-				if(!current_node.m_lever_right.HasLeverBeenPulled)
+				if(current_node.m_lever_right != null && !current_node.m_lever_right.HasLeverBeenPulled)
 				{
 					current_node.m_lever_right.pull_lever();
 					return;
