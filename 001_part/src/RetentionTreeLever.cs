@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Parses one designer lever string into a single action and keeps a flag in the save system for
@@ -156,7 +157,7 @@ public class RetentionTreeLever
     {
         double reward = 0;
         // A non-numeric, zero or negative amount refuses the grant and leaves the lever unpulled.
-        if (!Double.TryParse(m_amount_to_give, out reward) || reward <= 0)
+        if (!Double.TryParse(m_amount_to_give, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out reward) || reward <= 0)
             return false;
         LuckyEventDefinition event_def = new LuckyEventDefinition(lucky_event_type, LuckyEventSize.Big, reward, 0);
 

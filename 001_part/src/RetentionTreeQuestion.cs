@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// One "if" line that compares a statistic, optionally for one lineage, against a threshold. The
@@ -71,7 +72,7 @@ public class RetentionTreeQuestion
         double val = 0;
         // A failed parse leaves 0, so a malformed threshold acts as 0 rather than making the
         // question invalid. A negative value leaves m_direct_value null and disables the question.
-        double.TryParse(m_raw_value_to_check_against, out val);
+        double.TryParse(m_raw_value_to_check_against, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val);
 
         if (val >= 0)
             m_direct_value = val;
