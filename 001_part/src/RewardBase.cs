@@ -81,7 +81,8 @@ public class RewardBase : DefinitionBase, IWeightedObject
 			Source = source,
 			Weight = Weight,
 			m_tier_type = m_tier_type,
-			m_weight = m_weight
+			m_weight = m_weight,
+			IsBuilt = true
 		};
 		
 		// The bonus festival currency is only attached while the festival feature is active at
