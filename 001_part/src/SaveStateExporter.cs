@@ -115,10 +115,11 @@ public static class SaveStateExporter
 		try
 		{
 			byte[] header_data = create_file_header();
+			Buffer.BlockCopy( BitConverter.GetBytes( (uint)( encrypt_data ? 1 : 0 ) ), 0, header_data, (int)FileHeaderIndices.FileEncryptionIndex * 4, 4 ); // 1 if file data is encrypted
 			
 			string save_file_path = get_save_file_path( save_file_name );
 			create_data_directory_if_needed();
-			fs = new FileStream( save_file_path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read );
+			fs = new FileStream( save_file_path, FileMode.Create, FileAccess.ReadWrite, FileShare.Read );
 			fs.Write( header_data, 0, header_data.Length );
 			fs.Write( save_data, 0, save_data.Length );
 			fs.Close();
@@ -126,7 +127,7 @@ public static class SaveStateExporter
 			if( DebugManager.IsDeveloperDevice && Application.platform == RuntimePlatform.Android )
 			{
 				string dev_path = String.Format( "/sdcard/{0}.sav", save_file_name );
-				fs = new FileStream( dev_path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read );
+				fs = new FileStream( dev_path, FileMode.Create, FileAccess.ReadWrite, FileShare.Read );
 				fs.Write( header_data, 0, header_data.Length );
 				fs.Write ( save_data, 0, save_data.Length );
 				fs.Close();
@@ -503,7 +504,7 @@ public static class SaveStateExporter
 	private static byte[] serialize_dictionary<T>( Dictionary<string, T> dictionary )
 	{
 		if( dictionary == null )
-			return new byte[0];
+			return BitConverter.GetBytes( 0 );
 
 		byte[] raw_save_data = null;
 		
@@ -605,7 +606,7 @@ public static class SaveStateExporter
 	private static byte[] serialize_string_dictionary( Dictionary<string, string> dictionary )
 	{
 		if( dictionary == null )
-			return new byte[0];
+			return BitConverter.GetBytes( 0 );
 
 		byte[] raw_save_data = null;
 		
