@@ -243,7 +243,7 @@ public class ScreenAdvisorGachaSpin : ScreenScrollable
 		{
 			AdvisorBase data = (this.m_scrollable_base.Data[i] as AdvisorBase);
 			
-			if (!data.IsUnlocked || !AdvisorManager.is_active(data))
+			if (data != null && (!data.IsUnlocked || !AdvisorManager.is_active(data)))
 			{
 				ResourceManager.unload(data.PortraitID);
 			}
