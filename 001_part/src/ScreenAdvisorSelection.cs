@@ -474,10 +474,17 @@ public class ScreenAdvisorSelection : ScreenScrollable
     {
         AdvisorBase old_advisor = AdvisorManager.get_active_advisor(m_lineage_type, m_selected_slot);
         AdvisorBase new_advisor = widget_advisor.Data as AdvisorBase;
-        // A swap needs both a current and a new advisor. An empty slot or the Add button ends here
-        // with no change.
-        if (old_advisor == null || new_advisor == null)
+        // A swap needs both a current and a new advisor. The Add button ends here with no change,
+        // and an empty slot takes the new advisor directly.
+        if (new_advisor == null)
             yield break; // Corner case, but if player selects Add while no advisors are available
+        if (old_advisor == null)
+        {
+            AdvisorManager.activate_advisor(m_lineage_type, new_advisor, m_selected_slot, false);
+            populate_advisor_widget();
+            refresh();
+            yield break;
+        }
 
         int index = Array.IndexOf(m_scrollable_base.Data, new_advisor);
         if (!m_scrollable_base.Data.is_index_valid(index))
