@@ -133,7 +133,10 @@ public class ScreenCloudPatch : ScreenBase
 		// Trimmed first so that both the friend lookup and the validity check below see the same
 		// id.
 		m_input_user_id.value = m_input_user_id.value.Trim();
-		find_friend_id(m_input_user_id.value);
+		if (m_admin_user != null)
+		{
+			find_friend_id(m_input_user_id.value);
+		}
 
 		for (int i = 0; i < m_widgets_cloud_patch.Length; i++)
 		{
