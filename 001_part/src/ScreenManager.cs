@@ -411,6 +411,9 @@ public class ScreenManager : MonoBehaviourSingletonTycoon<ScreenManager> {
 	}
 
 	static IEnumerator request_coroutine<T>(bool is_preload) where T : ScreenBase {
+		// Yield once so the caller has stored the handle before it is cleared below.
+		yield return null;
+
 		if (is_preload) {
 			yield return MonoBehaviourSingletonTycoon<ScreenManager>.start_coroutine(GameHelperTycoon.start_activity_indicator_coroutine());
 		}
