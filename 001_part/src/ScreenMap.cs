@@ -300,6 +300,11 @@ public class ScreenMap : ScreenScrollable
 
         if (!IsShowing)
         {
+            KingdomManager.set_active_lineage(lineage_type);
+            if (callback != null)
+            {
+                callback();
+            }
             return;
         }
 
