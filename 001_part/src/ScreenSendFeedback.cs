@@ -386,10 +386,11 @@ public class ScreenSendFeedback : ScreenBase
         string subject = m_input_subject.value.Trim();
         string email = ABVariables.FEEDBACK_RECIPIENT_EMAIL.Value;
 
-        // A subject with no spaces that ends in the feedback domain is taken as the recipient
-        // address, which is how on_developer_click routes mail to EDITOR_EMAIL; otherwise editor
-        // and debug builds go to internal addresses.
-        if (!subject.Contains(" ") && subject.ToLower().EndsWith("@feedback.example"))
+        // A subject with no spaces or commas, holding a single address that ends in the feedback
+        // domain, is taken as the recipient address, which is how on_developer_click routes mail
+        // to EDITOR_EMAIL; otherwise editor and debug builds go to internal addresses.
+        if (!subject.Contains(" ") && !subject.Contains(",") && subject.IndexOf('@') == subject.LastIndexOf('@')
+            && subject.ToLower().EndsWith("@feedback.example"))
             email = subject;
         else if (Application.isEditor)
             email = EDITOR_EMAIL;
