@@ -261,7 +261,7 @@ public class ScreenSettings : ScreenBase
         UIHelper.play(m_tweens_sfx, SoundManager.MuteSFX, false);
         UIHelper.play(m_tweens_notifications, !Main.NotificationsOn, false);
         UIHelper.play(m_tweens_number_format, UIManager.NumberFormat == NumberFormat.Default, false);
-        UIHelper.play(m_tweens_vibration, Main.VibrationOn, false);
+        UIHelper.play(m_tweens_vibration, !Main.VibrationOn, false);
 
         // The restore button is shown only on iOS; the grid is repositioned so the remaining
         // buttons close the gap.
