@@ -364,6 +364,14 @@ public class SoundManager : MonoBehaviourSingletonTycoon<SoundManager>
             // Early out if we're already in the final state, or duration is zero.
             source.volume = volume_end;
             s_music_state = state_end;
+            if (state_end == MusicState.Stopped)
+            {
+                source.Stop();
+            }
+            else if (state_end == MusicState.Paused)
+            {
+                source.Pause();
+            }
             yield break;
         }
 
