@@ -25,8 +25,8 @@ public class TournamentContestant : ISortable
         // For example, 1.2345e+12 gives 12*10000 + 1234 = 121234.
         string income_sortable = income_per_second.ToString("e4");
         float coefficient = float.Parse(income_sortable.Substring(0, income_sortable.IndexOf("e")));
-        // This reads the exponent after "+", so it assumes the "e4" form has a positive exponent.
-        int exponent = int.Parse(income_sortable.Substring(income_sortable.IndexOf("+") + 1));
+        // This reads the signed exponent after "e" in the "e4" form.
+        int exponent = int.Parse(income_sortable.Substring(income_sortable.IndexOf("e") + 1));
         SortWeight = (exponent * 10000) + Mathf.FloorToInt(coefficient * 1000);
     }
 
