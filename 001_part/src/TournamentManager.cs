@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System;
 using System.Text;
 using System.IO;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -1040,7 +1041,7 @@ public class TournamentManager : MonoBehaviourSingletonTycoon<TournamentManager>
 
 		var data = new Dictionary<string, object>()
 		{	
-			{KEY_INCOME_PER_SECOND,	TournamentManager.IncomePerSecondMax.ToString()},
+			{KEY_INCOME_PER_SECOND,	TournamentManager.IncomePerSecondMax.ToString(CultureInfo.InvariantCulture)},
 		};
 			
 		send_server_call(RESTfulActionType.TournamentGetPercentile, data, on_request_current_percentile_result);	
@@ -1838,7 +1839,7 @@ public class TournamentManager : MonoBehaviourSingletonTycoon<TournamentManager>
 
 		var data = new Dictionary<string, object>()
 		{
-			{ KEY_INCOME_PER_SECOND, TournamentManager.IncomePerSecondMax.ToString()	},
+			{ KEY_INCOME_PER_SECOND, TournamentManager.IncomePerSecondMax.ToString(CultureInfo.InvariantCulture)	},
 		};
 
 		send_server_call(RESTfulActionType.TournamentPostIncome, data, on_post_income_result);	
@@ -2270,7 +2271,7 @@ public class TournamentManager : MonoBehaviourSingletonTycoon<TournamentManager>
 			var data = new Dictionary<string, object>()
 			{
 				{ KEY_USER_ID,			contestant.UniqueID                      },
-				{ KEY_INCOME_PER_SECOND,               contestant.IncomePerSecond.ToString()    },
+				{ KEY_INCOME_PER_SECOND,               contestant.IncomePerSecond.ToString(CultureInfo.InvariantCulture)    },
 			};
 
 			send_server_call(RESTfulActionType.TournamentPostIncome, data, on_debug_server_post_income_result);
