@@ -132,6 +132,7 @@ public class TournamentReward : DefinitionBase
 			}
 			else
 			{
+				m_advisors[i] = advisor;
 				i++;
 			}
 		}
