@@ -50,9 +50,10 @@ public class TutorialIronSource01 : TutorialBase {
 	#endregion
 
 	private static void unsubscribe_and_show() {
-		// The skip does not return, so show is still called afterwards.
+		// Skips instead of showing when no video is available.
 		if (!IncentivizeManager.IsVideoAvailable) {
 			TutorialManager.skip<TutorialIronSource01>();
+			return;
 		}
 
 		TutorialManager.show<TutorialIronSource01>();
