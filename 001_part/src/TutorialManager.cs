@@ -215,7 +215,7 @@ public class TutorialManager : MonoBehaviourSingletonTycoon<TutorialManager>
     // map position alone.
     if(!TutorialManager.is_complete<T>())
     {
-      map.scroll_to_socket(socket.Building.KingdomType);
+      map.scroll_to_socket(socket);
     }
 
     if(socket.Building.IsPurchased && socket.Building.BuildingType == BuildingType.Franchise && !socket.IsInfoExpanded)
