@@ -197,6 +197,7 @@ public class TutorialWelcomeReward : TutorialBase
 		// the step later.
 		IsObjectiveMet = true;
 		// Lets a popup closing retry the show, since the UI may be busy at the moment of purchase.
+		PopupBase.on_popup_dismiss_event -= on_popup_dismiss_listener;
 		PopupBase.on_popup_dismiss_event += on_popup_dismiss_listener;
 		unsubscribe_and_show();
 	}
