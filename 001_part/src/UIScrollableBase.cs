@@ -265,12 +265,12 @@ public class UIScrollableBase : MonoBehaviour
 			// displayed rows still exist in the old array.
 			int index = Array.IndexOf(m_data, m_widgets[0].Data);
 			// When the list shrank so the window would run past the end, the view and every widget
-			// step back one cell per removed item. For example, 3 items removed from 20 with 5
-			// widgets starting at index 16 gives index 13, and each of the 3 steps moves by one
+			// step back one cell per row of overrun. For example, 3 items removed from 20 with 5
+			// widgets starting at index 15 gives index 12, and each of the 3 steps moves by one
 			// CellHeight.
 			if (index + m_num_widgets > data.Length)
 			{
-				int delta = m_data.Length - data.Length;
+				int delta = index + m_num_widgets - data.Length;
 				index -= delta;
 				// A Top pivot scrolls with positive y, so stepping back means moving down; a
 				// Bottom pivot is the mirror case.
@@ -447,7 +447,7 @@ public class UIScrollableBase : MonoBehaviour
 
 		// Scrolls at a fixed speed toward the target until it becomes the closest row, then eases
 		// it onto the center.
-		float direction = current_index < target_index ? 1 : -1;
+		float direction = (current_index < target_index ? 1 : -1) * (m_scroll_view.contentPivot == UIWidget.Pivot.Bottom ? -1 : 1);
 		while (ClosestWidget.Data != data)
 		{
 			float dy = m_scroll_speed * Time.deltaTime * direction;
@@ -498,7 +498,7 @@ public class UIScrollableBase : MonoBehaviour
 		{
 			yield break;
 		}
-		m_scan_direction = m_scroll_index < index ? 1 : -1;
+		m_scan_direction = (m_scroll_index < index ? 1 : -1) * (m_scroll_view.contentPivot == UIWidget.Pivot.Bottom ? -1 : 1);
 		// This loop runs within a single frame; m_scroll_index changes only as
 		// evaluate_widget_positions shifts widgets, and a clamped move ends it.
 		while (m_scroll_index != index)
@@ -732,16 +732,18 @@ public class UIScrollableBase : MonoBehaviour
 		}
 		float target = 0;
 		float current = m_scroll_view_transform.localPosition.y;
-		// Pulls back toward 0 below the range, or toward m_y_max beyond it, by m_spring_power of
+		bool is_top = m_scroll_view.contentPivot == UIWidget.Pivot.Top;
+		float far_limit = is_top ? m_y_max : m_y_min;
+		// Pulls back toward 0 before the start of the range, or toward the far limit beyond it, by m_spring_power of
 		// the overshoot per call; momentum is cleared so dragging inertia does not fight the
 		// spring.
-		if (current < 0)
+		if (is_top ? current < 0 : current > 0)
 		{
 			target = -current * m_spring_power;
 		}
-		else if (Mathf.Abs(current) > Mathf.Abs(m_y_max))
+		else if (Mathf.Abs(current) > Mathf.Abs(far_limit))
 		{
-			target = (m_y_max - current) * m_spring_power;
+			target = (far_limit - current) * m_spring_power;
 		}
 		if (Mathf.Abs(target) > 0.1f)
 		{
