@@ -18,6 +18,8 @@ public class UIWidgetColor : UIWidget {
 		for (int i = 0; i < m_widgets.Length; ++i) {
 			// Componentwise multiply, e.g. original (1, 0.5, 0, 1) times (0.5, 0.5, 0.5, 1) gives
 			// (0.5, 0.25, 0, 1).
+			if (m_widgets [i] == this)
+				continue;
 			m_widgets [i].color = m_colors_original [i] * m_color_current;
 		}
 	}
