@@ -399,7 +399,8 @@ public class UnitTestManager : MonoBehaviourSingletonTycoon<UnitTestManager>
         // to this test.
         TargetTestName = test.Name;
         TargetTypeName = CurrentTypeName;
-        s_target_test = test;
+        if (Application.isEditor)
+            s_target_test = test;
     }
 
     static IEnumerator test_suite_coroutine()
