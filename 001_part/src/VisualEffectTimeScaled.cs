@@ -56,6 +56,9 @@ public class VisualEffectTimeScaled : VisualEffectBase {
     // customize the time mercilessly
     for (int i = 0, n = m_particle_systems.Length; i < n; ++i) {
       ParticleSystem particle_system = m_particle_systems[i];
+      if (particle_system == null) {
+        continue;
+      }
       // A system whose own time has already passed its full length is no longer driven, so it is
       // not pulled back.
       if (particle_system.time < (particle_system.main.duration + particle_system.main.startDelay.constant +
