@@ -98,6 +98,10 @@ public class WidgetAdvisorLevel : MonoBehaviour
 		{
 			m_sprite_progress.fillAmount = m_advisor.LevelProgress;
 			refresh_text();
+			if (callback != null)
+			{
+				callback();
+			}
 			return;
 		}
 		StopAllCoroutines();
