@@ -243,4 +243,11 @@ public class WidgetAdvisorSlot : MonoBehaviour, IWidgetAdvisor
         AdvisorManager.on_advisor_preset_activated_event += on_advisor_preset_activated_listener;
         DownloadManager.on_bundle_load_succeeded_event += on_bundle_load_succeeded_listener;
     }
+
+    private void OnDestroy()
+    {
+        AdvisorManager.on_advisor_activated_event -= on_advisor_activated_listener;
+        AdvisorManager.on_advisor_preset_activated_event -= on_advisor_preset_activated_listener;
+        DownloadManager.on_bundle_load_succeeded_event -= on_bundle_load_succeeded_listener;
+    }
 }
