@@ -367,7 +367,10 @@ public class WidgetCloudPatch : MonoBehaviour
 
         // Above 999,999,999,999,999 the value is written in exponent form, so the field stays
         // parseable as a double when read back.
-        m_input_value.value = num > 9.999999999999999e+14 ? num.ToString("0.##e-0") : num.ToString("N0");
+        if (PlayerResourceType != PlayerResourceType.Invalid)
+        {
+            m_input_value.value = num > 9.999999999999999e+14 ? num.ToString("0.##e-0") : num.ToString("N0");
+        }
         m_widget_player_resource.populate(new PlayerResourceDelta(PlayerResourceType, num));
 
         if (PlayerResourceType == PlayerResourceType.Invalid)
