@@ -129,6 +129,9 @@ public class WidgetFestivalDisplay : MonoBehaviour {
 		// This restarts every decoration coroutine, so a repeated show never runs two loads for
 		// one anchor.
 		StopAllCoroutines();
+		for (int i = 0; i < m_decorations.Length; ++i) {
+			m_decorations[i].ResourceLoadCounter = 0;
+		}
 		if (gameObject.activeInHierarchy) {
 			for (int i = 0; i < m_decorations.Length; ++i) {
 				StartCoroutine(m_decorations[i].show());
