@@ -20,7 +20,8 @@ public class WidgetMapComingSoon : MonoBehaviour
         }
         else
         {
-            // The lineage-cap display is left in whatever state it had on this branch.
+            // The lineage-cap display is hidden on this branch.
+            NGUITools.SetActive(m_display_lineage_cap, false);
             NGUITools.SetActive(m_display_coming_soon, false);
             NGUITools.SetActive(m_display_hidden_kingdom, true);
         }
@@ -34,7 +35,9 @@ public class WidgetMapComingSoon : MonoBehaviour
     private void OnEnable() => refresh();
 
     /// <summary>
-    /// Subscribed once in Awake with no matching unsubscribe in this class.
+    /// Subscribed once in Awake and unsubscribed in OnDestroy.
     /// </summary>
     private void Awake() => KingdomManager.on_kingdom_progression_event += on_kingdom_progression_listener;
+
+    private void OnDestroy() => KingdomManager.on_kingdom_progression_event -= on_kingdom_progression_listener;
 }
