@@ -231,6 +231,7 @@ public class WidgetMapSocket : MonoBehaviour
         // widget, tap indicator or refresh.
         if(KingdomManager.IsActiveLineageFinal && KingdomManager.is_transition(Building.KingdomType))
         {
+            remove_widget_building_info();
             return;
         }
 
