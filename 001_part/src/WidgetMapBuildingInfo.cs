@@ -331,6 +331,20 @@ public class WidgetMapBuildingInfo : WidgetMapSocketInfo
 		LuckyEventManager.on_lucky_event_complete_event					+= on_lucky_event_complete_listener;
 	}
 
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+
+		BuildingBase.on_building_advisors_changed_event					-= on_building_advisors_changed_listener;
+		BuildingBase.on_building_maxed_event							-= on_building_maxed_listener;
+		BuildingBase.on_building_purchase_event							-= on_building_purchase_listener;
+		BuildingBase.on_building_rebuild_event							-= on_building_rebuild_listener;
+		BuildingFranchise.on_franchise_income_changed_event				-= on_franchise_income_changed_listener;
+		BuildingFranchise.on_franchise_maturation_changed_event			-= on_franchise_maturation_changed_listener;
+
+		LuckyEventManager.on_lucky_event_complete_event					-= on_lucky_event_complete_listener;
+	}
+
 	/// <summary>
 	/// Moves building info onto the widget.  Then syncs info to a building.
 	/// </summary>

@@ -975,4 +975,26 @@ public class WidgetMapSocket : MonoBehaviour
         global::WidgetMapBuildingInfo.on_multi_upgrade_end_event += on_multi_upgrade_end_listener;
         global::WidgetMapBuildingInfo.on_single_upgrade_event += on_single_upgrade_listener;
     }
+
+    private void OnDestroy()
+    {
+        AdvisorManager.on_advisor_activated_event -= on_advisor_activated_listener;
+        BuildingFranchise.on_franchise_maturation_event -= on_franchise_maturation_listener;
+        BuildingFranchise.on_franchise_palette_changed_event -= on_franchise_palette_changed_listener;
+        BuildingFranchise.on_franchise_tap_income_event -= on_franchise_tap_income_listener;
+        BuildingHouse.on_house_tap_event -= on_house_tap_listener;
+        BuildingManager.on_rebuild_event -= on_rebuild_listener;
+        BuildingBase.on_building_upgraded_event -= on_building_upgraded_listener;
+        BuildingBase.on_building_rebuild_event -= on_building_rebuild_listener;
+        BuildingBase.on_building_clear_event -= on_building_clear_listener;
+        LuckyEventManager.on_lucky_event_accepted_event -= on_lucky_event_accepted_listener;
+        LuckyEventManager.on_lucky_event_available_event -= on_lucky_event_available_listener;
+        LuckyEventManager.on_lucky_event_complete_event -= on_lucky_event_complete_listener;
+        PlayerManager.on_player_prestige_start_event -= on_player_prestige_start_listener;
+        TapManager.on_tap_idle_event -= on_tap_idle_listener;
+        VisualEffectBase.on_visual_effect_complete_event -= on_visual_effect_complete_event;
+        global::WidgetMapBuildingInfo.on_multi_upgrade_begin_event -= on_multi_upgrade_begin_listener;
+        global::WidgetMapBuildingInfo.on_multi_upgrade_end_event -= on_multi_upgrade_end_listener;
+        global::WidgetMapBuildingInfo.on_single_upgrade_event -= on_single_upgrade_listener;
+    }
 }

@@ -43,4 +43,11 @@ public class WidgetMapTapIndicator : WidgetMapInfo
 
 		TapManager.on_midas_tap_upgraded_event += on_midas_tap_upgraded_listener;
 	}
+
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+
+		TapManager.on_midas_tap_upgraded_event -= on_midas_tap_upgraded_listener;
+	}
 }
