@@ -285,6 +285,15 @@ public class WidgetMaturationBar : MonoBehaviour
 		BuildingFranchise.on_franchise_palette_changed_event += on_franchise_palette_changed_listener;
 	}
 
+	private void OnDestroy()
+	{
+		BuildingBase.on_building_rebuild_event -= on_building_rebuild_listener;
+		BuildingBase.on_building_upgraded_event -= on_building_upgraded_listner;
+		BuildingFranchise.on_franchise_income_changed_event -= on_franchise_income_changed_listener;
+		BuildingFranchise.on_franchise_maturation_changed_event -= on_franchise_maturation_changed_listener;
+		BuildingFranchise.on_franchise_palette_changed_event -= on_franchise_palette_changed_listener;
+	}
+
 	[System.Serializable]
 	private class Palette
 	{
