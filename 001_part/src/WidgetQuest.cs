@@ -40,6 +40,11 @@ public class WidgetQuest : MonoBehaviour
         QuestBase.on_quest_complete_event += on_quest_complete_listener;
     }
 
+    void OnDestroy()
+    {
+        QuestBase.on_quest_complete_event -= on_quest_complete_listener;
+    }
+
     #endregion // UNITY API
 
     /*=====================================================================================*/
