@@ -28,6 +28,8 @@ public class WidgetReward : MonoBehaviour
             return;
         }
 
+        NGUITools.SetActive(gameObject, true);
+
         NGUITools.SetActive(m_widget_advisor, false);
         NGUITools.SetActive(m_widget_player_resource, false);
 
