@@ -319,11 +319,15 @@ public class WidgetScrollableAdvisor : WidgetScrollable, IWidgetAdvisor
 	
 	private void on_advisor_activated_listener(LineageType lineage_type, int slot, AdvisorBase new_advisor, AdvisorBase old_advisor)
 	{
-		// Only acts when this card's advisor is the one newly activated; it never clears the icon
-		// when another advisor takes the slot.
+		// Shows the icon when this card's advisor is newly activated, and clears it when another
+		// advisor takes the slot.
 		if (new_advisor == this.Advisor && m_icon_selected != null)
 		{
 			NGUITools.SetActive(m_icon_selected, new_advisor != null);
+		}
+		else if (old_advisor == this.Advisor && this.Advisor != null && m_icon_selected != null)
+		{
+			NGUITools.SetActive(m_icon_selected, false);
 		}
 	}
 	
