@@ -121,7 +121,7 @@ public class WidgetScrollableGoldEmpireKingdom : WidgetScrollable
 		// Maxed and unclaimed shows claimable, maxed and claimed shows max, and every other case
 		// shows unclaimable.
 		NGUITools.SetActive(m_display_claimable, m_upgrade_progress >= m_upgrade_goal && !advisor_claimed);
-		NGUITools.SetActive(m_display_unclaimable, m_upgrade_progress < m_upgrade_goal || advisor_claimed);
+		NGUITools.SetActive(m_display_unclaimable, m_upgrade_progress < m_upgrade_goal);
 		NGUITools.SetActive(m_display_max, m_upgrade_progress >= m_upgrade_goal && advisor_claimed);
 	}
 
@@ -175,5 +175,10 @@ public class WidgetScrollableGoldEmpireKingdom : WidgetScrollable
 	private void Awake()
 	{
 		BuildingFranchise.on_franchise_gilded_level_event += on_franchise_gilded_level_listener;
+	}
+
+	private void OnDestroy()
+	{
+		BuildingFranchise.on_franchise_gilded_level_event -= on_franchise_gilded_level_listener;
 	}
 }
