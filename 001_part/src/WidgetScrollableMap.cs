@@ -386,7 +386,7 @@ public class WidgetScrollableMap : WidgetScrollable
     /// </summary>
     private void on_player_prestige_complete_listener(bool is_reset, PlayerResourceDelta currency_prestige_delta)
     {
-        if (is_reset == false)
+        if (is_reset == false || m_kindom_definition == null)
         {
             return;
         }
@@ -430,13 +430,19 @@ public class WidgetScrollableMap : WidgetScrollable
     }
 
     /// <summary>
-    /// Subscribes to static events in Awake, so each instance stays registered for as long as those
-    /// events hold it.
+    /// Subscribes to static events in Awake; each instance stays registered until it is destroyed.
     /// </summary>
     private void Awake()
     {
         PlayerManager.on_player_prestige_complete_event += on_player_prestige_complete_listener;
         BuildingBase.on_building_upgraded_event += on_building_upgraded_listener;
         BuildingBase.on_building_rebuild_event += on_building_rebuild_listener;
+    }
+
+    private void OnDestroy()
+    {
+        PlayerManager.on_player_prestige_complete_event -= on_player_prestige_complete_listener;
+        BuildingBase.on_building_upgraded_event -= on_building_upgraded_listener;
+        BuildingBase.on_building_rebuild_event -= on_building_rebuild_listener;
     }
 }
