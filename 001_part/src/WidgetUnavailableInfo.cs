@@ -19,6 +19,7 @@ public class WidgetUnavailableInfo : MonoBehaviour, IPoolResource
 	public void return_to_pool(bool send_to_recycling = false)
 	{
 		Anchor = null;
+		m_callback = null;
 		NGUITools.SetActive(this, false);
 		ResourceManager.return_to_pool(this, send_to_recycling);
 	}
@@ -35,9 +36,10 @@ public class WidgetUnavailableInfo : MonoBehaviour, IPoolResource
 		Anchor = anchor;
 		if (Anchor == null)
 		{
+			m_callback = null;
 			NGUITools.SetActive(this, false);
-			if (m_callback != null)
-				m_callback(this);
+			if (callback != null)
+				callback(this);
 			return;
 		}
 
@@ -69,14 +71,16 @@ public class WidgetUnavailableInfo : MonoBehaviour, IPoolResource
 
 	void on_hide_complete()
 	{
+		Action<WidgetUnavailableInfo> callback = m_callback;
+		m_callback = null;
 		NGUITools.SetActive(this, false);
-		if (m_callback != null)
-			m_callback(this);
+		if (callback != null)
+			callback(this);
 	}
 
 	#region UNITY CALLBACKS
 	/// <summary>
-	/// Disabling by any route still runs the callback, so it can fire twice when hiding also
+	/// Disabling by any route still runs the callback, once per show, even when hiding also
 	/// deactivates the object.
 	/// </summary>
 	void OnDisable()
