@@ -26,7 +26,13 @@ public class WidgetWorldObjectBuilding : MonoBehaviour
 			return;
 		}
 
-		// Repeated non-null calls create a new building without releasing the previous one.
+		// Repeated non-null calls release the previous building before creating a new one.
+		if (m_world_object_building != null)
+		{
+			NGUITools.SetLayer(m_world_object_building.gameObject, m_layer_default);
+			m_world_object_building.return_to_pool();
+			m_world_object_building = null;
+		}
 		m_world_object_building = ResourceManager.create<WorldObjectBuilding>(building.WorldObjectID, m_world_object_anchor);
 		m_layer_default = m_world_object_building.gameObject.layer;
 
