@@ -62,7 +62,7 @@ public class WorldObjectBuilding : WorldObjectBase
     /// </summary>
     public float play_lineage_transition_animation()
     {
-        if (m_animation_lineage_transition == null) return 0f;
+        if (m_animation_lineage_transition == null || Animation == null) return 0f;
         var state = Animation[m_animation_lineage_transition.name];
         state.normalizedTime = 0f;
         state.speed = 1f;
@@ -152,7 +152,7 @@ public class WorldObjectBuilding : WorldObjectBase
 
     private void play_idle_animation()
     {
-        if (m_animation_idle == null) return;
+        if (m_animation_idle == null || Animation == null) return;
         var animation_state = Animation[m_animation_idle.name];
         animation_state.normalizedTime = 0f;
         animation_state.speed = 1f;
@@ -187,6 +187,8 @@ public class WorldObjectBuilding : WorldObjectBase
         while (m_tier_current < m_tier_target)
         {
             ++m_tier_current;
+            m_tiers[m_tier_current].SetActive(true);
+            if (Animation == null) continue;
             var clip = m_animations_upgrade[m_tier_current];
             var animation_state = Animation[clip.name];
             animation_state.normalizedTime = 0f;
@@ -212,6 +214,7 @@ public class WorldObjectBuilding : WorldObjectBase
     {
         while (m_tier_current > m_tier_target)
         {
+            if (Animation == null) { --m_tier_current; continue; }
             var clip = m_animations_upgrade[m_tier_current];
             var animation_state = Animation[clip.name];
             animation_state.normalizedTime = 1f;
