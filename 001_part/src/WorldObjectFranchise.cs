@@ -13,7 +13,7 @@ public class WorldObjectFranchise : WorldObjectBuilding
         get
         {
             if (m_franchise_type == global::FranchiseType.Invalid)
-                m_franchise_type = (FranchiseType)int.Parse(name.Replace("WorldObjectFranchise", string.Empty));
+                m_franchise_type = (FranchiseType)System.Enum.Parse(typeof(global::FranchiseType), name.Replace("WorldObjectFranchise", string.Empty).TrimStart('_'));
             return m_franchise_type;
         }
     }
