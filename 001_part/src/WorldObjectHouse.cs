@@ -13,7 +13,7 @@ public class WorldObjectHouse : WorldObjectBuilding
         get
         {
             if (m_kingdom_type == global::KingdomType.Invalid)
-                m_kingdom_type = (KingdomType)int.Parse(name.Replace("WorldObjectHouse", string.Empty));
+                m_kingdom_type = (KingdomType)System.Enum.Parse(typeof(KingdomType), name.Replace("WorldObjectHouse", string.Empty).TrimStart('_'));
             return m_kingdom_type;
         }
     }
