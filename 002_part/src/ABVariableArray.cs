@@ -130,6 +130,7 @@ public abstract class ABVariableArray<T> : ABVariableBase
     {
         OverrideEnabled = true;
         m_unparsed_value = string.Join(",", vals.Select(x => x.ToString()).ToArray());
+        m_parse_is_dirty = true;
     }
     
     [Conditional("UNITY_EDITOR")]
@@ -154,6 +155,7 @@ public abstract class ABVariableArray<T> : ABVariableBase
             this.OverrideEnabled = true;
             m_unparsed_value = val;
             m_value_is_dirty = true;
+            m_parse_is_dirty = true;
             
             //NOTE: don't parse values yet, parse them when asked.
         }        
