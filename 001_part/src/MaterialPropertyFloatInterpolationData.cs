@@ -29,8 +29,8 @@ public class MaterialPropertyFloatInterpolationData
         float time = 0.0f;
         float t = 0.0f;
 
-        // The curve is sampled before time advances, so the end value (t = 1) is never applied.
-        // Paused frames do not advance time.
+        // The curve is sampled before time advances, so the end value (t = 1) is applied after
+        // the loop. Paused frames do not advance time.
         while (t < 1)
         {
             if (!Main.IsPaused)
@@ -49,5 +49,8 @@ public class MaterialPropertyFloatInterpolationData
 
             yield return null;
         }
+
+        if (target != null)
+            target.SetFloat(PropertyName, Mathf.Lerp(StartValue, EndValue, Curve.Evaluate(1f)));
     }
 }

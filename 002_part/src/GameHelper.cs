@@ -89,7 +89,7 @@ public static partial class GameHelper
         // If the prefab is null, create the object from code.
         if (prefab == null)
         {
-            instance = new UnityEngine.GameObject();
+            instance = new UnityEngine.GameObject(typeof(T).Name);
             script = instance.AddComponent<T>();
         }
         else
@@ -190,9 +190,9 @@ public static partial class GameHelper
     {
         if (depth == 0)
         {
-            // include_inactive is not forwarded at depth 0, so inactive direct children are always
-            // skipped there.
-            return get_sorted_components_in_direct_children<T>(transform);
+            // include_inactive is forwarded at depth 0 so inactive direct children follow the
+            // caller's choice.
+            return get_sorted_components_in_direct_children<T>(transform, include_inactive);
         }
 
         var list = new List<T>(transform.childCount);
@@ -288,6 +288,7 @@ public static partial class GameHelper
             strip_down_to_visual_only(child.gameObject);
         }
 
+        var has_visual = false;
         var components = obj.GetComponents<UnityEngine.Component>();
         foreach (var comp in components)
         {
@@ -302,16 +303,19 @@ public static partial class GameHelper
                 comp is UnityEngine.Animation ||
                 comp is UnityEngine.ParticleSystem)
             {
+                if (!(comp is UnityEngine.Transform))
+                {
+                    has_visual = true;
+                }
                 continue;
             }
 
             UnityEngine.Object.Destroy(comp);
         }
 
-        components = obj.GetComponents<UnityEngine.MonoBehaviour>();
-        // Uses the count of MonoBehaviours including those queued for destruction, because Destroy
-        // does not remove them until the end of the frame.
-        if (components.Length == 1 && obj.transform.childCount == 0)
+        // Uses the kept components recorded above, because Destroy does not remove the others
+        // until the end of the frame.
+        if (!has_visual && obj.transform.childCount == 0)
         {
             UnityEngine.Object.Destroy(obj);
         }
@@ -765,8 +769,8 @@ public static partial class GameHelper
                     yield break;
                 }
 
-                // The value set uses t from before adding this frame's time, so the final frame
-                // only reaches t under 1 and end_position is not applied exactly.
+                // The value set uses t from before adding this frame's time, so end_position is
+                // applied after the loop finishes.
                 target.localPosition = UnityEngine.Vector3.Lerp(start_position, end_position, t);
 
                 time += UnityEngine.Time.deltaTime;
@@ -774,6 +778,11 @@ public static partial class GameHelper
             }
 
             yield return GameHelper.WAIT_FOR_END_OF_FRAME;
+        }
+
+        if (target != null)
+        {
+            target.localPosition = end_position;
         }
     }
 
