@@ -17,22 +17,6 @@ public class MessageAuth
 	#region Static Members
 	private const int BLOCK_SIZE = 64;
 	private const int OUTPUT_SIZE = 32;
-
-	/// <summary>
-	/// Cached key padded to block size, with the IPAD byte value applied
-	/// </summary>
-	private static byte[] s_ipad = new byte[BLOCK_SIZE];
-
-	/// <summary>
-	/// Cached key padded to block size, with the OPAD byte value applied
-	/// </summary>
-	private static byte[] s_opad = new byte[BLOCK_SIZE];
-
-	/// <summary>
-	/// Cached temp buffer data used in the various transformation steps
-	/// </summary>
-	private static byte[] s_inner_hash = new byte[OUTPUT_SIZE];
-	private static byte[] s_outer_concat = new byte[(BLOCK_SIZE + OUTPUT_SIZE)];
 	#endregion
 
 	#region Public methods
@@ -71,39 +55,41 @@ public class MessageAuth
 			hasher.Clear();
 		}
 
-		// Instead of creating new arrays for each call, we simply clear out our cached ones.
-		Array.Clear(s_ipad, 0, BLOCK_SIZE);
-		Array.Clear(s_opad, 0, BLOCK_SIZE);
+		// Each call uses its own buffers so concurrent calls do not overwrite each other.
+		byte[] ipad = new byte[BLOCK_SIZE];
+		byte[] opad = new byte[BLOCK_SIZE];
+		byte[] inner_hash;
+		byte[] outer_concat = new byte[(BLOCK_SIZE + OUTPUT_SIZE)];
 
-		// copy our key into the cache, the tail end will remain 0x00
-		key.CopyTo(s_ipad, 0);
-		key.CopyTo(s_opad, 0);
+		// copy our key into the pads, the tail end will remain 0x00
+		key.CopyTo(ipad, 0);
+		key.CopyTo(opad, 0);
 
 		// XOR the IPAD and OPAD respective bytes.
 		for(int i = 0; i < BLOCK_SIZE; i++)
 		{
-			s_ipad[i] ^= 0x36;
-			s_opad[i] ^= 0x5c;
+			ipad[i] ^= 0x36;
+			opad[i] ^= 0x5c;
 		}
 
 		SHA256 isha256 = SHA256.Create();
 
 		// ipad_concat(INPUT)
-		byte[] ipad_concat = new byte[s_ipad.Length + data.Length];
-		s_ipad.CopyTo(ipad_concat, 0);
+		byte[] ipad_concat = new byte[ipad.Length + data.Length];
+		ipad.CopyTo(ipad_concat, 0);
 		data.CopyTo(ipad_concat, BLOCK_SIZE);
 
 		// compute the inner hash
-		s_inner_hash = isha256.ComputeHash(ipad_concat);
+		inner_hash = isha256.ComputeHash(ipad_concat);
 
 		SHA256 osha256 = SHA256.Create();
 
 		// opad_concat(INPUT)
-		s_opad.CopyTo(s_outer_concat, 0);
-		s_inner_hash.CopyTo(s_outer_concat, BLOCK_SIZE);
+		opad.CopyTo(outer_concat, 0);
+		inner_hash.CopyTo(outer_concat, BLOCK_SIZE);
 		
 		// compute the outer (final) hash
-		byte[] outer_hash = osha256.ComputeHash(s_outer_concat);
+		byte[] outer_hash = osha256.ComputeHash(outer_concat);
 		
 		// clean up our crypto objects prior to being garbage collected.
 		isha256.Clear();
