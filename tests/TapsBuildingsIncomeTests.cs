@@ -1,4 +1,4 @@
-// Jobs 1-4: the return with offline income, house taps, buildings, idle income and multipliers, from the start.
+// The return with offline income, house taps, buildings, idle income and multipliers, from the start.
 using System.IO;
 using System.Linq;
 using Xunit;
