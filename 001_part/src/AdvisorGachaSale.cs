@@ -51,7 +51,7 @@ public static class AdvisorGachaSale
 		{
             // Seconds until the post-purchase delay runs out, clamped at 0. Before any purchase,
             // the install time is the reference.
-            return Math.Max(((ABVariable<float>)ABVariables.ADVISOR_GACHA_SALE_AUTO_DELAY_SPIN).Value - (Main.CurrentTime - TimeAdvisorPurchase), 0.0d);
+            return Math.Max(ABVariables.ADVISOR_GACHA_SALE_AUTO_DELAY_SPIN.Value - (Main.CurrentTime - TimeAdvisorPurchase), 0.0d);
 		}
 	}
 
@@ -59,7 +59,7 @@ public static class AdvisorGachaSale
 	{
 		get
 		{
-            return Math.Max(((ABVariable<float>)ABVariables.ADVISOR_GACHA_SALE_AUTO_DELAY_SALE).Value - (Main.CurrentTime - TimeLastSale), 0.0d);
+            return Math.Max(ABVariables.ADVISOR_GACHA_SALE_AUTO_DELAY_SALE.Value - (Main.CurrentTime - TimeLastSale), 0.0d);
 		}
 	}
 
@@ -70,7 +70,7 @@ public static class AdvisorGachaSale
 	{
 		get
 		{
-            return Mathf.Max(((ABVariable<int>)ABVariables.ADVISOR_GACHA_SALE_AUTO_SESSION_THRESHOLD).Value - (Main.Session - SessionAdvisorPurchase), 0);
+            return Mathf.Max(ABVariables.ADVISOR_GACHA_SALE_AUTO_SESSION_THRESHOLD.Value - (Main.Session - SessionAdvisorPurchase), 0);
 		}
 	}
 
@@ -149,7 +149,7 @@ public static class AdvisorGachaSale
         // It then lasts the configured duration counted from now.
         if (SecondsRemainingAutoAdvisorPurchase == 0 && SecondsRemainingAutoLastSale == 0 && SessionsRemainingAuto == 0)
         {
-            EndDate = Main.Date.AddSeconds(((ABVariable<float>)ABVariables.ADVISOR_GACHA_SALE_AUTO_DURATION).Value);
+            EndDate = Main.Date.AddSeconds(ABVariables.ADVISOR_GACHA_SALE_AUTO_DURATION.Value);
         }
 
 		EndTime = (EndDate - Main.DEFAULT_DATE).TotalSeconds;
@@ -171,29 +171,29 @@ public static class AdvisorGachaSale
 		// Reset first, so any early return leaves the sale hidden.
 		AreRequirementsMet = false;
 
-        if (PlayerManager.Level < ((ABVariable<int>)ABVariables.ADVISOR_GACHA_SALE_REQUIRED_LEVEL).Value)
+        if (PlayerManager.Level < ABVariables.ADVISOR_GACHA_SALE_REQUIRED_LEVEL.Value)
         {
             return;
         }
 
-        if (Main.SecondsSinceInstall < ((ABVariable<float>)ABVariables.ADVISOR_GACHA_SALE_NEW_USER_RESTRICTION_TIME).Value)
+        if (Main.SecondsSinceInstall < ABVariables.ADVISOR_GACHA_SALE_NEW_USER_RESTRICTION_TIME.Value)
         {
             return;
         }
 
         // Groups players by their gacha premium-currency count. Below the bottom cutoff counts as
         // none, below the top cutoff as medium, and the rest as heavy.
-        if (Statistics.NumCurrencyPremiumGacha < ((ABVariable<int>)ABVariables.ADVISOR_GACHA_SALE_TARGETING_CUTOFF_BOTTOM).Value)
+        if (Statistics.NumCurrencyPremiumGacha < ABVariables.ADVISOR_GACHA_SALE_TARGETING_CUTOFF_BOTTOM.Value)
         {
-            AreRequirementsMet = ((ABVariable<bool>)ABVariables.ADVISOR_GACHA_SALE_TARGETING_SPIN_NONE).Value;
+            AreRequirementsMet = ABVariables.ADVISOR_GACHA_SALE_TARGETING_SPIN_NONE.Value;
         }
-        else if (Statistics.NumCurrencyPremiumGacha < ((ABVariable<int>)ABVariables.ADVISOR_GACHA_SALE_TARGETING_CUTOFF_TOP).Value)
+        else if (Statistics.NumCurrencyPremiumGacha < ABVariables.ADVISOR_GACHA_SALE_TARGETING_CUTOFF_TOP.Value)
         {
-            AreRequirementsMet = ((ABVariable<bool>)ABVariables.ADVISOR_GACHA_SALE_TARGETING_SPIN_MEDIUM).Value;
+            AreRequirementsMet = ABVariables.ADVISOR_GACHA_SALE_TARGETING_SPIN_MEDIUM.Value;
         }
         else
         {
-            AreRequirementsMet = ((ABVariable<bool>)ABVariables.ADVISOR_GACHA_SALE_TARGETING_SPIN_HEAVY).Value;
+            AreRequirementsMet = ABVariables.ADVISOR_GACHA_SALE_TARGETING_SPIN_HEAVY.Value;
         }
 
         // A check that passes while a sale is running restarts the last-sale delay, including
@@ -223,12 +223,12 @@ public static class AdvisorGachaSale
 
 		switch (tier_type) {
 		case TierType.Silver:
-            base_price = ((ABVariable<float>)ABVariables.ADVISOR_SPIN_PRICE_SILVER).Value;
-            sale_price = ((ABVariable<float>)ABVariables.ADVISOR_GACHA_SALE_SPIN_PRICE_SILVER).Value;
+            base_price = ABVariables.ADVISOR_SPIN_PRICE_SILVER.Value;
+            sale_price = ABVariables.ADVISOR_GACHA_SALE_SPIN_PRICE_SILVER.Value;
 			break;
 		case TierType.Gold:
-            base_price = ((ABVariable<float>)ABVariables.ADVISOR_SPIN_PRICE_GOLD).Value;
-            sale_price = ((ABVariable<float>)ABVariables.ADVISOR_GACHA_SALE_SPIN_PRICE_GOLD).Value;
+            base_price = ABVariables.ADVISOR_SPIN_PRICE_GOLD.Value;
+            sale_price = ABVariables.ADVISOR_GACHA_SALE_SPIN_PRICE_GOLD.Value;
 			break;
 		}
 
@@ -242,9 +242,9 @@ public static class AdvisorGachaSale
         switch (tier_type)
         {
         case TierType.Silver:
-            return ((ABVariable<float>)ABVariables.ADVISOR_SPIN_PRICE_SILVER).Value;
+            return ABVariables.ADVISOR_SPIN_PRICE_SILVER.Value;
         case TierType.Gold:
-            return ((ABVariable<float>)ABVariables.ADVISOR_SPIN_PRICE_GOLD).Value;
+            return ABVariables.ADVISOR_SPIN_PRICE_GOLD.Value;
         }
 
 		return 0.0d;

@@ -85,12 +85,12 @@ public static class CurrencyPremiumSale
 		// Reset first, so failing either threshold leaves the sale hidden.
 		AreRequirementsMet = false;
 
-        if (PlayerManager.Level < ((ABVariable<int>)ABVariables.CURRENCY_PREMIUM_SALE_REQUIRED_LEVEL).Value)
+        if (PlayerManager.Level < ABVariables.CURRENCY_PREMIUM_SALE_REQUIRED_LEVEL.Value)
         {
             return;
         }
 
-        if (Main.SecondsSinceInstall < ((ABVariable<float>)ABVariables.CURRENCY_PREMIUM_SALE_NEW_USER_RESTRICTION_TIME).Value)
+        if (Main.SecondsSinceInstall < ABVariables.CURRENCY_PREMIUM_SALE_NEW_USER_RESTRICTION_TIME.Value)
         {
             return;
         }

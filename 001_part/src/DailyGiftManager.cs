@@ -77,8 +77,8 @@ public static class DailyGiftManager
 	/// </summary>
 	public static int get_day(int num_gifts_collected)
 	{
-		int value = ((ABVariable<int>)ABVariables.DAILY_GIFT_TOTAL_DAYS).Value;
-		if (((ABVariable<bool>)ABVariables.DAILY_GIFT_FINAL_DAY_RESET).Value)
+		int value = ABVariables.DAILY_GIFT_TOTAL_DAYS.Value;
+		if (ABVariables.DAILY_GIFT_FINAL_DAY_RESET.Value)
 		{
 			return num_gifts_collected % value;
 		}
@@ -89,7 +89,7 @@ public static class DailyGiftManager
 	{
 		int day = get_day(num_gifts_collected);
 		// Only 3, 5 or 7 day cycles have tier tables; any other length gives Invalid.
-		switch (((ABVariable<int>)ABVariables.DAILY_GIFT_TOTAL_DAYS).Value)
+		switch (ABVariables.DAILY_GIFT_TOTAL_DAYS.Value)
 		{
 		default:
 			return TierType.Invalid;

@@ -97,7 +97,7 @@ public class FacebookExchangeData : ISortable
 		compute_sort_weight();
 		build_player_resources(player_resource_type);
 		// Friends scoring above the preselection threshold start selected.
-		IsSelected = (SortWeight > (((ABVariable<float>)ABVariables.SOCIAL_SCORE_PRESELECTION)).Value);
+		IsSelected = (SortWeight > ABVariables.SOCIAL_SCORE_PRESELECTION.Value);
 	}
 
 	public override string ToString()

@@ -69,7 +69,7 @@ public class FortuneWheelManager : MonoBehaviourSingletonTycoon<FortuneWheelMana
 				TimeVideoReset = Main.Midnight;
 			}
 
-			return NumVideosWatched < ((ABVariable<int>)ABVariables.FORTUNE_WHEEL_NUM_DAILY_VIDEOS).Value &&
+			return NumVideosWatched < ABVariables.FORTUNE_WHEEL_NUM_DAILY_VIDEOS.Value &&
 				   IncentivizeManager.IsVideoAvailable;
 		}
 	}
@@ -193,7 +193,7 @@ public class FortuneWheelManager : MonoBehaviourSingletonTycoon<FortuneWheelMana
 
 		// The A/B variable picks the reward table; any value other than 1 or 2 uses the first
 		// table.
-		switch (((ABVariable<int>)ABVariables.FORTUNE_WHEEL_REWARD_TABLE_INDEX).Value)
+		switch (ABVariables.FORTUNE_WHEEL_REWARD_TABLE_INDEX.Value)
 		{
 			case 1:
 			{
@@ -227,7 +227,7 @@ public class FortuneWheelManager : MonoBehaviourSingletonTycoon<FortuneWheelMana
 
 	public static string get_probability_info(bool hide_zero_weights = true)
 	{
-		if (!((ABVariable<bool>)ABVariables.FEATURE_INFO_PROBABILITY).Value)
+		if (!ABVariables.FEATURE_INFO_PROBABILITY.Value)
 		{
 			return string.Empty;
 		}
@@ -349,7 +349,7 @@ public class FortuneWheelManager : MonoBehaviourSingletonTycoon<FortuneWheelMana
 
 		Unit.test(IsIncentAvailable);
 
-		NumVideosWatched = ((ABVariable<int>)ABVariables.FORTUNE_WHEEL_NUM_DAILY_VIDEOS).Value;
+		NumVideosWatched = ABVariables.FORTUNE_WHEEL_NUM_DAILY_VIDEOS.Value;
 
 		Unit.test(!IsIncentAvailable);
 

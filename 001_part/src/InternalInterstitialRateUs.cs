@@ -69,10 +69,10 @@ public class InternalInterstitialRateUs : InternalInterstitialPopupBase
         if (InternalInterstitialRateUs.SecondsUntilCanShow > 0) { return false; }
 
         // check the player's session
-        if (Main.Session < ((ABVariable<int>)ABVariables.RATE_US_SESSION_REQUIREMENT).Value) { return false; }
+        if (Main.Session < ABVariables.RATE_US_SESSION_REQUIREMENT.Value) { return false; }
 
         // check the max views setting
-        if (InternalInterstitialRateUs.ViewCount >= ((ABVariable<int>)ABVariables.RATE_US_MAX_VIEWS).Value) { return false; }
+        if (InternalInterstitialRateUs.ViewCount >= ABVariables.RATE_US_MAX_VIEWS.Value) { return false; }
 
         // yay
         return true;
@@ -102,7 +102,7 @@ public class InternalInterstitialRateUs : InternalInterstitialPopupBase
         InternalInterstitialRateUs.LastPlacementAlias = placement_alias;
 
         // set the time we can show
-        InternalInterstitialRateUs.TimeCanShow = (Main.CurrentTime + ((ABVariable<int>)ABVariables.RATE_US_POPUP_COOLDOWN).Value);
+        InternalInterstitialRateUs.TimeCanShow = (Main.CurrentTime + ABVariables.RATE_US_POPUP_COOLDOWN.Value);
 
         // super
         base.show(placement_alias, placement_id);
@@ -137,7 +137,7 @@ public class InternalInterstitialRateUs : InternalInterstitialPopupBase
     private void on_rate_us_rate_click_listener()
     {
         // make sure this dont show again after this session for this second scheduled interstitial as well as the first regular interstitial
-        InternalInterstitialRateUs.ViewCount = ((ABVariable<int>)ABVariables.RATE_US_MAX_VIEWS).Value;
+        InternalInterstitialRateUs.ViewCount = ABVariables.RATE_US_MAX_VIEWS.Value;
 
         // deregister the callback
         PopupRateUs.on_rate_click_event -= this.on_rate_us_rate_click_listener;

@@ -79,13 +79,13 @@ public class InternalInterstitialRemoveAds : InternalInterstitialPopupBase
         if (ProductManager.HasPurchasedProductIAP) { return false; }
 
         // is the feature enabled?
-        if (!((ABVariable<bool>)ABVariables.INTERSTITIALS_ENABLED).Value) { return false; }
+        if (!ABVariables.INTERSTITIALS_ENABLED.Value) { return false; }
 
         // is our level too low
-        if (PlayerManager.Level < ((ABVariable<int>)ABVariables.REMOVE_ADS_REQUIRED_LEVEL).Value) { return false; }
+        if (PlayerManager.Level < ABVariables.REMOVE_ADS_REQUIRED_LEVEL.Value) { return false; }
 
         // is our level too low for external interstitials?
-        if (PlayerManager.Level < ((ABVariable<int>)ABVariables.INTERSTITIALS_REQUIRED_LEVEL_EXTERNAL).Value) { return false; }
+        if (PlayerManager.Level < ABVariables.INTERSTITIALS_REQUIRED_LEVEL_EXTERNAL.Value) { return false; }
 
         // if our save data says we cant show then dont show
         if (InternalInterstitialRemoveAds.SecondsUntilCanShow > 0) { return false; }
@@ -112,7 +112,7 @@ public class InternalInterstitialRemoveAds : InternalInterstitialPopupBase
         PopupManager.show<PopupRemoveAds>(InternalInterstitialRemoveAds.s_product, UIShowSource.InternalInterstitial);
 
         // set the time we can show
-        InternalInterstitialRemoveAds.TimeCanShow = (Main.CurrentTime + ((ABVariable<float>)ABVariables.REMOVE_ADS_INTERSTITIAL_COOLDOWN).Value);
+        InternalInterstitialRemoveAds.TimeCanShow = (Main.CurrentTime + ABVariables.REMOVE_ADS_INTERSTITIAL_COOLDOWN.Value);
 
         // super
         base.show(placement_alias, placement_id);

@@ -49,7 +49,7 @@ public class InternalInterstitialRewardVault : InternalInterstitialPopupBase
         if (!NetworkStateManager.isConnected) { return false; }
 
         // if our level is too low
-        if (PlayerManager.Level < ((ABVariable<int>)ABVariables.OFFER_WALL_INTTERSTITIAL_REQUIRED_LEVEL).Value) { return false; }
+        if (PlayerManager.Level < ABVariables.OFFER_WALL_INTTERSTITIAL_REQUIRED_LEVEL.Value) { return false; }
 
         // if our save data says we cant show then dont show
         if (InternalInterstitialRewardVault.SecondsUntilCanShow > 0) { return false; }

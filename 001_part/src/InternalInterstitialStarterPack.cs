@@ -57,7 +57,7 @@ public class InternalInterstitialStarterPack : InternalInterstitialPopupBase
         if (!StarterPack.IsAvailable) { return false; }
 
         // if our level is too low
-        if (PlayerManager.Level < ((ABVariable<int>)ABVariables.STARTER_PACK_REQUIRED_LEVEL).Value) { return false; }
+        if (PlayerManager.Level < ABVariables.STARTER_PACK_REQUIRED_LEVEL.Value) { return false; }
 
         // if our save data says we cant show then dont show
         if (InternalInterstitialStarterPack.SecondsUntilCanShow > 0) { return false; }

@@ -48,7 +48,7 @@ public class InternalInterstitialTapMultiplier : InternalInterstitialPopupBase
         if (!base.can_show()) { return false; }
 
         // is the tap multiplier feature enabled?
-        if (!((ABVariable<bool>)ABVariables.SHOP_TEMPORARY_MULTIPLIERS_ENABLED).Value) { return false; }
+        if (!ABVariables.SHOP_TEMPORARY_MULTIPLIERS_ENABLED.Value) { return false; }
 
         // is our level low?
         if (PlayerManager.Level < 5) { return false; }
@@ -76,7 +76,7 @@ public class InternalInterstitialTapMultiplier : InternalInterstitialPopupBase
         PopupManager.show<PopupTapMultiplier>(UIShowSource.InternalInterstitial);
 
         // set the time we can show
-        InternalInterstitialTapMultiplier.TimeCanShow = (Main.CurrentTime + ((ABVariable<int>)ABVariables.MIDAS_TAP_POPUP_COOLDOWN).Value);
+        InternalInterstitialTapMultiplier.TimeCanShow = (Main.CurrentTime + ABVariables.MIDAS_TAP_POPUP_COOLDOWN.Value);
 
         // super
         base.show(placement_alias, placement_id);

@@ -696,7 +696,7 @@ public class PopupManager : MonoBehaviourSingletonTycoon<PopupManager>
 	{
 		// All three conditions must hold: the A/B flag, at least 15 expired events and a session
 		// counter of at least 10.
-		if(((ABVariable<bool>)ABVariables.LUCKY_EVENTS_NON_CONVERTER).Value && LuckyEventManager.ExpiredCounter >= LUCKY_EVENT_EXPIRE_LIMIT && LuckyEventManager.ExpiredSessionCounter >= LUCKY_EVENT_SESSION_LIMIT)
+		if(ABVariables.LUCKY_EVENTS_NON_CONVERTER.Value && LuckyEventManager.ExpiredCounter >= LUCKY_EVENT_EXPIRE_LIMIT && LuckyEventManager.ExpiredSessionCounter >= LUCKY_EVENT_SESSION_LIMIT)
 		{
 			PopupLuckyEvent.IsPending	= true;
 			queue_pending_popups();

@@ -39,8 +39,8 @@ public class PopupNotEnoughCrateKey : PopupBase
 		base.on_show_start();
 
 		// Exactly one of these two views is active, depending on the offer-wall A/B flag.
-		NGUITools.SetActive(m_display_default, !((ABVariable<bool>)ABVariables.IRON_SOURCE_OFFER_WALL_ENABLED).Value);
-		NGUITools.SetActive(m_display_iron_source, ((ABVariable<bool>)ABVariables.IRON_SOURCE_OFFER_WALL_ENABLED).Value);
+		NGUITools.SetActive(m_display_default, !ABVariables.IRON_SOURCE_OFFER_WALL_ENABLED.Value);
+		NGUITools.SetActive(m_display_iron_source, ABVariables.IRON_SOURCE_OFFER_WALL_ENABLED.Value);
 		// When logged in, either the inbox or the request view shows, depending on pending
 		// requests.
 		NGUITools.SetActive(m_display_facebook_connect, !GCFacebookManager.Instance.IsLoggedIn);

@@ -21,7 +21,7 @@ public class ProductFestivalVideo : ProductStandard
     /// </summary>
     public static bool IsAnyAvailable
     {   get
-        {   if (!((ABVariable<bool>)ABVariables.FESTIVAL_VIDEO_PRODUCTS_AVAILABLE).Value)
+        {   if (!ABVariables.FESTIVAL_VIDEO_PRODUCTS_AVAILABLE.Value)
             {   return false;
             }
 
@@ -50,7 +50,7 @@ public class ProductFestivalVideo : ProductStandard
     /// </summary>
     public override bool IsAvailable
     {   get
-        {   return ((ABVariable<bool>)ABVariables.FESTIVAL_VIDEO_PRODUCTS_AVAILABLE).Value
+        {   return ABVariables.FESTIVAL_VIDEO_PRODUCTS_AVAILABLE.Value
                         && SecondsRemaining <= 0.0
                         && TimeAvailable < Main.CurrentTime
                         && IncentivizeManager.IsVideoAvailable;

@@ -227,15 +227,15 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 
 	public static double LatencyScore
 	{
-		get { return SaveSystem.get_double(SAVE_KEY_LATENCY_SCORE, ((ABVariable<float>)ABVariables.SHOP_LATENCY_START).Value); }
+		get { return SaveSystem.get_double(SAVE_KEY_LATENCY_SCORE, ABVariables.SHOP_LATENCY_START.Value); }
 		private set
 		{
 			// Every write to the score also restarts the latency timer. Payers and non-payers get
 			// different window lengths, and the payer check reads the saved flag as it is at the
 			// moment of the write.
 			SaveSystem.set_double(SAVE_KEY_LATENCY_TIMER, Main.CurrentTime + (HasPurchasedProductIAP ?
-				((ABVariable<float>)ABVariables.SHOP_LATENCY_SECONDS_PAYER).Value :
-				((ABVariable<float>)ABVariables.SHOP_LATENCY_SECONDS_NON_PAYER).Value));
+				ABVariables.SHOP_LATENCY_SECONDS_PAYER.Value :
+				ABVariables.SHOP_LATENCY_SECONDS_NON_PAYER.Value));
 			SaveSystem.set_double(SAVE_KEY_LATENCY_SCORE, value);
 		}
 	}
@@ -337,7 +337,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	public static void setup()
 	{
 		s_double_advisor_days = new List<DayOfWeek>(7);
-		string[] weekdays = ((ABVariable<string>)ABVariables.SHOP_DOUBLE_ADVISOR_DAYS).Value.Split('|');
+		string[] weekdays = ABVariables.SHOP_DOUBLE_ADVISOR_DAYS.Value.Split('|');
 		for (int iii = 0; iii < weekdays.Length; ++iii)
 		{
 			switch (weekdays[iii])
@@ -374,7 +374,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 			s_timed_multiplier_pools.Add(products);
 		}
 
-		string[] timed_multipler_cooldown_times = ((ABVariable<string>)ABVariables.SHOP_TEMPORARY_MULTIPLIERS_COOLDOWN_RANGE).Value.Split('|');
+		string[] timed_multipler_cooldown_times = ABVariables.SHOP_TEMPORARY_MULTIPLIERS_COOLDOWN_RANGE.Value.Split('|');
 		// The cooldown range is read only when it has exactly two parts. Otherwise both ends stay
 		// 0.
 		if (timed_multipler_cooldown_times.Length == 2)
@@ -383,7 +383,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 			s_timed_multiplier_video_override_max = Convert.ToInt32(timed_multipler_cooldown_times[1]);
 		}
 
-		EnableAllIAP = ((ABVariable<bool>)ABVariables.SHOP_ENABLE_ALL_IAP).Value;
+		EnableAllIAP = ABVariables.SHOP_ENABLE_ALL_IAP.Value;
 
 		add_listeners();
 		validate_price_tiers();
@@ -576,20 +576,20 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		// after that.
 		if (s_max_currency_premium_conversion == 1e308)
 		{
-			PriceTier max_price_tier = get_price_tier(((ABVariable<string>)ABVariables.NOT_ENOUGH_CURRENCY_PRICE_TIER_CAP).Value);
+			PriceTier max_price_tier = get_price_tier(ABVariables.NOT_ENOUGH_CURRENCY_PRICE_TIER_CAP.Value);
 			ProductIAPCurrencyPremium max_iap_currency_premium = get_vanilla_iap_currency_premium().Find(x => x.PriceTier == max_price_tier);
 			s_max_currency_premium_conversion = max_iap_currency_premium.get_amount(PlayerResourceType.CurrencyPremium, true, false);
 		}
 
 		// If the time interval is zero or less, the formula is turned off and every positive soft
 		// amount costs the cap.
-		if (((ABVariable<float>)ABVariables.NOT_ENOUGH_CURRENCY_PRICE_TIME_INTERVAL).Value <= 0)
+		if (ABVariables.NOT_ENOUGH_CURRENCY_PRICE_TIME_INTERVAL.Value <= 0)
 			return s_max_currency_premium_conversion;
 
 		// Income is floored at 1 per second so the division never divides by zero.
 		double soft_per_second = Math.Max(1d, BuildingManager.IncomePerSecondNoTimedBonus);
-		double intermediate_exponent = 1d / ((ABVariable<float>)ABVariables.NOT_ENOUGH_CURRENCY_PRICE_EXPONENT).Value;
-		double intermediate_value = currency_soft / soft_per_second / ((ABVariable<float>)ABVariables.NOT_ENOUGH_CURRENCY_PRICE_TIME_INTERVAL).Value;
+		double intermediate_exponent = 1d / ABVariables.NOT_ENOUGH_CURRENCY_PRICE_EXPONENT.Value;
+		double intermediate_value = currency_soft / soft_per_second / ABVariables.NOT_ENOUGH_CURRENCY_PRICE_TIME_INTERVAL.Value;
 		// cost = (soft / income / interval)^(1 / exponent), then rounded up and clamped to the
 		// range from 1 to the cap. For example, 1e6 soft at 100/s with an interval of 10 and an
 		// exponent of 2 gives sqrt(1000), which is about 31.6, and rounds up to 32.
@@ -914,7 +914,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	[Conditional("UNITY_EDITOR"), Conditional("DEBUG")]
 	public static void debug_increase_latency()
 	{
-		LatencyScore += ((ABVariable<float>)ABVariables.SHOP_LATENCY_DELTA).Value;
+		LatencyScore += ABVariables.SHOP_LATENCY_DELTA.Value;
 		refresh_latency_timer();
 	}
 
@@ -983,9 +983,9 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	private static void build_product_dictionary()
 	{
 		List<ProductIAPCurrencyPremium.Variant> banner_placements = new List<ProductIAPCurrencyPremium.Variant>(6);
-		if (!string.IsNullOrEmpty(((ABVariable<string>)ABVariables.SHOP_MOST_POPULAR_BANNER_PLACEMENT).Value))
+		if (!string.IsNullOrEmpty(ABVariables.SHOP_MOST_POPULAR_BANNER_PLACEMENT.Value))
 		{
-			string[] variant_names = ((ABVariable<string>)ABVariables.SHOP_MOST_POPULAR_BANNER_PLACEMENT).Value.Split('|');
+			string[] variant_names = ABVariables.SHOP_MOST_POPULAR_BANNER_PLACEMENT.Value.Split('|');
 			for (int iii = 0; iii < variant_names.Length; ++iii)
 			{
 				ProductIAPCurrencyPremium.Variant product_variant = ProductIAPCurrencyPremium.get_product_vairant(variant_names[iii]);
@@ -1008,15 +1008,15 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 			string package_order_string = null;
 			switch (product_tier)
 			{
-				case ProductTier.Zero: package_order_string = ((ABVariable<string>)ABVariables.SHOP_IAP_PACK_TIER_ZERO_LINEAGE_A).Value; break;
-				case ProductTier.One: package_order_string = ((ABVariable<string>)ABVariables.SHOP_IAP_PACK_TIER_ONE_LINEAGE_A).Value; break;
-				case ProductTier.Two: package_order_string = ((ABVariable<string>)ABVariables.SHOP_IAP_PACK_TIER_TWO_LINEAGE_A).Value; break;
-				case ProductTier.Three: package_order_string = ((ABVariable<string>)ABVariables.SHOP_IAP_PACK_TIER_THREE_LINEAGE_A).Value; break;
-				case ProductTier.Four: package_order_string = ((ABVariable<string>)ABVariables.SHOP_IAP_PACK_TIER_FOUR_LINEAGE_A).Value; break;
-				case ProductTier.Five: package_order_string = ((ABVariable<string>)ABVariables.SHOP_IAP_PACK_TIER_FIVE_LINEAGE_A).Value; break;
-				case ProductTier.Six: package_order_string = ((ABVariable<string>)ABVariables.SHOP_IAP_PACK_TIER_SIX_LINEAGE_A).Value; break;
-				case ProductTier.VanillaA: package_order_string = ((ABVariable<string>)ABVariables.SHOP_IAP_VANILLA_A).Value; break;
-				case ProductTier.VanillaB: package_order_string = ((ABVariable<string>)ABVariables.SHOP_IAP_VANILLA_B).Value; break;
+				case ProductTier.Zero: package_order_string = ABVariables.SHOP_IAP_PACK_TIER_ZERO_LINEAGE_A.Value; break;
+				case ProductTier.One: package_order_string = ABVariables.SHOP_IAP_PACK_TIER_ONE_LINEAGE_A.Value; break;
+				case ProductTier.Two: package_order_string = ABVariables.SHOP_IAP_PACK_TIER_TWO_LINEAGE_A.Value; break;
+				case ProductTier.Three: package_order_string = ABVariables.SHOP_IAP_PACK_TIER_THREE_LINEAGE_A.Value; break;
+				case ProductTier.Four: package_order_string = ABVariables.SHOP_IAP_PACK_TIER_FOUR_LINEAGE_A.Value; break;
+				case ProductTier.Five: package_order_string = ABVariables.SHOP_IAP_PACK_TIER_FIVE_LINEAGE_A.Value; break;
+				case ProductTier.Six: package_order_string = ABVariables.SHOP_IAP_PACK_TIER_SIX_LINEAGE_A.Value; break;
+				case ProductTier.VanillaA: package_order_string = ABVariables.SHOP_IAP_VANILLA_A.Value; break;
+				case ProductTier.VanillaB: package_order_string = ABVariables.SHOP_IAP_VANILLA_B.Value; break;
 			}
 
 			// If no string was provided, we go to the next star-up package.
@@ -1196,7 +1196,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		s_purchase_history_receipts_index = s_purchase_history_index = 0;
 		// Both arrays take their size from the A/B window, and saved entries beyond that size are
 		// not kept. Receipts and product keys are loaded on their own separate indexes.
-		s_purchase_history = new ProductBase[((ABVariable<int>)ABVariables.NOTIFICATIONS_SPENDING_HABITS_WINDOW).Value];
+		s_purchase_history = new ProductBase[ABVariables.NOTIFICATIONS_SPENDING_HABITS_WINDOW.Value];
 		s_purchase_history_receipts = new string[s_purchase_history.Length];
 
 		string save_value = SaveSystem.get_string(SAVE_KEY_PURCHASE_HISTORY_RECEIPTS, string.Empty);
@@ -1223,7 +1223,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	{
 		List<ProductBase> active_products = new List<ProductBase>();
 
-		bool multipliers_enabled = ((ABVariable<bool>)ABVariables.SHOP_TEMPORARY_MULTIPLIERS_ENABLED).Value;
+		bool multipliers_enabled = ABVariables.SHOP_TEMPORARY_MULTIPLIERS_ENABLED.Value;
 		if (multipliers_enabled)
 		{
 			// Backwards clock skew can keep this generator from ever resetting, this resolution is heavy handed but ensures we get proper 24-hour periods.
@@ -1278,7 +1278,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		// The score only grows after the latency timer has expired. The LatencyScore setter starts
 		// a new timer, so the score rises by at most one delta per timer window.
 		if (SecondsRemainingLatnecy <= 0)
-			LatencyScore += ((ABVariable<float>)ABVariables.SHOP_LATENCY_DELTA).Value;
+			LatencyScore += ABVariables.SHOP_LATENCY_DELTA.Value;
 
 		// Once the latency score reaches 1 it resets to 0, and every tier Zero to Six drops one
 		// price tier. set_price_tier clamps each drop to no lower than One and no more than the
@@ -1333,7 +1333,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		// set_product_as_available then rolls each index over to the next candidate.
 		if (SaveSystem.get_double(SAVE_KEY_IAP_TIMER, 0d) - Main.CurrentTime < 0d)
 		{
-			SaveSystem.set_double(SAVE_KEY_IAP_TIMER, Main.CurrentTime + ((ABVariable<float>)ABVariables.SHOP_IAP_PACK_CYCLE_COOLDOWN).Value);
+			SaveSystem.set_double(SAVE_KEY_IAP_TIMER, Main.CurrentTime + ABVariables.SHOP_IAP_PACK_CYCLE_COOLDOWN.Value);
 			for (int iii = (int)ProductTier.Zero; iii <= (int)ProductTier.Six; ++iii)
 			{
 				ProductTier product_tier = (ProductTier)iii;
@@ -1357,7 +1357,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		// this slot, and it is always clamped to the range One through Hundred. For example, with
 		// the max at Twenty and a limit of 2, asking for One gives Ten. This works because
 		// PriceTier steps follow enum order, not dollar values.
-		PriceTier price_tier_limit = GameHelperTycoon.max(price_tier, price_tier_max - ((ABVariable<int>)ABVariables.SHOP_IAP_PACK_TIER_FALLBACK_LIMIT).Value);
+		PriceTier price_tier_limit = GameHelperTycoon.max(price_tier, price_tier_max - ABVariables.SHOP_IAP_PACK_TIER_FALLBACK_LIMIT.Value);
 		price_tier = GameHelperTycoon.max(PriceTier.One, price_tier_limit);
 		price_tier = GameHelperTycoon.min(price_tier, PriceTier.Hundred);
 		SaveSystem.set_enum(SAVE_KEY_IAP_PRICE_TIER[product_tier], price_tier);
@@ -1371,7 +1371,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	{
 		// When the starter pack is set to show in the shop, tier Zero gives its slot to the
 		// starter pack and no tier product is shown there.
-		if (product_tier == global::ProductTier.Zero && StarterPack.IsAvailable && ((ABVariable<bool>)ABVariables.STARTER_PACK_SHOW_IN_SHOP).Value)
+		if (product_tier == global::ProductTier.Zero && StarterPack.IsAvailable && ABVariables.STARTER_PACK_SHOW_IN_SHOP.Value)
 			return null; // Starter pack overwrites this location when available.
 
 		LineageType lineage_type = KingdomManager.ActiveLineage;
@@ -1433,7 +1433,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 
 	private static void update_purchase_history(ProductBase new_product)
 	{
-		int window = ((ABVariable<int>)ABVariables.NOTIFICATIONS_SPENDING_HABITS_WINDOW).Value;
+		int window = ABVariables.NOTIFICATIONS_SPENDING_HABITS_WINDOW.Value;
 		// The indexes are clamped because the window is an A/B value that can shrink between runs.
 		// A loaded index past the new end would otherwise write out of range. The arrays
 		// themselves keep the size set by load_purchase_history.
@@ -1600,7 +1600,7 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 		// A purchase pushes the pack timer out by the disable cooldown.
 		// IsCurrencyPremiumPackAvailable hides packs for that same stretch after the last
 		// purchase.
-		SaveSystem.set_double(SAVE_KEY_IAP_TIMER, Main.CurrentTime + ((ABVariable<float>)ABVariables.SHOP_IAP_PACK_DISABLE_COOLDOWN).Value);
+		SaveSystem.set_double(SAVE_KEY_IAP_TIMER, Main.CurrentTime + ABVariables.SHOP_IAP_PACK_DISABLE_COOLDOWN.Value);
 
 		float usd_price = 0f;
 		// The storefront USD string is parsed as a float. If there is no offer or the string fails
@@ -1693,9 +1693,9 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 
 	private static bool unit_test_LatencyScore()
 	{
-		Unit.test(LatencyScore == ((ABVariable<float>)ABVariables.SHOP_LATENCY_START).Value);
+		Unit.test(LatencyScore == ABVariables.SHOP_LATENCY_START.Value);
 		refresh_latency_timer();
-		Unit.test(LatencyScore == ((ABVariable<float>)ABVariables.SHOP_LATENCY_START).Value + ((ABVariable<float>)ABVariables.SHOP_LATENCY_DELTA).Value);
+		Unit.test(LatencyScore == ABVariables.SHOP_LATENCY_START.Value + ABVariables.SHOP_LATENCY_DELTA.Value);
 
 		debug_purchase_vanilla();
 		refresh_latency_timer();
@@ -1736,8 +1736,8 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 	{
 		Unit.test((SecondsRemainingPacks > 0));
 		Unit.test(SecondsRemainingPacks == 604800d);
-		Unit.test(MathHelper.approximately(SecondsRemainingPacks, ((ABVariable<float>)ABVariables.SHOP_IAP_PACK_CYCLE_COOLDOWN).Value, 0.15d));
-		Unit.test(MathHelper.approximately(SecondsRemainingPacks, ((ABVariable<float>)ABVariables.SHOP_IAP_PACK_CYCLE_COOLDOWN).Value - 3600, 0.15d));
+		Unit.test(MathHelper.approximately(SecondsRemainingPacks, ABVariables.SHOP_IAP_PACK_CYCLE_COOLDOWN.Value, 0.15d));
+		Unit.test(MathHelper.approximately(SecondsRemainingPacks, ABVariables.SHOP_IAP_PACK_CYCLE_COOLDOWN.Value - 3600, 0.15d));
 
 		return true;
 	}
@@ -2275,12 +2275,12 @@ public class ProductManager : MonoBehaviourSingletonTycoon<ProductManager>
 
 	private static bool unit_test_refresh_latency_timer()
 	{
-		double expected_latency = ((ABVariable<float>)ABVariables.SHOP_LATENCY_START).Value;
+		double expected_latency = ABVariables.SHOP_LATENCY_START.Value;
 		Unit.test(global::MathHelper.approximately(LatencyScore, expected_latency, 0.001d));
 
 		do
 		{
-			expected_latency += ((ABVariable<float>)ABVariables.SHOP_LATENCY_DELTA).Value;
+			expected_latency += ABVariables.SHOP_LATENCY_DELTA.Value;
 			if (expected_latency >= 1d)
 				expected_latency = 0d;
 
