@@ -768,7 +768,7 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
 		this.ActiveLineage = LineageType.Invalid;
 		// Every save key derives from m_unique_id, so changing an id orphans that advisor's saved
 		// progress.
-		string text = "Advisor::" + this.m_unique_id;
+		string text = SAVE_KEY_PREFIX + this.m_unique_id;
 		this.SaveKeyCount = text + "Count";
 		this.SaveKeyCountGacha = text + "CountGacha";
 		this.SaveKeyCountShop = text + "CountShop";

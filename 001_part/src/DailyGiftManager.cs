@@ -49,11 +49,11 @@ public static class DailyGiftManager
 	{
 		get
 		{
-			return SaveSystem.get_double("DailyGiftManager::TimeAvailable", 0.0);
+			return SaveSystem.get_double(SAVE_KEY_TIME_AVAILABLE, 0.0);
 		}
 		private set
 		{
-			SaveSystem.set_double("DailyGiftManager::TimeAvailable", value);
+			SaveSystem.set_double(SAVE_KEY_TIME_AVAILABLE, value);
 		}
 	}
 
@@ -93,11 +93,11 @@ public static class DailyGiftManager
 		{
 		default:
 			return TierType.Invalid;
-		case 3:
+		case DAY_COUNT_3:
 			return get_gift_tier_3_days(day);
-		case 5:
+		case DAY_COUNT_5:
 			return get_gift_tier_5_days(day);
-		case 7:
+		case DAY_COUNT_7:
 			return get_gift_tier_7_days(day);
 		}
 	}

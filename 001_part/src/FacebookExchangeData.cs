@@ -115,19 +115,19 @@ public class FacebookExchangeData : ISortable
 		State = FacebookExchangeState.Request;
 		HasVIP = false;
 		double num = 0.0;
-		string key = "PHRASE_REQUEST";
+		string key = KEY_REQUEST;
 		if (Request != null && !string.IsNullOrEmpty(Request.RequestType))
 		{
 			if (Request.RequestType.Contains("Agreement"))
 			{
 				State = FacebookExchangeState.Accept;
-				key = "PHRASE_ACCEPT";
+				key = KEY_ACCEPT;
 				player_resource_type = PlayerResourceManager.get_player_resource_type(Request.RequestType.Replace("Agreement", string.Empty));
 			}
 			else
 			{
 				State = FacebookExchangeState.Send;
-				key = "PHRASE_SEND";
+				key = KEY_SEND;
 				player_resource_type = PlayerResourceManager.get_player_resource_type(Request.RequestType);
 			}
 		}

@@ -80,11 +80,11 @@ public class PopupNotEnoughCurrencyPremium : PopupBase
 	{
 		get
 		{
-			return SaveSystem.get_double("PopupNotEnoughCurrencyPremium::TimeVariantReset");
+			return SaveSystem.get_double(SAVE_KEY_VARIANT_TIME_RESET);
 		}
 		set
 		{
-			SaveSystem.set_double("PopupNotEnoughCurrencyPremium::TimeVariantReset", value);
+			SaveSystem.set_double(SAVE_KEY_VARIANT_TIME_RESET, value);
 		}
 	}
 
@@ -357,7 +357,7 @@ public class PopupNotEnoughCurrencyPremium : PopupBase
 		{
 			// Keys are cached per lineage and variant so the format string is built only once for
 			// each pair.
-			value2 = string.Format("PopupNotEnoughCurrencyPremium::VariantCount{0}{1}", EnumCache.LINEAGE_TYPE[lineage_type], EnumCache.POPUP_NOT_ENOUGH_CURRENCY_PREMIUM_VARIANT[variant]);
+			value2 = string.Format(SAVE_KEY_VARIANT_COUNT, EnumCache.LINEAGE_TYPE[lineage_type], EnumCache.POPUP_NOT_ENOUGH_CURRENCY_PREMIUM_VARIANT[variant]);
 			value[variant] = value2;
 		}
 		return value2;
@@ -411,7 +411,7 @@ public class PopupNotEnoughCurrencyPremium : PopupBase
 			// Video-based variants share one gate: a known shortfall delta whose Amount is under
 			// 10, the dynamic A/B switch on, a video ready, and fewer than 3 showings today for
 			// this variant in the active lineage.
-			bool flag = s_player_resource_delta != null && s_player_resource_delta.Amount < 10.0 && ABVariables.NOT_ENOUGH_CURRENCY_DYNAMIC_ENABLED.Value && IncentivizeManager.IsVideoAvailable && get_variant_count(KingdomManager.ActiveLineage, variant) < 3;
+			bool flag = s_player_resource_delta != null && s_player_resource_delta.Amount < 10.0 && ABVariables.NOT_ENOUGH_CURRENCY_DYNAMIC_ENABLED.Value && IncentivizeManager.IsVideoAvailable && get_variant_count(KingdomManager.ActiveLineage, variant) < VARIANT_LIMIT;
 			switch (variant)
 			{
 			case Variant.Building:

@@ -30,7 +30,7 @@ public static class RetentionDecisionTreeManager
 
 	private const string DECISION_COROUTINE_NAME = "RetentionTreeLevelChange";
 
-	private static readonly YieldInstruction WAIT_TO_RUN_DECISION_TREE = new WaitForSeconds(5.0f);
+	private static readonly YieldInstruction WAIT_TO_RUN_DECISION_TREE = new WaitForSeconds(RUN_DECISION_TREE_DELAY);
 	private const float RUN_DECISION_TREE_DELAY = 5.0f;
 
 	/// <summary>
