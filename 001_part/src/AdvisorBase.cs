@@ -582,13 +582,13 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
 	{
 		get
 		{
-			double @double = SaveSystem.get_double(this.m_save_key_seconds_activated, 0.0);
+			double seconds_activated = SaveSystem.get_double(this.m_save_key_seconds_activated, 0.0);
 			if (AdvisorManager.is_active(this))
 			{
 				// Adds the running session; the clamp keeps clock skew from subtracting time.
-				@double += Math.Max(0.0, Main.CurrentTime - this.TimeActivated);
+				seconds_activated += Math.Max(0.0, Main.CurrentTime - this.TimeActivated);
 			}
-			return @double;
+			return seconds_activated;
 		}
 	}
 
@@ -654,17 +654,17 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
 	{
 		// Advisors that have the requested perk always come first regardless of direction; only
 		// the rest honour ascending.
-		bool flag = a.has_perk_type(perk_type);
-		bool flag2 = b.has_perk_type(perk_type);
-		if (flag && flag2)
+		bool a_has_perk = a.has_perk_type(perk_type);
+		bool b_has_perk = b.has_perk_type(perk_type);
+		if (a_has_perk && b_has_perk)
 		{
 			return AdvisorBase.compare(a, b, sort_type);
 		}
-		if (flag)
+		if (a_has_perk)
 		{
 			return -1;
 		}
-		if (flag2)
+		if (b_has_perk)
 		{
 			return 1;
 		}
@@ -826,13 +826,13 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
 		{
 			return 0.0;
 		}
-		bool flag = PerkBase.is_additive(perk_type);
+		bool is_additive = PerkBase.is_additive(perk_type);
 		// Additive perks sum from 0, multiplicative ones multiply from 1, so an irrelevant advisor
 		// returns the neutral value.
-		double num = (!flag) ? 1.0 : 0.0;
+		double total = (!is_additive) ? 1.0 : 0.0;
 		if (this.LineageType != LineageType.Invalid && lineage_type != this.LineageType)
 		{
-			return num;
+			return total;
 		}
 		for (int i = 0; i < this.m_perks.Length; i++)
 		{
@@ -846,17 +846,17 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
 					// them into a multiplier. Example: 0.2 becomes 0.8.
 					value = 1.0 - value;
 				}
-				if (flag)
+				if (is_additive)
 				{
-					num += value;
+					total += value;
 				}
 				else
 				{
-					num *= value;
+					total *= value;
 				}
 			}
 		}
-		return num;
+		return total;
 	}
 
 	public void on_activate(LineageType lineage_type)
@@ -882,8 +882,8 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
 		}
 		// Folds the elapsed active time into the saved total; skipping this when update_times is
 		// false drops that session.
-		double @double = SaveSystem.get_double(this.m_save_key_seconds_activated, 0.0);
-		double value = @double + Math.Max(0.0, Main.CurrentTime - this.TimeActivated);
+		double seconds_saved = SaveSystem.get_double(this.m_save_key_seconds_activated, 0.0);
+		double value = seconds_saved + Math.Max(0.0, Main.CurrentTime - this.TimeActivated);
 		SaveSystem.set_double(this.m_save_key_seconds_activated, value);
 		this.TimeActivated = -1.0;
 		this.TimeDeactivated = Main.CurrentTime;
@@ -999,19 +999,19 @@ public class AdvisorBase : DefintionLineageSpecific, IWeightedObject
 
 	private static int compare_by_activation_date(AdvisorBase a, AdvisorBase b)
 	{
-		bool flag = AdvisorManager.is_active(a);
-		bool flag2 = AdvisorManager.is_active(b);
-		if (flag && flag2)
+		bool a_is_active = AdvisorManager.is_active(a);
+		bool b_is_active = AdvisorManager.is_active(b);
+		if (a_is_active && b_is_active)
 		{
 			return a.TimeActivated.CompareTo(b.TimeActivated);
 		}
-		if (flag)
+		if (a_is_active)
 		{
 			// Active advisors sort after inactive ones, and among inactive ones those deactivated
 			// before sort after those never deactivated.
 			return 1;
 		}
-		if (flag2)
+		if (b_is_active)
 		{
 			return -1;
 		}

@@ -343,12 +343,12 @@ public class BuildingDefinitionFranchise : BuildingDefinitionBase
 	public void setup(int index_in_lineage, double income_base)
 	{
 		PlayerResourceType playerResourceType = KingdomManager.CURRENCY_SOFT[m_lineage_type];
-		double value = Math.Max(m_cost_base, GameHelperTycoon.get_float(ABVariables.GAME_BALANCE_FRANCHISE_COST_BASE, m_lineage_type));
-		double value2 = Math.Max(m_cost_coefficient, GameHelperTycoon.get_float(ABVariables.GAME_BALANCE_FRANCHISE_COST_COEFFICIENT, m_lineage_type));
-		CostBase = new PlayerResourceDelta(playerResourceType, value * Math.Pow(value2, index_in_lineage));
-		double value3 = Math.Max(m_upgrade_coefficient_base, GameHelperTycoon.get_float(ABVariables.GAME_BALANCE_FRANCHISE_UPGRADE_COEFFICIENT_BASE, m_lineage_type));
-		double value4 = Math.Max(m_upgrade_coefficient_decay, GameHelperTycoon.get_float(ABVariables.GAME_BALANCE_FRANCHISE_UPGRADE_COEFFICIENT_DECAY, m_lineage_type));
-		UpgradeCoefficient = value3 - value4 * (double)index_in_lineage;
+		double cost_base = Math.Max(m_cost_base, GameHelperTycoon.get_float(ABVariables.GAME_BALANCE_FRANCHISE_COST_BASE, m_lineage_type));
+		double cost_coefficient = Math.Max(m_cost_coefficient, GameHelperTycoon.get_float(ABVariables.GAME_BALANCE_FRANCHISE_COST_COEFFICIENT, m_lineage_type));
+		CostBase = new PlayerResourceDelta(playerResourceType, cost_base * Math.Pow(cost_coefficient, index_in_lineage));
+		double upgrade_coefficient_base = Math.Max(m_upgrade_coefficient_base, GameHelperTycoon.get_float(ABVariables.GAME_BALANCE_FRANCHISE_UPGRADE_COEFFICIENT_BASE, m_lineage_type));
+		double upgrade_coefficient_decay = Math.Max(m_upgrade_coefficient_decay, GameHelperTycoon.get_float(ABVariables.GAME_BALANCE_FRANCHISE_UPGRADE_COEFFICIENT_DECAY, m_lineage_type));
+		UpgradeCoefficient = upgrade_coefficient_base - upgrade_coefficient_decay * (double)index_in_lineage;
 		IncomeBase = Math.Max(m_income_base, income_base);
 		IndexInLineage = index_in_lineage;
 	}

@@ -346,21 +346,21 @@ public class PopupNotEnoughCurrencyPremium : PopupBase
 
 	private string get_variant_save_key(LineageType lineage_type, Variant variant)
 	{
-		Dictionary<Variant, string> value = null;
-		if (!s_save_keys.TryGetValue(lineage_type, out value))
+		Dictionary<Variant, string> keys_by_variant = null;
+		if (!s_save_keys.TryGetValue(lineage_type, out keys_by_variant))
 		{
-			value = new Dictionary<Variant, string>(5);
-			s_save_keys[lineage_type] = value;
+			keys_by_variant = new Dictionary<Variant, string>(5);
+			s_save_keys[lineage_type] = keys_by_variant;
 		}
-		string value2 = null;
-		if (!value.TryGetValue(variant, out value2))
+		string save_key = null;
+		if (!keys_by_variant.TryGetValue(variant, out save_key))
 		{
 			// Keys are cached per lineage and variant so the format string is built only once for
 			// each pair.
-			value2 = string.Format(SAVE_KEY_VARIANT_COUNT, EnumCache.LINEAGE_TYPE[lineage_type], EnumCache.POPUP_NOT_ENOUGH_CURRENCY_PREMIUM_VARIANT[variant]);
-			value[variant] = value2;
+			save_key = string.Format(SAVE_KEY_VARIANT_COUNT, EnumCache.LINEAGE_TYPE[lineage_type], EnumCache.POPUP_NOT_ENOUGH_CURRENCY_PREMIUM_VARIANT[variant]);
+			keys_by_variant[variant] = save_key;
 		}
-		return value2;
+		return save_key;
 	}
 
 	private void increment_variant_count()
@@ -411,17 +411,17 @@ public class PopupNotEnoughCurrencyPremium : PopupBase
 			// Video-based variants share one gate: a known shortfall delta whose Amount is under
 			// 10, the dynamic A/B switch on, a video ready, and fewer than 3 showings today for
 			// this variant in the active lineage.
-			bool flag = s_player_resource_delta != null && s_player_resource_delta.Amount < 10.0 && ABVariables.NOT_ENOUGH_CURRENCY_DYNAMIC_ENABLED.Value && IncentivizeManager.IsVideoAvailable && get_variant_count(KingdomManager.ActiveLineage, variant) < VARIANT_LIMIT;
+			bool video_variant_allowed = s_player_resource_delta != null && s_player_resource_delta.Amount < 10.0 && ABVariables.NOT_ENOUGH_CURRENCY_DYNAMIC_ENABLED.Value && IncentivizeManager.IsVideoAvailable && get_variant_count(KingdomManager.ActiveLineage, variant) < VARIANT_LIMIT;
 			switch (variant)
 			{
 			case Variant.Building:
-				return flag && ShowSource == UIShowSource.PopupNotEnoughCurrencySoftButtonBuilding && currentBuilding != null;
+				return video_variant_allowed && ShowSource == UIShowSource.PopupNotEnoughCurrencySoftButtonBuilding && currentBuilding != null;
 			case Variant.Milestone:
-				return flag && ShowSource == UIShowSource.PopupNotEnoughCurrencySoftButtonMilestone && currentBuilding != null;
+				return video_variant_allowed && ShowSource == UIShowSource.PopupNotEnoughCurrencySoftButtonMilestone && currentBuilding != null;
 			case Variant.Quest:
-				return flag && (ShowSource == UIShowSource.WidgetScrollableQuestButtonSkip || ShowSource == UIShowSource.WidgetScrollableQuestButtonSkipToken);
+				return video_variant_allowed && (ShowSource == UIShowSource.WidgetScrollableQuestButtonSkip || ShowSource == UIShowSource.WidgetScrollableQuestButtonSkipToken);
 			case Variant.CurrencySoft:
-				return flag && (ShowSource == UIShowSource.PopupNotEnoughCurrencySoftButtonBuilding || ShowSource == UIShowSource.PopupNotEnoughCurrencySoftButtonMilestone || ShowSource == UIShowSource.PopupNotEnoughCurrencySoftButtonExchange || ShowSource == UIShowSource.WidgetProductShopCurrencySoftOne || ShowSource == UIShowSource.WidgetProductShopCurrencySoftTwo);
+				return video_variant_allowed && (ShowSource == UIShowSource.PopupNotEnoughCurrencySoftButtonBuilding || ShowSource == UIShowSource.PopupNotEnoughCurrencySoftButtonMilestone || ShowSource == UIShowSource.PopupNotEnoughCurrencySoftButtonExchange || ShowSource == UIShowSource.WidgetProductShopCurrencySoftOne || ShowSource == UIShowSource.WidgetProductShopCurrencySoftTwo);
 			default:
 				return false;
 			}
