@@ -19,7 +19,7 @@ public static class DailyGiftManager
 		{
 		    // Needs the AB switch, at least the second session, an unlocked advisor, a timer that
 		    // has run out, and a clock no more than a day (86400 seconds) out of sync.
-		    if (((ABVariable<bool>)ABVariables.DAILY_GIFT_AVAILABLE).Value && Main.Session >= 2 && AdvisorManager.NumAdvisorsUnlocked > 0 && !(SecondsRemaining > 0.0))
+		    if (ABVariables.DAILY_GIFT_AVAILABLE.Value && Main.Session >= MIN_SESSION && AdvisorManager.NumAdvisorsUnlocked > 0 && !(SecondsRemaining > 0.0))
 		    {
 		        return Main.SecondsOutOfSync < 86400.0;
 		    }
