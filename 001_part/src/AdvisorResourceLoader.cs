@@ -25,7 +25,7 @@ public class AdvisorResourceLoader
 
 			value = Mathf.Max(0, value);
 			int diff = value - m_resource_load_counter;
-			m_resource_load_counter = Mathf.Max(0, value);
+			m_resource_load_counter = value;
 			UIManager.ResourceLoadCounter += diff;
 		}
 	}

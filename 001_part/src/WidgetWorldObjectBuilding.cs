@@ -15,24 +15,19 @@ public class WidgetWorldObjectBuilding : MonoBehaviour
 	{
 		m_building = building;
 
-		if (building == null)
-		{
-			if (m_world_object_building != null)
-			{
-				NGUITools.SetLayer(m_world_object_building.gameObject, m_layer_default);
-				m_world_object_building.return_to_pool();
-				m_world_object_building = null;
-			}
-			return;
-		}
-
-		// Repeated non-null calls release the previous building before creating a new one.
+		// Every call releases the previous building first; a null building creates none.
 		if (m_world_object_building != null)
 		{
 			NGUITools.SetLayer(m_world_object_building.gameObject, m_layer_default);
 			m_world_object_building.return_to_pool();
 			m_world_object_building = null;
 		}
+
+		if (building == null)
+		{
+			return;
+		}
+
 		m_world_object_building = ResourceManager.create<WorldObjectBuilding>(building.WorldObjectID, m_world_object_anchor);
 		m_layer_default = m_world_object_building.gameObject.layer;
 
