@@ -17,6 +17,7 @@ public class BuildingDefinitionFranchise : BuildingDefinitionBase
 		[Conditional("UNITY_EDITOR")]
 		public void load(int level, double milestone_coefficient, double maturation_coefficient)
 		{
+			load(level, milestone_coefficient);
 			m_maturation_coefficient = maturation_coefficient;
 		}
 	}
