@@ -37,8 +37,8 @@ public class FlyoffTextDown : FlyoffTextUp
             m_bezier.Points = m_path_default;
         }
 
-        // Points must be set before base.play runs.
-        base.play(options);
+        // Points must be set before the play runs; FlyoffTextUp.play would pick its own.
+        play_on_set_path(options);
     }
     #endregion
 #endregion

@@ -31,6 +31,14 @@ public class FlyoffTextUp : FlyoffBase
 		base.play(options);
 	}
 	
+	/// <summary>
+	/// Plays with the path already set, for subclasses that pick their own.
+	/// </summary>
+	protected void play_on_set_path(Choreography.Options options)
+	{
+		base.play(options);
+	}
+	
 	protected void build_paths()
 	{
 		// Offset from last point to first; adding it moves the whole curve so its last point lands
