@@ -108,6 +108,11 @@ public class TutorialsSettingsSavingTests
 			Assert.Equal(true, game.get_static("Tycoon", "SoundManager", "MuteMusic"));
 			Assert.Equal(true, game.get_static("Tycoon", "SoundManager", "MuteSFX"));
 			Assert.Equal(false, game.get_static("Tycoon", "Main", "NotificationsOn"));
+			// Switching the number format redraws the HUD's currency and income at once, in the new format.
+			game.run("click PlayerResourceManager.add_amount CurrencySoftA 1234567 Debug", "click ScreenSettings.on_number_format_click", "wait 1");
+			string hud = game.run("show");
+			Assert.Contains("CurrencySoft/m_label: $1.23457e6", hud);
+			Assert.Contains("m_label_income_per_second: $0.00000/s", hud);
 			game.run("click ScreenSettings.on_dismiss_click", "wait 1", "click HUDTop.on_menu_click", "wait 1", "click ScreenMenu.on_achievements_click", "wait 1", "click ScreenAchievements.on_stats_click", "wait 1");
 			Assert.Contains("m_label_num_houses_purchased: 1", game.run("show"));
 			game.run("click ScreenStats.on_dismiss_click", "wait 1", "click HUDTop.on_menu_click", "wait 1", "click ScreenMenu.on_quit_click", "wait 1");
