@@ -63,10 +63,10 @@ public class DeveloperToolsTests
 	{
 		Directory.CreateDirectory(game.DataDir);
 		File.WriteAllText(Path.Combine(game.DataDir, "ABVariableOverrides.txt"), "Debug.FunctionalTests=true\n");
-		// Test 2 fails on its first false check; 3 waits; the unknown event of 4 ends the import, so 5 never loads.
+		// Test 2 fails on its first false check; 3 waits; 6 compares an Int entry with a number; the unknown event of 4 ends the import, so 5 never loads.
 		File.WriteAllText(Path.Combine(game.DataDir, "TycoonFunctionalTests.csv"), "ID,Event,Expression,Requirements,FailFirstExec\n"
 			+ "1,on_screen_show,screen[ClassName] == \"ScreenMenu\",,\n2,on_screen_show,screen[ClassName] == \"ScreenShop\",,X\n"
-			+ "3,on_player_resource_changed,delta > 999,,\n4,no_such_event,delta > 0,,\n5,on_screen_show,screen[ClassName] == \"ScreenMenu\",,\n");
+			+ "3,on_player_resource_changed,delta > 999,,\n6,on_advisor_count_changed,advisor[Level] == 1,,\n4,no_such_event,delta > 0,,\n5,on_screen_show,screen[ClassName] == \"ScreenMenu\",,\n");
 	}
 
 	[Fact]
@@ -74,8 +74,8 @@ public class DeveloperToolsTests
 	{
 		using (GameRun game = debug_build(null, functional_tests_on))
 		{
-			game.run("click HUDTop.on_menu_click", "wait 1", "click FunctionalTestManager.export");
-			Assert.Equal("1,Passed\n2,Failed\n3,Pending\n", File.ReadAllText(Path.Combine(game.DataDir, "TycoonFunctionalTestResults.csv")));
+			game.run("click HUDTop.on_menu_click", "wait 1", "click AdvisorGacha.debug_award_random Earth Bronze 1", "click FunctionalTestManager.export");
+			Assert.Equal("1,Passed\n2,Failed\n3,Pending\n6,Passed\n", File.ReadAllText(Path.Combine(game.DataDir, "TycoonFunctionalTestResults.csv")));
 			// Without the -automation argument the dump listener has removed itself: nothing collected.
 			Assert.Equal("{\"Screens\":[]}", dump(game, "poll_screens"));
 		}

@@ -39,6 +39,8 @@ public class FunctionalExpression
 
         // Both sides must resolve to the same value type. For example, a Double statistic cannot
         // be compared with a String constant.
+        m_query_lhs.match_type(m_query_rhs);
+        m_query_rhs.match_type(m_query_lhs);
         if (m_query_lhs.QueryType != m_query_rhs.QueryType)
             return;
 

@@ -323,6 +323,15 @@ public class FunctionalQuery
         object property_value = m_property_info.GetValue(data_value, null);
         return property_value == null ? null : property_value.ToString();
     }
+
+    /// <summary>
+    /// An integer constant, parsed as Double, takes the Int type of the query it is compared with.
+    /// </summary>
+    public void match_type(FunctionalQuery query_other)
+    {
+        if (m_is_const && QueryType == QueryType.Double && query_other.QueryType == QueryType.Int && int.TryParse(RawQuery.Trim(), out m_const_int))
+            m_query_type = QueryType.Int;
+    }
     #endregion
 
     #region Query Parsing
@@ -357,8 +366,8 @@ public class FunctionalQuery
                 return;
         }
 
-        // Double is tried first, so an integer literal like "5" becomes Double, never Int. This
-        // matters because both sides of a comparison must share a type.
+        // Double is tried first, so an integer literal like "5" becomes Double. Both sides of a
+        // comparison must share a type, so match_type turns it to Int against an Int query.
         if (double.TryParse(raw_query, out m_const_double))
             m_query_type = QueryType.Double;
         else if (int.TryParse(raw_query, out m_const_int))
