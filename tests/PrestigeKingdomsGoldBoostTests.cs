@@ -38,6 +38,13 @@ public class PrestigeKingdomsGoldBoostTests
 			Assert.DoesNotContain("[PopupPrestigeConfirmation]", screen);
 			screen = game.run("click PlayerResourceManager.add_amount CurrencySoftA 1e15 Debug", "wait 1", "click ScreenPrestige.on_prestige_click", "show");
 			Assert.Contains("m_label_potential_prestige: + 84 Gold Bars", screen);
+			// Gems patched away while the gem claim is being confirmed: the claim is refused and says so, no prestige screen.
+			game.run("click PlayerResourceManager.add_amount CurrencyPremium 20 Debug", "click PopupPrestigeConfirmation.on_claim_with_premium_currency", "wait 1",
+				"click PlayerResourceManager.patch_amount CurrencyPremium 0 True");
+			screen = game.run("click PopupConfirmationPremium.on_confirm_click", "wait 2", "show");
+			Assert.Contains("[PopupNotEnoughCurrencyPremium]", screen);
+			Assert.DoesNotContain("[ScreenPrestige]", screen);
+			game.run("click PopupNotEnoughCurrencyPremium.on_dismiss_click", "wait 1");
 			game.run("click PopupPrestigeConfirmation.on_claim_and_reset", "wait 4");
 			for (int i = 5; i <= 8; i++)
 			{

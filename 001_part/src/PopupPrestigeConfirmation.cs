@@ -204,11 +204,18 @@ public class PopupPrestigeConfirmation : PopupBase
      */
     private void claim_with_premium_currency()
     {
-        // The prestige is performed only if the price could be removed, yet the popup is dismissed
-        // and the prestige screen shown in either case.
+        // The prestige is performed only if the price could be removed; otherwise the player is
+        // sent to the not-enough-currency popup and this popup stays open.
         if (PlayerResourceManager.remove_amount(PlayerManager.PremiumPrestigePrice, PlayerResourceSource.Prestige))
         {
             PlayerManager.perform_prestige(false);
+        }
+        else
+        {
+            PopupManager.show<PopupNotEnoughCurrencyPremium>(PlayerManager.PremiumPrestigePrice,
+                                                             UIShowSource.PopupPrestigeConfirmationButtonNoReset);
+
+            return;
         }
 
         dismiss();
