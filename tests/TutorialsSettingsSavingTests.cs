@@ -61,7 +61,8 @@ public class TutorialsSettingsSavingTests
 			game.run("pause", "resume");
 			Assert.False(File.Exists(save_file(dir)));
 			walk_first_tutorials(game);
-			game.run("pause", "resume");
+			// A name with a letter outside ASCII is saved as written.
+			game.run("click PlayerManager.set_user_name Zoë", "pause", "resume");
 			byte[] bytes = File.ReadAllBytes(save_file(dir));
 			Assert.Equal(1, bytes[8]);
 			Assert.DoesNotContain("TutorialManager::", Encoding.ASCII.GetString(bytes));
@@ -81,6 +82,7 @@ public class TutorialsSettingsSavingTests
 			string screen = game.run("show");
 			Assert.DoesNotContain("[TutorialFranchise00]", screen);
 			Assert.EndsWith(": 12", line(screen, LEVEL));
+			Assert.Equal("Zoë", game.get_static("Tycoon", "PlayerManager", "UserName"));
 		}
 	}
 

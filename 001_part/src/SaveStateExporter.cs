@@ -621,12 +621,12 @@ public static class SaveStateExporter
 			key_data.Add( kvp.Key );
 			value_data.Add( kvp.Value );
 			
-			sum_key_byte_size += (uint)kvp.Key.Length;
-			sum_value_byte_size += (uint)kvp.Value.Length;
+			sum_key_byte_size += (uint)System.Text.Encoding.UTF8.GetByteCount( kvp.Key );
+			sum_value_byte_size += (uint)System.Text.Encoding.UTF8.GetByteCount( kvp.Value );
 		}
 		
 		// The first four bytes hold the number of values stored in this block.
-		// The remainder of the buffer holds num_keys length-prefixed values, plus num_keys keys, which are Strings (8 bits each in ASCII).
+		// The remainder of the buffer holds num_keys length-prefixed values, plus num_keys keys, which are Strings in UTF-8 (the same bytes as ASCII for ASCII text).
 		uint num_bytes_needed = (uint)( 4 + sum_key_byte_size + sum_value_byte_size );
 		raw_save_data = new byte[num_bytes_needed];
 		
@@ -639,12 +639,12 @@ public static class SaveStateExporter
 		// Copy over the value bytes
 		for( int i = 0; i < value_data.Count; i++ )
 		{
-			uint num_value_bytes = (uint)value_data[i].Length;
+			uint num_value_bytes = (uint)System.Text.Encoding.UTF8.GetByteCount( value_data[i] );
 			byte[] num_bytes_for_string = BitConverter.GetBytes( num_value_bytes );
 			Buffer.BlockCopy( num_bytes_for_string, 0, raw_save_data, save_data_byte_index, 4 ); // An int is 4 bytes
 			save_data_byte_index += 4;
 
-			byte[] ascii_data = System.Text.Encoding.ASCII.GetBytes( value_data[i] );
+			byte[] ascii_data = System.Text.Encoding.UTF8.GetBytes( value_data[i] );
 			Buffer.BlockCopy( ascii_data, 0, raw_save_data, save_data_byte_index, (int)num_value_bytes );
 			save_data_byte_index += ascii_data.Length;
 		}
@@ -652,13 +652,13 @@ public static class SaveStateExporter
 		// Then copy over the key bytes
 		for( int i = 0; i < num_keys; i++ )
 		{
-			int num_key_bytes = key_data[i].Length;
+			int num_key_bytes = System.Text.Encoding.UTF8.GetByteCount( key_data[i] );
 			
 			byte[] num_bytes_for_string = BitConverter.GetBytes( num_key_bytes );
 			Buffer.BlockCopy( num_bytes_for_string, 0, raw_save_data, save_data_byte_index, 4 ); // An int is 4 bytes
 			save_data_byte_index += 4;
 			
-			byte[] ascii_data = System.Text.Encoding.ASCII.GetBytes( key_data[i] );
+			byte[] ascii_data = System.Text.Encoding.UTF8.GetBytes( key_data[i] );
 			Buffer.BlockCopy( ascii_data, 0, raw_save_data, save_data_byte_index, num_key_bytes );
 			save_data_byte_index += ascii_data.Length;
 		}
@@ -690,7 +690,7 @@ public static class SaveStateExporter
 			Buffer.BlockCopy( raw_save_data, save_data_byte_index, ascii_data, 0, num_value_bytes );
 			save_data_byte_index += num_value_bytes;
 			
-			string value_i = System.Text.Encoding.ASCII.GetString( ascii_data );
+			string value_i = System.Text.Encoding.UTF8.GetString( ascii_data );
 			values[i] = value_i;
 		}
 		
@@ -706,7 +706,7 @@ public static class SaveStateExporter
 			Buffer.BlockCopy( raw_save_data, save_data_byte_index, ascii_data, 0, num_key_bytes );
 			save_data_byte_index += num_key_bytes;
 			
-			keys[i] = System.Text.Encoding.ASCII.GetString( ascii_data );
+			keys[i] = System.Text.Encoding.UTF8.GetString( ascii_data );
 		}
 		
 		dictionary = new Dictionary<string, string>( number_of_values );
