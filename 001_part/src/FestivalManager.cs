@@ -273,8 +273,9 @@ public partial class FestivalManager : MonoBehaviourSingletonTycoon<FestivalMana
         s_definition.setup();
 
         add_listeners();
-        update_state();
+        // Counted first: update_state keeps the Concluding phase only while rewards are unclaimed.
         count_unclaimed_rewards();
+        update_state();
     }
 
     protected override void on_stop_all_coroutines()
