@@ -44,10 +44,11 @@ public class WidgetFestivalSubObjective : MonoBehaviour
 		NGUITools.SetActive(this.gameObject, true);
 
 		// Repopulating cancels an unfinished claim so it cannot finish against the new
-		// sub-objective.
+		// sub-objective, and releases the screen input the claim locked.
 		if(m_coroutine_claim != null)
 		{
 			StopCoroutine(m_coroutine_claim);
+			ScreenManager.toggle_input_top_screen(this, true);
 		}
 
 		UIHelper.set_loc(m_label_goal, "PHRASE_COLLECT", StringDefinitions.build_string(FestivalManager.ActiveCurrencyFestival, m_sub_objective.Goal, 0, 2, true));
@@ -150,7 +151,12 @@ public class WidgetFestivalSubObjective : MonoBehaviour
 	
 	private void OnDisable()
 	{
-		// Disabling stops the claim coroutine, so the handle is cleared to allow new claims.
+		// Disabling stops the claim coroutine, so the screen input it locked is released and the
+		// handle is cleared to allow new claims.
+		if(m_coroutine_claim != null)
+		{
+			ScreenManager.toggle_input_top_screen(this, true);
+		}
 		m_coroutine_claim = null;
 	}
 	
