@@ -131,7 +131,16 @@ public class EventsFestivalsTournamentsTests
 				Assert.Contains("ScrollView/Grid/R00/Subs/Sub/m_label_progress: 10/25", objectives);
 				// The festival video pays festival currency: the first sub-objective and then its objective are complete and pay.
 				game.run("click ScreenFestivalObjectives.on_watch_video_click", "wait 3", "click PopupReward.on_claim_click", "wait 2");
-				Assert.Equal("1\n", game.run("click WidgetFestivalSubObjective.on_claim_click @R00/Subs/Sub", "wait 3", "click PlayerResourceManager.get_amount CrateKey"));
+				// The row shows the claim in the very frame its key is paid, not on a later refresh.
+				object key = game.call_static("Tycoon", "PlayerResourceManager", "get_player_resource_type", "CrateKey");
+				game.run("click WidgetFestivalSubObjective.on_claim_click @R00/Subs/Sub");
+				for (int frames = 0; frames < 1000 && (double)game.call_static("Tycoon", "PlayerResourceManager", "get_amount", key) == 0d; frames++)
+				{
+					game.run("wait 0");
+				}
+				dynamic claimed = game.call_static("Stubs", "UnityEngine.GameObject", "Find", "m_display_claimed");
+				Assert.Equal("Sub", (string)claimed?.transform.parent.name);
+				Assert.Equal("1\n", game.run("wait 3", "click PlayerResourceManager.get_amount CrateKey"));
 				Assert.Contains("ScrollView/Grid/R00/m_label_progress: 1/1", game.run("show"));
 				string gems = game.run("click PlayerResourceManager.get_amount CurrencyPremium");
 				game.run("click WidgetScrollableFestivalObjective.on_claim_click @R00", "wait 3", "click PopupReward.on_claim_click", "wait 2");

@@ -129,6 +129,10 @@ public class WidgetFestivalSubObjective : MonoBehaviour
 		// Rewards that are not player resources or a missing screen end the coroutine early,
 		// leaving the handle set until OnDisable or populate clears it.
 		m_coroutine_claim = null;
+
+		// Called only after the handle is cleared, otherwise refresh would return early; it also
+		// makes up for the refreshes skipped during the claim.
+		refresh();
 	}
 
 	//events
