@@ -138,9 +138,10 @@ public class WidgetScrollableQuest : WidgetScrollable, IPoolResource
         NGUITools.SetActive(gameObject, true);
 
         // Pooled widgets can be rebound mid-animation, so any running claim or skip from the
-        // previous quest is stopped first.
+        // previous quest is stopped first, and the screen input it locked is released.
         if (m_coroutine_claim != null) StopCoroutine(m_coroutine_claim);
         if (m_coroutine_complete != null) StopCoroutine(m_coroutine_complete);
+        if (m_coroutine_claim != null || m_coroutine_complete != null) m_screen_quests.enable_input(this);
 
         if (m_widget_star_rarity != null) m_widget_star_rarity.populate(Quest.QuestCategory);
 
