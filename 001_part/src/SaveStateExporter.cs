@@ -639,12 +639,12 @@ public static class SaveStateExporter
 		// Copy over the value bytes
 		for( int i = 0; i < value_data.Count; i++ )
 		{
-			uint num_value_bytes = (uint)System.Text.Encoding.UTF8.GetByteCount( value_data[i] );
+			byte[] ascii_data = System.Text.Encoding.UTF8.GetBytes( value_data[i] );
+			uint num_value_bytes = (uint)ascii_data.Length;
 			byte[] num_bytes_for_string = BitConverter.GetBytes( num_value_bytes );
 			Buffer.BlockCopy( num_bytes_for_string, 0, raw_save_data, save_data_byte_index, 4 ); // An int is 4 bytes
 			save_data_byte_index += 4;
 
-			byte[] ascii_data = System.Text.Encoding.UTF8.GetBytes( value_data[i] );
 			Buffer.BlockCopy( ascii_data, 0, raw_save_data, save_data_byte_index, (int)num_value_bytes );
 			save_data_byte_index += ascii_data.Length;
 		}
@@ -652,13 +652,13 @@ public static class SaveStateExporter
 		// Then copy over the key bytes
 		for( int i = 0; i < num_keys; i++ )
 		{
-			int num_key_bytes = System.Text.Encoding.UTF8.GetByteCount( key_data[i] );
+			byte[] ascii_data = System.Text.Encoding.UTF8.GetBytes( key_data[i] );
+			int num_key_bytes = ascii_data.Length;
 			
 			byte[] num_bytes_for_string = BitConverter.GetBytes( num_key_bytes );
 			Buffer.BlockCopy( num_bytes_for_string, 0, raw_save_data, save_data_byte_index, 4 ); // An int is 4 bytes
 			save_data_byte_index += 4;
 			
-			byte[] ascii_data = System.Text.Encoding.UTF8.GetBytes( key_data[i] );
 			Buffer.BlockCopy( ascii_data, 0, raw_save_data, save_data_byte_index, num_key_bytes );
 			save_data_byte_index += ascii_data.Length;
 		}
